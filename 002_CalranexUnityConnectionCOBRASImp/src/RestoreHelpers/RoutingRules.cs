@@ -1,0 +1,9 @@
+namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
+{
+    class RoutingRules    
+    {
+        public RoutingRules()
+        {
+        }
+    }
+}
