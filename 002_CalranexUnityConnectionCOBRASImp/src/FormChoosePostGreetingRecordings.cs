@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Calranex.Utility;
 using System.Linq;
-using Calranex.Collections.Specialized;
 using System.Drawing;
 using System.Collections.Generic;
 

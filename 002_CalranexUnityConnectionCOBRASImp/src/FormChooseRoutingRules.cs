@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Calranex.Utility;
-using ConnectionADONETDatabaseFunctions;
 
 namespace Calranex.Unity.Connection.COBRASImport {
     public class FormChooseRoutingRules : FrmWizardPageBase {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Calranex.Common.SqlDatabase;
 using Calranex.Utility;
 using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.FileIO;
 using System.Threading.Tasks;
-using Calranex.Unity.Connection.Utilities.NetworkFunctions;
 using Calranex.Utility;
 
 namespace Calranex.Unity.Connection.COBRASImport

@@ -1,4 +1,5 @@
 using System;
+using Calranex.Utility;
 using System.Data;
 using Calranex.Unity.Connection.COBRASImport.Properties;
 

@@ -778,7 +778,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 return;
             }
 
-            string lPartitionObjectId = comboNewPartition.GetIdFromCurrentComboBoxItem();
+            string lPartitionObjectId = ConnectionAdoNetDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboNewPartition);
 
             string lMatchDescription;
             string lShortMatchDescription;
@@ -891,7 +891,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // A row without a partition shows the default partition in the combo box.
                 if (string.IsNullOrEmpty(lObjectPartitionObjectId))
                     lObjectPartitionObjectId = _defaultPartitionObjectId;
-                comboNewPartition.SetSelectedComboBoxItemById(lObjectPartitionObjectId);
+                ConnectionAdoNetDatabaseFunctions.SetSelectedComboBoxItemById(comboNewPartition, lObjectPartitionObjectId);
 
                 textOverwriteDisplayName.Text = "";
                 textOverwriteExtension.Text = "";
@@ -905,7 +905,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 textOverwriteExtension.Text = lRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value.ToString();
                 textOverwriteAlias.Text = lRow.Cells[TableColumnNames.RemoteAlias.ToString()].Value.ToString();
                 textOverwritePartition.Text =
-                    comboNewPartition.GetComboBoxDisplayNameByItemId(
+                    ConnectionAdoNetDatabaseFunctions.GetComboBoxDisplayNameByItemId(comboNewPartition, 
                         lRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString());
 
                 textNewDisplayName.Text = "";

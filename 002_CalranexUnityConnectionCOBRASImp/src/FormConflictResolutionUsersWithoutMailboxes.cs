@@ -8,10 +8,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Calranex.UnityConnection.UccBulkAdminMain;
 using  Microsoft.VisualBasic;
 using Calranex.Utility;
-using Calranex.UnityConnectionSettingsFileReader;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {

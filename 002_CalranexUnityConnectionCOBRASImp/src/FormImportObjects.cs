@@ -1,4 +1,3 @@
-using ConnectionServer;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -8,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Calranex.Utility;
 using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
-using SettingsAccessDatabaseFunctions;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {

@@ -10,7 +10,6 @@ using System.Threading;
 using Calranex.Utility;
 using Microsoft.VisualBasic;
 using System.Data.OleDb;
-using Calranex.Unity.Common;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {

@@ -8,9 +8,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data.OleDb;
 using System.Threading.Tasks;
-using Calranex;
-using Calranex.Common;
-using Calranex.UnityConnection.RisDataCollection;
 
 using Calranex.Utility;
 

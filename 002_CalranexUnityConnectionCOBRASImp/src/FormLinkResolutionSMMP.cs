@@ -1,4 +1,5 @@
 using System;
+using Calranex.Utility;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
@@ -9,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Calranex.UnityConnection.Database;
 using Calranex.Unity.Connection.COBRASImport.Properties;
 
 namespace Calranex.Unity.Connection.COBRASImport

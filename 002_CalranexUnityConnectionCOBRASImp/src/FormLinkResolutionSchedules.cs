@@ -1,4 +1,5 @@
 using System;
+using Calranex.Utility;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;

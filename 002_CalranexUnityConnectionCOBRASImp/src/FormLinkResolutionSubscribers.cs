@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Calranex.Utility;
-using ConnectionServer;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {

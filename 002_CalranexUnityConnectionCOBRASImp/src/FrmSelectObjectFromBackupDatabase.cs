@@ -1,11 +1,11 @@
 using System;
+using Calranex.Utility;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ConnectionADONETDatabaseFunctions;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {

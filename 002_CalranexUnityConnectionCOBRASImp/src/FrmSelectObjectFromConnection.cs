@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Calranex.Common;
-using Calranex.ConnectionDatabaseFunctions;
 using Calranex.Utility;
 
 namespace Calranex.Unity.Connection.COBRASImport

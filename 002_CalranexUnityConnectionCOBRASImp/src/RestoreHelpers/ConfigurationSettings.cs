@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calranex.UnityConnection.ConnectionServer;
 using Calranex.Utility;
 using System.Configuration;
 using System.Data;

@@ -1,8 +1,6 @@
 using System;
-using Calranex.UnityConnection.RestrictionTableBackupFunctions;
 using System.Collections.Generic;
 using System.Data;
-using Calranex.UnityConnection.ConnectionServer;
 using Calranex.Utility;
 
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers

@@ -1,9 +1,5 @@
 using System;
 using Chilkat;
-using Calranex.Connection;
-using Calranex.Unity.Connection.COBRASDataDefinition;
-using Calranex.Unity.Connection.COBRASRoutines;
-using Calranex.Unity.Connection.COBRASSDK;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Utility;
 

@@ -1,4 +1,3 @@
-using Calranex;
 using System;
 using System.Data;
 using System.Diagnostics;
@@ -235,7 +234,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                   null,
                   "Interview Handler:" + interviewRow["DisplayName"],
                   pCxnObjectId,
-                  UnityObjectType.InterviewHandler
+                  UnityObjectType.InterviewHandler, 0, ""
                     );
             }
             else

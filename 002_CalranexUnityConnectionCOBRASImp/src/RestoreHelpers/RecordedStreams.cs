@@ -5,7 +5,6 @@ using System.Data.OleDb;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Calranex.Restrictions;
 using Calranex.Utility;
 using IBM.Data.Informix;
 

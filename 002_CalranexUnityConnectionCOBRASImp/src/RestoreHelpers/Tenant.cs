@@ -2,10 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Calranex.Utility;
-using Calranex.Unity.Connection.ConnectionADONETDatabaseFunctions;
-using Calranex.DataAccessLayer.DataAccess;
 using IBM.Data.Informix;
-using ConnectionServer;
 
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Data;
 using System.Linq;
-using Calranex.Unity.Connection.CommonDirectoryFunctions;
 using Calranex.Utility;
 using IBM.Data.Informix;
-using PPVReport;
 
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 {

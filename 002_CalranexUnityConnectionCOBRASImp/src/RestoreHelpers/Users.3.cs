@@ -3,7 +3,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Data;
 using Calranex.Utility;
-using Connection;
 using IBM.Data.Informix;
 
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
@@ -401,7 +400,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 
             // Override settings are applied only after the credential write succeeds; on failure
             // the method returns before this point.
-            ApplyUserPwOverrideSettings(pCxnUserObjectId, (int)GlobalEnums.CredentialType.TUI);
+            ApplyUserPwOverrideSettings(pCxnUserObjectId, (int)CredentialType.TUI);
         }
         
         private void UpdatePhonePin_Unity(DataRow pRow, string pCxnUserObjectId)
@@ -458,7 +457,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 return;
             }
 
-            ApplyUserPwOverrideSettings(pCxnUserObjectId, (int)GlobalEnums.CredentialType.TUI);
+            ApplyUserPwOverrideSettings(pCxnUserObjectId, (int)CredentialType.TUI);
         }
     }
 }

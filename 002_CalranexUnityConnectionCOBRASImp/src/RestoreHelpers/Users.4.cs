@@ -471,7 +471,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 // A failure to queue the recording is logged but the list id is still returned, so
                 // members are still added.
                 if (!_recordedStreams.AddStreamToProcessingQueue(StreamObjectType.VoiceName,
-                                                                    query, "", friendlyName, newObjectId, UnityObjectType.PrivateDistributionList))
+                                                                    query, "", friendlyName, newObjectId, UnityObjectType.PrivateDistributionList, 0, ""))
                 {
                     Logger.Log(String.Format("(error) adding voice name for private list #{0} for user:{1} in AddOrModifyPrivateList on Users.cs", pListId, pUserAlias), true, true);
                 }

@@ -5,9 +5,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 
-using COBRAS.Properties;
 
-using Calranex.UnityConnectionServerVTest.DataImport;
 using Calranex.Utility;
 
 using IBM.Data.Informix;

@@ -6,7 +6,6 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 	using System.Diagnostics;
 	using System.Linq;
 	using IBM.Data.Informix;
-	using LoggingEx;
 	using Calranex.Utility;
 
 	public partial class Users : IDisposable

@@ -5,10 +5,7 @@ using System.Linq;
 using System.Timers;
 using System.Windows.Forms;
 using Calranex.Utility;
-using Calranex.UnityConnection;
-using Calranex.UnityConnection.SettingsAccessDatabaseFunctions;
 using IBM.Data.Informix;
-using Calranex.Utility.UI;
 
 using Calranex.Unity.Connection.COBRASImport.Properties;
 

@@ -1,5 +1,4 @@
 using Calranex.Utility;
-using CommonUtilities;
 using IBM.Data.Informix;
 using System;
 using System.Data;

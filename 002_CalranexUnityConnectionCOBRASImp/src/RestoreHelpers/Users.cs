@@ -1,11 +1,3 @@
-using Calranex.UnityConnection.ApplicationVersion;
-using Calranex.UnityConnection.Logging;
-using Calranex.UnityConnection.COBRASLibrary.ExtensionMethods;
-using AdoNetDbHelper;
-using ConnectionADONETDatabaseFunctions;
-using COBRASLibrary.Properties;
-using Calranex.UnityConnection.COBRASLibrary.ClassExtensions;
-using DirectoryBackupLibrary;
 using System.Linq;
 using System;
 using System.Data;
@@ -14,8 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Calranex.Utility;
 using IBM.Data.Informix;
-using DbFetchResult = AdoNetDbHelper.DbFetchResult;
-using ConnectionServer;
+using DbFetchResult = Calranex.Unity.Connection.DbFetchResult;
 
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 {

@@ -1,5 +1,4 @@
 using Calranex.Utility;
-using Calranex.Unity.Connection.DatabaseFunctions;
 using Chilkat;
 using System;
 using System.Collections.Concurrent;
@@ -619,7 +618,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                                         // Called from the worker thread itself when the user
                                         // cancels; the next Take on the disposed queue ends the
                                         // worker loop.
-                                        TerminateProcessingMailobxQueue();
+                                        TerminateProcessingMailboxesQueue();
                                     }
                                 }
                                 catch (Exception ex)
@@ -1177,7 +1176,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                     while ((_userMailboxesToProcess.Count > 0) || (!_userMailboxesToProcess.IsAddingCompleted))
                     {
                         // Take also throws InvalidOperationException once the collection is
-                        // disposed by TerminateProcessingMailobxQueue, so cancellation from
+                        // disposed by TerminateProcessingMailboxesQueue, so cancellation from
                         // another thread ends here through the same catch.
                         RestoreMailbox(_userMailboxesToProcess.Take());
                         Logger.Log($"    {TotalMessagesSentToServer} messages sent to the server, {TotalFailedMessages} failures", true);
@@ -1200,9 +1199,9 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         /// <summary>
         /// Attempt to stop the running process by setting the IsCompleted flag on the queue
         /// </summary>
-        public void TerminateProcessingMailobxQueue()
+        public void TerminateProcessingMailboxesQueue()
         {
-            Logger.LogMethodEntry("TerminateProcessingMailobxQueue", this);
+            Logger.LogMethodEntry("TerminateProcessingMailboxesQueue", this);
 
             Logger.Log("Terminating mailobx processing thread early...", true, true);
             Logger.Log("Mailboxes left to be processed at termination time=" + _userMailboxesToProcess.Count, true, true);

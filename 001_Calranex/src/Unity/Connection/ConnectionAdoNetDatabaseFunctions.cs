@@ -22,6 +22,21 @@ namespace Calranex.Unity.Connection
             Location
         };
 
+        /// <summary>How a stored credential is encrypted</summary>
+        public enum CredentialEncryptionType
+        {
+            Md5NoSeed = 1,
+            Seeded = 4,
+        }
+
+        /// <summary>The hash a stored credential was made with</summary>
+        public enum CredentialEncryptionDetail
+        {
+            Md5 = 0,
+            Sha1 = 1,
+            Sha512 = 2,
+        }
+
         private delegate void CloseSplashDelegate();
 
         private string _commandString;
@@ -967,7 +982,7 @@ namespace Calranex.Unity.Connection
             {
                 case IfxType.NVarChar:
                 case IfxType.LVarChar:
-                    var safeValue = BaseClassExtensions.QuerySafe(pValue);
+                    var safeValue = StringExtensions.QuerySafe(pValue);
                     _commandString += pParamName + @"='" + safeValue + @"'::lvarchar,";
 
                     break;
@@ -1028,7 +1043,7 @@ namespace Calranex.Unity.Connection
                     break;
 
                 default:
-                    safeValue = BaseClassExtensions.QuerySafe(pValue);
+                    safeValue = StringExtensions.QuerySafe(pValue);
                     if (pValue.Length > 0)
                     {
                         _commandString += pParamName + @"='" + safeValue + @"',";

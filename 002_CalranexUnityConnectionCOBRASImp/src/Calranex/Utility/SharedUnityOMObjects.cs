@@ -215,6 +215,8 @@ namespace Calranex.Utility
         PrivateDistributionList = 64,
         /// <summary>Configuration Setting</summary>
         ConfigurationSetting = 117,
+        /// <summary>Conversation</summary>
+        CONVERSATION,
     }
 
     /// <summary>
@@ -336,4 +338,73 @@ namespace Calranex.Utility
         Supervised,
     }
 
+}
+
+namespace Calranex.Utility
+{
+    /// <summary>The call actions of a handler menu entry, as the server numbers them</summary>
+    public enum MenuAction
+    {
+        Ignore = 0,
+        Hangup = 1,
+        Conversation = 2,
+        ErrorGreeting = 3,
+        TakeMess = 4,
+        SkipGreeting = 5,
+        RepeatGreeting = 6,
+        Transfer = 7,
+        NextRoutingRule = 8,
+    }
+
+    /// <summary>What a handler does after a message is left (the MenuAction numbers)</summary>
+    public enum AfterMessageActionType
+    {
+        Hangup = 1,
+        GoTo = 2,
+        RouteFromNextRule = 8,
+    }
+
+    /// <summary>The keys of a handler menu after 0-9</summary>
+    public enum MenuEntryKeyType
+    {
+        Star = 10,
+        Pound = 11,
+    }
+
+    /// <summary>Menu entry actions in the backup that need their own handling</summary>
+    public enum MenuEntryActionType
+    {
+        Path = 2,
+        GoToMainMenu = 7,
+    }
+
+    /// <summary>The exit actions of a user's conversation</summary>
+    public enum UnityConversationShortcut
+    {
+        EXIT_CALL = 1,
+        EXIT_CONVERSATION = 2,
+    }
+
+    /// <summary>Credential types on the server (the UnityCredentialType numbers)</summary>
+    public enum CredentialType
+    {
+        Web = 3,
+        TUI = 4,
+    }
+
+    public enum EncryptionType
+    {
+        Encryption = 3,
+    }
+
+    public enum SecurityCredentialEncryptionDetailsEnumValues
+    {
+        csec_algorithm_1_way_hash = 1,
+    }
+
+    public enum ConnectionStatus
+    {
+        Disconnected,
+        Connected,
+    }
 }

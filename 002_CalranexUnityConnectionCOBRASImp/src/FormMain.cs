@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Calranex.Utility;
+
+namespace Calranex.Unity.Connection.COBRASImport
+{
+    /// <summary>
+    /// The first wizard page: choosing the restore mode and the backup to restore from, with the
+    /// user and call handler counts of the backup and of the servers involved.
+    /// </summary>
+    public partial class FormMain : FrmWizardPageBase
+    {
+        private static FormMain _defaultInstance;
+
+        public static FormMain Default
+        {
+            get
+            {
+                if (_defaultInstance == null)
+                {
+                    _defaultInstance = new FormMain();
+                    _defaultInstance.FormClosed += DefaultInstance_FormClosed;
+                }
+                return _defaultInstance;
+            }
+        }
+
+        private static void DefaultInstance_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            _defaultInstance = null;
+        }
+
+        private bool _backupIsValid;
+
+        public FormMain()
+        {
+            InitializeComponent();
+        }
+
+        private void FormMain_Load(object sender, EventArgs e)
+        {
+            Logger.Log("Entering FormMain");
+            radioHotMode.Enabled = !GlobalItems.ForceBriefcase;
+            radioHotMode.Checked = GlobalItems.ForceHotMode && !GlobalItems.ForceBriefcase;
+            radioBriefcase.Checked = !radioHotMode.Checked;
+            textBackupFile.Text = Properties.Settings.Default.BackupFilesFolder;
+            UpdateServerCounts();
+        }
+
+        private void RadioRestoreMode_CheckedChanged(object sender, EventArgs e)
+        {
+            if (!((RadioButton)sender).Checked) return;
+            GlobalItems.RestoreMode = radioHotMode.Checked ? COBRASRestoreType.HotModeConnectionToConnection : COBRASRestoreType.Briefcase;
+            textBackupFile.Enabled = buttonBrowse.Enabled = radioBriefcase.Checked;
+            if (radioHotMode.Checked && (GlobalItems.TargetConnectionServer == null || GlobalItems.TargetConnectionServer.DatabaseConnectionStatus != ConnectionStatus.Connected))
+            {
+                LoginToTargetServer();
+            }
+            UpdateServerCounts();
+        }
+
+        /// <summary>Hot mode moves users to another server: ask for its login as the login window does for the source.</summary>
+        private void LoginToTargetServer()
+        {
+            var target = new ConnectionServer();
+            using (var login = new FormRemoteLoginForm("") { ServerToConnect = target, Text = "Login to the target server" })
+            {
+                if (login.ShowDialog(this) == DialogResult.OK)
+                {
+                    GlobalItems.TargetConnectionServer = target;
+                    return;
+                }
+            }
+            radioBriefcase.Checked = true;
+        }
+
+        private void ButtonBrowse_Click(object sender, EventArgs e)
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Backup databases (*.mdb)|*.mdb", Title = "Open the directory backup" })
+            {
+                if (Directory.Exists(textBackupFile.Text)) dialog.InitialDirectory = textBackupFile.Text;
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    textBackupFile.Text = dialog.FileName;
+                    OpenBackup();
+                }
+            }
+        }
+
+        private void TextBackupFile_Leave(object sender, EventArgs e)
+        {
+            OpenBackup();
+        }
+
+        /// <summary>Opens the backup named in the box and shows its version and counts.</summary>
+        internal void OpenBackup()
+        {
+            _backupIsValid = File.Exists(textBackupFile.Text) && DirectoryBackupDatabaseFunctions.BackupDatabaseFilesPresent(textBackupFile.Text);
+            if (!_backupIsValid)
+            {
+                labelBackupDetails.Text = "Not a valid directory backup: " + textBackupFile.Text;
+                labelBackupUserCount.Text = labelBackupCallHandlerCount.Text = "";
+                return;
+            }
+
+            Properties.Settings.Default.BackupFilesFolder = Path.GetDirectoryName(textBackupFile.Text);
+            labelBackupDetails.Text = string.Format("Backup of {0} ({1}) taken {2}", DirectoryBackupDatabaseFunctions.BackedUpServerName,
+                                                    DirectoryBackupDatabaseFunctions.BackedUpUnityVersion, DirectoryBackupDatabaseFunctions.BackedUpTime);
+            labelBackupUserCount.Text = DirectoryBackupDatabaseFunctions.GetCount("SELECT COUNT(*) FROM Subscribers").ToString();
+            labelBackupCallHandlerCount.Text = DirectoryBackupDatabaseFunctions.GetCount("SELECT COUNT(*) FROM CallHandlers").ToString();
+            DirectoryBackupDatabaseFunctions.LogBackupAdminInfo();
+        }
+
+        private void UpdateServerCounts()
+        {
+            ShowCounts(GlobalItems.DestinationConnectionServer, labelTargetServerUserCount, labelTargetServerHandlerCount);
+            ShowCounts(GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection ? GlobalItems.CurrentConnectionServer : null,
+                       labelSourceServerUserCount, labelSourceServerHandlerCount);
+        }
+
+        private static void ShowCounts(ConnectionServer pServer, Label pUserCount, Label pHandlerCount)
+        {
+            var connected = pServer != null && pServer.DatabaseConnectionStatus == ConnectionStatus.Connected;
+            pUserCount.Text = connected ? pServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_subscriber").ToString() : "";
+            pHandlerCount.Text = connected ? pServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_callhandler").ToString() : "";
+        }
+
+        public override bool OKToProceed()
+        {
+            if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection)
+            {
+                if (GlobalItems.TargetConnectionServer != null && GlobalItems.TargetConnectionServer.DatabaseConnectionStatus == ConnectionStatus.Connected)
+                    return true;
+                MessageBox.Show("Log in to the target server before moving users to it.");
+                return false;
+            }
+
+            OpenBackup();
+            if (_backupIsValid) return true;
+            MessageBox.Show("Choose a valid directory backup file (.mdb) to restore from.");
+            return false;
+        }
+    }
+}

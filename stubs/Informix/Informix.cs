@@ -1,0 +1,318 @@
+// Stand-in for the IBM Informix .NET provider (IBM.Data.Informix) and, behind it, the voice-mail
+// server's database, which can't be had here. It holds only the Ifx* members the program calls and
+// hands the SQL to SQLite: the server named by the connection string's Host= is the file
+// $IFX_STANDIN_DIR/<host>.sqlite (tables named after the server's views, see server.sql).
+// The text procedures "execute procedure csp_<Object><Create|Modify|Delete>(pName=value, ...)" are
+// carried out on the object's table (vw_<object>); other procedures are handled in RunProcedure.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Mono.Data.Sqlite;
+
+namespace IBM.Data.Informix
+{
+    public enum IfxType
+    {
+        BigInt, Boolean, Char, Date, DateTime, Int8, Integer, LVarChar, NVarChar, SmallInt, VarChar
+    }
+
+    public class IfxConnection : IDisposable
+    {
+        internal SqliteConnection Inner;
+
+        public IfxConnection(string pConnectionString)
+        {
+            ConnectionString = pConnectionString;
+        }
+
+        public string ConnectionString { get; }
+
+        public ConnectionState State => Inner?.State ?? ConnectionState.Closed;
+
+        private string Setting(string pName)
+        {
+            var match = Regex.Match(ConnectionString ?? "", @"(^|;)\s*" + pName + @"\s*=\s*([^;]*)", RegexOptions.IgnoreCase);
+            return match.Success ? match.Groups[2].Value.Trim() : "";
+        }
+
+        /// <summary>Opens $IFX_STANDIN_DIR/&lt;host&gt;.sqlite; fails like an unreachable server when it is missing,
+        /// and like a refused login when UID/PWD do not match a row of the server's dblogin table.</summary>
+        public void Open()
+        {
+            var dir = Environment.GetEnvironmentVariable("IFX_STANDIN_DIR");
+            var host = Setting("Host");
+            var file = string.IsNullOrEmpty(dir) || string.IsNullOrEmpty(host) ? "" : Path.Combine(dir, host + ".sqlite");
+            if (!File.Exists(file))
+                throw new IfxException("Cannot connect to database server (" + host + "): server not reachable");
+            Inner = new SqliteConnection("Data Source=" + file);
+            Inner.Open();
+            using (var cmd = new SqliteCommand("SELECT COUNT(*) FROM dblogin WHERE name=? AND password=?", Inner))
+            {
+                cmd.Parameters.Add(new SqliteParameter { Value = Setting("UID") });
+                cmd.Parameters.Add(new SqliteParameter { Value = Setting("PWD") });
+                if (Convert.ToInt32(cmd.ExecuteScalar()) == 0)
+                {
+                    Close();
+                    throw new IfxException("Incorrect password or user " + Setting("UID") + " is not known to the database server");
+                }
+            }
+        }
+
+        public void Close()
+        {
+            Inner?.Close();
+            Inner = null;
+        }
+
+        public IfxCommand CreateCommand() => new IfxCommand("", this);
+
+        public void Dispose() => Close();
+    }
+
+    public class IfxException : Exception
+    {
+        public IfxException(string pMessage) : base(pMessage) { }
+    }
+
+    public class IfxParameter
+    {
+        public IfxParameter() { }
+        public IfxParameter(string pName, object pValue)
+        {
+            ParameterName = pName;
+            if (pValue is IfxType type) IfxType = type; else Value = pValue;
+        }
+        public IfxType IfxType { get; set; } = IfxType.NVarChar;
+        public string ParameterName { get; set; } = "";
+        public object Value { get; set; }
+    }
+
+    public class IfxParameterCollection : IEnumerable
+    {
+        private readonly List<IfxParameter> _items = new List<IfxParameter>();
+        public int Count => _items.Count;
+        public IfxParameter Add(IfxParameter pParameter) { _items.Add(pParameter); return pParameter; }
+        public IfxParameter Add(string pName, object pValue) => Add(new IfxParameter(pName, pValue));
+        public IfxParameter Add(object pParameter) => Add((IfxParameter)pParameter);
+        public void Clear() => _items.Clear();
+        public IEnumerator GetEnumerator() => _items.GetEnumerator();
+    }
+
+    public class IfxCommand : IDisposable
+    {
+        public IfxCommand() { }
+        public IfxCommand(string pCommandText, IfxConnection pConnection)
+        {
+            CommandText = pCommandText;
+            Connection = pConnection;
+        }
+
+        public string CommandText { get; set; }
+        public CommandType CommandType { get; set; } = CommandType.Text;
+        public IfxConnection Connection { get; set; }
+        public IfxParameterCollection Parameters { get; } = new IfxParameterCollection();
+
+        internal SqliteCommand Build(string pSql)
+        {
+            if (Connection?.Inner == null) throw new InvalidOperationException("Connection is not open");
+            var cmd = new SqliteCommand(pSql, Connection.Inner);
+            foreach (IfxParameter p in Parameters)
+                cmd.Parameters.Add(new SqliteParameter { Value = p.Value ?? DBNull.Value });
+            return cmd;
+        }
+
+        public int ExecuteNonQuery()
+        {
+            var table = Run();
+            return table == null ? 0 : table.Rows.Count;
+        }
+
+        public object ExecuteScalar()
+        {
+            var table = Run();
+            return table != null && table.Rows.Count > 0 && table.Columns.Count > 0 ? table.Rows[0][0] : null;
+        }
+
+        public IfxDataReader ExecuteReader() => new IfxDataReader(Run() ?? new DataTable());
+        public IfxDataReader ExecuteReader(CommandBehavior pBehavior) => ExecuteReader();
+
+        internal DataTable Run()
+        {
+            var sql = (CommandText ?? "").Trim();
+            if (Regex.IsMatch(sql, @"^set\s+(lock\s+mode|isolation)", RegexOptions.IgnoreCase))
+                return null;
+            var proc = Regex.Match(sql, @"^execute\s+procedure\s+(\w+)\s*\((.*)\)\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (proc.Success)
+                return Procedures.Run(Connection.Inner, proc.Groups[1].Value, Procedures.ParseArguments(proc.Groups[2].Value));
+            using (var cmd = Build(Dialect.Rewrite(sql)))
+            using (var adapter = new SqliteDataAdapter(cmd))
+            {
+                var table = new DataTable();
+                if (Regex.IsMatch(sql, @"^(select|with)\b", RegexOptions.IgnoreCase))
+                {
+                    adapter.Fill(table);
+                    return table;
+                }
+                var affected = cmd.ExecuteNonQuery();
+                table.Columns.Add("rows", typeof(int));
+                for (var i = 0; i < affected; i++) table.Rows.Add(i);
+                return table;
+            }
+        }
+
+        public void Dispose() { }
+    }
+
+    public class IfxDataReader : IDisposable
+    {
+        private readonly DataTableReader _reader;
+        private readonly bool _hasRows;
+
+        internal IfxDataReader(DataTable pTable)
+        {
+            _hasRows = pTable.Rows.Count > 0;
+            _reader = pTable.CreateDataReader();
+        }
+
+        public bool HasRows => _hasRows;
+        public bool Read() => _reader.Read();
+        public object this[int pIndex] => _reader[pIndex];
+        public object this[string pName] => _reader[pName];
+        public void Close() => _reader.Close();
+        public void Dispose() => Close();
+    }
+
+    public class IfxDataAdapter : IDisposable
+    {
+        private readonly IfxCommand _command;
+        public IfxDataAdapter(IfxCommand pCommand) { _command = pCommand; }
+
+        public int Fill(DataTable pDataTable)
+        {
+            var result = _command.Run() ?? new DataTable();
+            pDataTable.Merge(result, false, MissingSchemaAction.Add);
+            return result.Rows.Count;
+        }
+
+        public int Fill(DataSet pDataSet)
+        {
+            var table = pDataSet.Tables.Count > 0 ? pDataSet.Tables[0] : pDataSet.Tables.Add("Table");
+            return Fill(table);
+        }
+
+        public void Dispose() { }
+    }
+
+    /// <summary>Rewrites the Informix-only syntax the program sends into what SQLite takes.</summary>
+    internal static class Dialect
+    {
+        public static string Rewrite(string pSql)
+        {
+            var sql = Regex.Replace(pSql, @"::\s*(datetime\s+year\s+to\s+\w+|[a-z]+(\(\d+\))?)", "", RegexOptions.IgnoreCase);
+            var first = Regex.Match(sql, @"^\s*select\s+(distinct\s+)?first\s+(\d+)\s+", RegexOptions.IgnoreCase);
+            if (first.Success)
+                sql = "SELECT " + first.Groups[1].Value + sql.Substring(first.Length).TrimEnd(' ', ';') + " LIMIT " + first.Groups[2].Value;
+            return sql;
+        }
+    }
+
+    /// <summary>The server's stored procedures, carried out on the tables of server.sql.</summary>
+    internal static class Procedures
+    {
+        public static List<KeyValuePair<string, object>> ParseArguments(string pText)
+        {
+            var args = new List<KeyValuePair<string, object>>();
+            var pos = 0;
+            while (pos < pText.Length)
+            {
+                var name = Regex.Match(pText.Substring(pos), @"^\s*,?\s*(\w+)\s*=\s*");
+                if (!name.Success) break;
+                pos += name.Length;
+                object value;
+                if (pText[pos] == '\'')
+                {
+                    var text = new StringBuilder();
+                    pos++;
+                    while (pos < pText.Length)
+                    {
+                        if (pText[pos] == '\'' && pos + 1 < pText.Length && pText[pos + 1] == '\'') { text.Append('\''); pos += 2; continue; }
+                        if (pText[pos] == '\'') { pos++; break; }
+                        text.Append(pText[pos++]);
+                    }
+                    value = text.ToString();
+                }
+                else
+                {
+                    var token = Regex.Match(pText.Substring(pos), @"^[^,:\s]+");
+                    pos += token.Length;
+                    value = token.Value.Equals("NULL", StringComparison.OrdinalIgnoreCase) ? (object)DBNull.Value : token.Value;
+                }
+                var cast = Regex.Match(pText.Substring(pos), @"^::\s*(datetime\s+year\s+to\s+\w+|\w+)", RegexOptions.IgnoreCase);
+                pos += cast.Length;
+                args.Add(new KeyValuePair<string, object>(name.Groups[1].Value, value));
+            }
+            return args;
+        }
+
+        private static HashSet<string> Columns(SqliteConnection pDb, string pTable)
+        {
+            var columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            using (var cmd = new SqliteCommand("PRAGMA table_info(" + pTable + ")", pDb))
+            using (var rdr = cmd.ExecuteReader())
+                while (rdr.Read()) columns.Add(rdr["name"].ToString());
+            return columns;
+        }
+
+        public static DataTable Run(SqliteConnection pDb, string pProcedure, List<KeyValuePair<string, object>> pArgs)
+        {
+            var shape = Regex.Match(pProcedure, @"^csp_(\w+?)(Create|Modify|Delete)$", RegexOptions.IgnoreCase);
+            if (!shape.Success)
+                throw new IfxException("Routine (" + pProcedure + ") can not be resolved.");
+            var table = "vw_" + shape.Groups[1].Value.ToLowerInvariant();
+            var columns = Columns(pDb, table);
+            if (columns.Count == 0)
+                throw new IfxException("Routine (" + pProcedure + ") can not be resolved.");
+            var values = pArgs.Where(a => a.Key.Length > 1 && a.Key.StartsWith("p", StringComparison.OrdinalIgnoreCase) && columns.Contains(a.Key.Substring(1)))
+                              .ToDictionary(a => a.Key.Substring(1), a => a.Value, StringComparer.OrdinalIgnoreCase);
+            values.TryGetValue("ObjectId", out var objectId);
+            var verb = shape.Groups[2].Value.ToLowerInvariant();
+            var cmd = new SqliteCommand { Connection = pDb };
+            if (verb == "create")
+            {
+                if (objectId == null || objectId == DBNull.Value || objectId.ToString() == "")
+                    values["ObjectId"] = objectId = Guid.NewGuid().ToString();
+                cmd.CommandText = "INSERT INTO " + table + " (" + string.Join(",", values.Keys) + ") VALUES (" + string.Join(",", values.Keys.Select(k => "?")) + ")";
+                foreach (var v in values.Values) cmd.Parameters.Add(new SqliteParameter { Value = v });
+            }
+            else
+            {
+                if (objectId == null) throw new IfxException(pProcedure + ": pObjectId is required");
+                values.Remove("ObjectId");
+                if (verb == "modify" && values.Count == 0) return Result(objectId);
+                cmd.CommandText = verb == "modify"
+                    ? "UPDATE " + table + " SET " + string.Join(",", values.Keys.Select(k => k + "=?")) + " WHERE ObjectId=?"
+                    : "DELETE FROM " + table + " WHERE ObjectId=?";
+                if (verb == "modify") foreach (var v in values.Values) cmd.Parameters.Add(new SqliteParameter { Value = v });
+                cmd.Parameters.Add(new SqliteParameter { Value = objectId });
+            }
+            using (cmd)
+                if (cmd.ExecuteNonQuery() == 0 && verb != "create")
+                    throw new IfxException(pProcedure + ": no " + table + " row with ObjectId " + objectId);
+            return Result(objectId);
+        }
+
+        private static DataTable Result(object pObjectId)
+        {
+            var result = new DataTable();
+            result.Columns.Add("pObjectId");
+            result.Rows.Add(pObjectId.ToString());
+            return result;
+        }
+    }
+}
