@@ -2,7 +2,7 @@
 // The backup databases the program opens ("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=<file>.mdb")
 // are SQLite files here. These types are compiled into the program in place of Mono's own (CS0436)
 // and hold only the members the program calls; the SQL goes to Mono.Data.Sqlite with the Access-only
-// syntax rewritten as little as SQLite needs (DELETE * FROM, TOP n, @@IDENTITY, ? and @name
+// syntax rewritten as little as SQLite needs (DELETE * FROM, TOP n, LEN, @@IDENTITY, ? and @name
 // placeholders bound by position).
 using System;
 using System.Collections;
@@ -93,6 +93,7 @@ namespace System.Data.OleDb
         {
             var sql = Regex.Replace(pSql, @"@@IDENTITY", "last_insert_rowid()", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"^\s*DELETE\s+\*\s+FROM", "DELETE FROM", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bLEN\s*\(", "LENGTH(", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"('(?:[^']|'')*')|@\w+", m => m.Groups[1].Success ? m.Value : "?");
             var top = Regex.Match(sql, @"^\s*SELECT\s+(DISTINCT\s+)?TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
             if (top.Success)
@@ -117,7 +118,7 @@ namespace System.Data.OleDb
         }
 
         public int ExecuteNonQuery() => Run(() => { using (var cmd = Build()) return cmd.ExecuteNonQuery(); });
-        public object ExecuteScalar() => Run(() => { using (var cmd = Build()) return cmd.ExecuteScalar(); });
+        public object ExecuteScalar() => Run(() => { using (var cmd = Build()) return OleDbDataReader.AsJet(cmd.ExecuteScalar()); });
         public OleDbDataReader ExecuteReader() => Run(() => new OleDbDataReader(Build().ExecuteReader()));
         public void Dispose() { }
     }
@@ -127,15 +128,19 @@ namespace System.Data.OleDb
         private readonly SqliteDataReader _reader;
         internal OleDbDataReader(SqliteDataReader pReader) { _reader = pReader; }
 
+        /// <summary>Jet has no 64-bit integers: its counts and whole numbers come back as Int32.</summary>
+        internal static object AsJet(object pValue) =>
+            pValue is long number && number >= int.MinValue && number <= int.MaxValue ? (object)(int)number : pValue;
+
         public bool HasRows => _reader.HasRows;
         public bool IsClosed => _reader.IsClosed;
         public int FieldCount => _reader.FieldCount;
-        public object this[int pIndex] => _reader[pIndex];
-        public object this[string pName] => _reader[pName];
+        public object this[int pIndex] => AsJet(_reader[pIndex]);
+        public object this[string pName] => AsJet(_reader[pName]);
         public bool Read() => _reader.Read();
         public int GetOrdinal(string pName) => _reader.GetOrdinal(pName);
         public string GetName(int pIndex) => _reader.GetName(pIndex);
-        public object GetValue(int pIndex) => _reader.GetValue(pIndex);
+        public object GetValue(int pIndex) => AsJet(_reader.GetValue(pIndex));
         public bool IsDBNull(int pIndex) => _reader.IsDBNull(pIndex);
         public int GetInt32(int pIndex) => Convert.ToInt32(_reader.GetValue(pIndex));
         public string GetString(int pIndex) => Convert.ToString(_reader.GetValue(pIndex));

@@ -67,7 +67,7 @@ namespace Calranex.Utility
                     if (_writer == null)
                     {
                         CurrentLogFileName = GenerateLogFileName(ApplicationName, "", "log");
-                        _writer = new StreamWriter(CurrentLogFileName, true);
+                        _writer = new StreamWriter(CurrentLogFileName, true) { AutoFlush = true };
                     }
                     _writer.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + lines);
                 }

@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Import.Tests
+{
+    /// <summary>
+    /// The sample data of stubs/sample in a fresh folder, with the Informix stand-in pointed at it.
+    /// </summary>
+    public static class Sample
+    {
+        public static readonly string RepoRoot = FindRepoRoot();
+
+        private static string FindRepoRoot()
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Import.sln")))
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            return dir;
+        }
+
+        /// <summary>Makes the sample in a new folder and returns it.</summary>
+        public static string Make()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "import-sample-" + Guid.NewGuid().ToString("N"));
+            var run = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(RepoRoot, "stubs", "sample") + "\" \"" + folder + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            run.StandardOutput.ReadToEnd();
+            run.WaitForExit();
+            Assert.Equal(0, run.ExitCode);
+            Environment.SetEnvironmentVariable("IFX_STANDIN_DIR", folder);
+            return folder;
+        }
+    }
+}
