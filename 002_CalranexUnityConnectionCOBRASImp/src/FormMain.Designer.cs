@@ -23,7 +23,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // radioBriefcase
             // 
             this.radioBriefcase.AutoSize = true;
-            this.radioBriefcase.Location = new System.Drawing.Point(15, 100);
+            this.radioBriefcase.Location = new System.Drawing.Point(15, 140);
             this.radioBriefcase.Name = "radioBriefcase";
             this.radioBriefcase.Text = "Restore from a directory backup (Briefcase)";
             this.radioBriefcase.CheckedChanged += new System.EventHandler(this.RadioRestoreMode_CheckedChanged);
@@ -31,21 +31,21 @@ namespace Calranex.Unity.Connection.COBRASImport
             // radioHotMode
             // 
             this.radioHotMode.AutoSize = true;
-            this.radioHotMode.Location = new System.Drawing.Point(15, 124);
+            this.radioHotMode.Location = new System.Drawing.Point(15, 164);
             this.radioHotMode.Name = "radioHotMode";
             this.radioHotMode.Text = "Move users from this server to another server (hot mode)";
             this.radioHotMode.CheckedChanged += new System.EventHandler(this.RadioRestoreMode_CheckedChanged);
             // 
             // textBackupFile
             // 
-            this.textBackupFile.Location = new System.Drawing.Point(15, 156);
+            this.textBackupFile.Location = new System.Drawing.Point(15, 192);
             this.textBackupFile.Name = "textBackupFile";
             this.textBackupFile.Size = new System.Drawing.Size(560, 20);
             this.textBackupFile.Leave += new System.EventHandler(this.TextBackupFile_Leave);
             // 
             // buttonBrowse
             // 
-            this.buttonBrowse.Location = new System.Drawing.Point(585, 154);
+            this.buttonBrowse.Location = new System.Drawing.Point(585, 190);
             this.buttonBrowse.Name = "buttonBrowse";
             this.buttonBrowse.Size = new System.Drawing.Size(90, 23);
             this.buttonBrowse.Text = "Browse...";
@@ -53,15 +53,15 @@ namespace Calranex.Unity.Connection.COBRASImport
             // 
             // labelBackupDetails
             // 
-            this.labelBackupDetails.Location = new System.Drawing.Point(15, 182);
+            this.labelBackupDetails.Location = new System.Drawing.Point(15, 218);
             this.labelBackupDetails.Name = "labelBackupDetails";
             this.labelBackupDetails.Size = new System.Drawing.Size(660, 20);
-            this.labelBackupUserCount = this.AddCountLabel("Backed up users:", "labelBackupUserCount", 15, 210);
-            this.labelBackupCallHandlerCount = this.AddCountLabel("Backed up call handlers:", "labelBackupCallHandlerCount", 15, 230);
-            this.labelTargetServerUserCount = this.AddCountLabel("Target server users:", "labelTargetServerUserCount", 15, 256);
-            this.labelTargetServerHandlerCount = this.AddCountLabel("Target server call handlers:", "labelTargetServerHandlerCount", 15, 276);
-            this.labelSourceServerUserCount = this.AddCountLabel("Source server users:", "labelSourceServerUserCount", 350, 256);
-            this.labelSourceServerHandlerCount = this.AddCountLabel("Source server call handlers:", "labelSourceServerHandlerCount", 350, 276);
+            this.labelBackupUserCount = this.AddCountLabel("Backed up users:", "labelBackupUserCount", 15, 242);
+            this.labelBackupCallHandlerCount = this.AddCountLabel("Backed up call handlers:", "labelBackupCallHandlerCount", 15, 260);
+            this.labelTargetServerUserCount = this.AddCountLabel("Target server users:", "labelTargetServerUserCount", 15, 284);
+            this.labelTargetServerHandlerCount = this.AddCountLabel("Target server call handlers:", "labelTargetServerHandlerCount", 15, 302);
+            this.labelSourceServerUserCount = this.AddCountLabel("Source server users:", "labelSourceServerUserCount", 350, 284);
+            this.labelSourceServerHandlerCount = this.AddCountLabel("Source server call handlers:", "labelSourceServerHandlerCount", 350, 302);
             // 
             // FormMain
             // 

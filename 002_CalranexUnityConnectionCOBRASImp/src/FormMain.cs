@@ -41,6 +41,11 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void FormMain_Load(object sender, EventArgs e)
         {
             Logger.Log("Entering FormMain");
+            // Opens where the wizard was when it last exited (GlobalItems.FinalExit saves it).
+            Left = Properties.Settings.Default.PosX < 1 ? Left : Properties.Settings.Default.PosX;
+            Top = Properties.Settings.Default.PosY < 1 ? Top : Properties.Settings.Default.PosY;
+            Width = Properties.Settings.Default.SizeW < 1 ? Width : Properties.Settings.Default.SizeW;
+            Height = Properties.Settings.Default.SizeH < 1 ? Height : Properties.Settings.Default.SizeH;
             radioHotMode.Enabled = !GlobalItems.ForceBriefcase;
             radioHotMode.Checked = GlobalItems.ForceHotMode && !GlobalItems.ForceBriefcase;
             radioBriefcase.Checked = !radioHotMode.Checked;
