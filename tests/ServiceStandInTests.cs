@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
+using Ionic.Zip;
+using StandIn;
+using Xunit;
+
+namespace Import.Tests
+{
+    public class ServiceStandInTests
+    {
+        private static string MakeWav(string pFolder)
+        {
+            var path = Path.Combine(pFolder, "greeting.wav");
+            var bytes = new byte[1044];
+            new Random(7).NextBytes(bytes);
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        [Fact]
+        public void ArchiveHelperStopsAtTheLicenceCheckAndOpensAnAesArchiveBehindIt()
+        {
+            var folder = Sample.Make();
+            var wav = MakeWav(folder);
+            var archive = Path.Combine(folder, "backup.zip");
+            using (var zip = new ZipFile())
+            {
+                zip.Password = "s3cret";
+                zip.Encryption = EncryptionAlgorithm.WinZipAes128;
+                zip.AddFile(wav, "Greetings").FileName = "Greetings/greeting.wav";
+                zip.Save(archive);
+            }
+
+            var refused = Assert.Throws<Exception>(() => new FileArchiveHelper(archive, "s3cret"));
+            Assert.Contains("Unable to unlock ZIP component", refused.Message);
+
+            Chilkat.ComponentLicence.UnlockedByTest = true;
+            try
+            {
+                var restored = Path.Combine(folder, "restored.wav");
+                using (var helper = new FileArchiveHelper(archive, "s3cret"))
+                {
+                    Assert.True(helper.FilePresentInArchive("\\Greetings\\greeting.wav"));
+                    Assert.True(helper.ExtractFileFromArchive("Greetings\\greeting.wav", restored));
+                }
+                Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(restored));
+
+                using (var helper = new FileArchiveHelper(archive, "wrong"))
+                    Assert.False(helper.ExtractFileFromArchive("Greetings\\greeting.wav", Path.Combine(folder, "bad.wav")));
+            }
+            finally
+            {
+                Chilkat.ComponentLicence.UnlockedByTest = false;
+            }
+        }
+
+        [Fact]
+        public void WavFilesGoUpToTheServerAndComeBackByteForByte()
+        {
+            var folder = Sample.Make();
+            var wav = MakeWav(folder);
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18081");
+            Assert.False(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "ecsbulab", wav, "x.wav", "", "", false));
+            Assert.NotEqual("", ConnectionWAVFiles.LastError);
+
+            using (var server = new StandInServer(Path.Combine(folder, "server"), 18081, 12025, 17993))
+            {
+                Assert.True(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "ecsbulab", wav, "abc.wav", "", "", false), ConnectionWAVFiles.LastError);
+                Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(Path.Combine(server.FilesFolder, "abc.wav")));
+
+                var back = Path.Combine(folder, "back.wav");
+                Assert.True(ConnectionWAVFiles.DownloadWavFile("localhost", "administrator", "ecsbulab", back, "abc.wav", "", ""), ConnectionWAVFiles.LastError);
+                Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(back));
+
+                Assert.False(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "wrong", wav, "abc.wav", "", "", false));
+                Assert.False(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "ecsbulab", wav, "abc.wav", "", "", true));
+            }
+        }
+    }
+}
