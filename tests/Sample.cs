@@ -37,5 +37,15 @@ namespace Import.Tests
             Environment.SetEnvironmentVariable("IFX_STANDIN_DIR", folder);
             return folder;
         }
+
+        /// <summary>Makes the sample, logs the program in to its server and opens its backup.</summary>
+        public static string MakeAndOpen()
+        {
+            var folder = Make();
+            string error;
+            Assert.True(Calranex.Unity.Connection.COBRASImport.GlobalItems.CurrentConnectionServer.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
+            Assert.True(Calranex.Unity.Connection.COBRASImport.DirectoryBackupDatabaseFunctions.BackupDatabaseFilesPresent(Path.Combine(folder, "backup.mdb")));
+            return folder;
+        }
     }
 }

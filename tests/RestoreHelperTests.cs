@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using Calranex.Unity.Connection.COBRASImport;
+using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
+using Xunit;
+
+namespace Import.Tests
+{
+    public class RestoreHelperTests
+    {
+        private static readonly List<string> Reported = new List<string>();
+        private static void Report(string pName, int pCurrent, int pTotal) => Reported.Add(pName);
+        private static string Backup(string pQuery, params object[] pParams) => DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "", pParams);
+        private static string Server(string pQuery, params object[] pParams) => GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "", pParams);
+
+        [Fact]
+        public void DistributionListIsCreatedThenGetsItsMappedMembers()
+        {
+            Sample.MakeAndOpen();
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET Selected=true WHERE ObjectId='b-dl-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET NewObjectID='user-1' WHERE ObjectId='b-user-1'");
+
+            using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
+            {
+                var lists = new PublicDistributionLists(Report, streams);
+                lists.FirstPassListCreation();
+                var newObjectId = Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='b-dl-1'");
+                Assert.True(newObjectId.Length > 10);
+                Assert.Equal("4001", Server("SELECT DTMFAccessId FROM vw_distributionlist WHERE ObjectId=? AND PartitionObjectId='part-1'", newObjectId));
+
+                lists.SecondPassPublicListModification();
+                Assert.Equal("user-1", Server("SELECT MemberGlobalUserObjectId FROM vw_distributionlistmember WHERE DistributionListObjectId=?", newObjectId));
+                Assert.Equal(1, GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_distributionlistmember"));
+                Assert.Equal("", Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='b-dl-2'"));
+            }
+        }
+
+        [Fact]
+        public void DirectoryHandlerIsCreatedWithItsExitsPointingAtMappedHandlers()
+        {
+            Sample.MakeAndOpen();
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE NameLookupHandlers SET Selected=true WHERE ObjectId='b-nl-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET NewObjectID='ch-1' WHERE ObjectId='b-ch-2'");
+
+            using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
+            {
+                var handlers = new NameLookupHandlers(Report, streams);
+                handlers.FirstPassNameLookupHandlerCreation();
+                handlers.SecondPassNameLookupHandlerModification();
+            }
+            var newObjectId = Backup("SELECT NewObjectID FROM NameLookupHandlers WHERE ObjectId='b-nl-1'");
+            Assert.Equal("Company Directory", Server("SELECT DisplayName FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
+            Assert.Equal("ch-1", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
+            Assert.Equal("", Server("SELECT Zero_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
+        }
+
+        [Fact]
+        public void PostGreetingRecordingIsCreatedAndMapped()
+        {
+            Sample.MakeAndOpen();
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_PostGreetingRecording SET Selected=true");
+            using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
+                new PostGreetingRecordings(Report, streams).RestorePostGreetingRecordings();
+            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='b-pgr-1'");
+            Assert.Equal("Call Recording Notice", Server("SELECT DisplayName FROM vw_postgreetingrecording WHERE ObjectId=?", newObjectId));
+            Assert.Contains("Call Recording Notice", Reported);
+        }
+
+        [Fact]
+        public void HotModeFindsSourceUsersOnTheTargetByAlias()
+        {
+            Sample.MakeAndOpen();
+            var target = new Calranex.Unity.Connection.ConnectionServer();
+            string error;
+            Assert.True(target.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
+            GlobalItems.TargetConnectionServer = target;
+            try
+            {
+                string globalId;
+                Assert.True(CxnHotMode.GetGlobalObjectIdForUserInHotMode("user-1", out globalId));
+                Assert.Equal("user-1", globalId);
+                Assert.False(CxnHotMode.IsLocalUserReplicatedToTargetConnectionServer("no-such-user"));
+            }
+            finally
+            {
+                GlobalItems.TargetConnectionServer = null;
+            }
+        }
+    }
+}
