@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Utility;
 using Xunit;
@@ -49,6 +51,21 @@ namespace Import.Tests
             Assert.True(FormChooseSubscribers.Default.Visible);
             Assert.False(main.Visible);
             FormChooseSubscribers.Default.Hide();
+        }
+    
+        [Fact]
+        public void EveryWizardPageAndDialogBuildsWithItsResources()
+        {
+            var forms = typeof(FormMain).Assembly.GetTypes()
+                .Where(t => typeof(Form).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(System.Type.EmptyTypes) != null)
+                .ToList();
+            Assert.True(forms.Count > 50);
+            foreach (var type in forms)
+            {
+                var form = (Form)System.Activator.CreateInstance(type);
+                Assert.NotNull(form);
+            }
+            Assert.NotNull(Calranex.Unity.Connection.COBRASImport.Properties.Resources.Calranex_Logo);
         }
     }
 }
