@@ -16,22 +16,22 @@ namespace Import.Tests
         public void DistributionListIsCreatedThenGetsItsMappedMembers()
         {
             Sample.MakeAndOpen();
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET Selected=true WHERE ObjectId='b-dl-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET Selected=true WHERE ObjectId='dl-2'");
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET NewObjectID='user-1' WHERE ObjectId='b-user-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET NewObjectID='user-1' WHERE ObjectId='user-1'");
 
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
             {
                 var lists = new PublicDistributionLists(Report, streams);
                 lists.FirstPassListCreation();
-                var newObjectId = Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='b-dl-1'");
+                var newObjectId = Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-2'");
                 Assert.True(newObjectId.Length > 10);
                 Assert.Equal("4001", Server("SELECT DTMFAccessId FROM vw_distributionlist WHERE ObjectId=? AND PartitionObjectId='part-1'", newObjectId));
 
                 lists.SecondPassPublicListModification();
                 Assert.Equal("user-1", Server("SELECT MemberGlobalUserObjectId FROM vw_distributionlistmember WHERE DistributionListObjectId=?", newObjectId));
                 Assert.Equal(1, GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_distributionlistmember"));
-                Assert.Equal("", Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='b-dl-2'"));
+                Assert.Equal("", Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-1'"));
             }
         }
 
@@ -39,9 +39,9 @@ namespace Import.Tests
         public void DirectoryHandlerIsCreatedWithItsExitsPointingAtMappedHandlers()
         {
             Sample.MakeAndOpen();
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE NameLookupHandlers SET Selected=true WHERE ObjectId='b-nl-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE NameLookupHandlers SET Selected=true WHERE ObjectId='nl-1'");
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET NewObjectID='ch-1' WHERE ObjectId='b-ch-2'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET NewObjectID='ch-1' WHERE ObjectId='ch-1'");
 
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
             {
@@ -49,7 +49,7 @@ namespace Import.Tests
                 handlers.FirstPassNameLookupHandlerCreation();
                 handlers.SecondPassNameLookupHandlerModification();
             }
-            var newObjectId = Backup("SELECT NewObjectID FROM NameLookupHandlers WHERE ObjectId='b-nl-1'");
+            var newObjectId = Backup("SELECT NewObjectID FROM NameLookupHandlers WHERE ObjectId='nl-1'");
             Assert.Equal("Company Directory", Server("SELECT DisplayName FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
             Assert.Equal("ch-1", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
             Assert.Equal("", Server("SELECT Zero_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
@@ -62,7 +62,7 @@ namespace Import.Tests
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_PostGreetingRecording SET Selected=true");
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
                 new PostGreetingRecordings(Report, streams).RestorePostGreetingRecordings();
-            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='b-pgr-1'");
+            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='pgr-1'");
             Assert.Equal("Call Recording Notice", Server("SELECT DisplayName FROM vw_postgreetingrecording WHERE ObjectId=?", newObjectId));
             Assert.Contains("Call Recording Notice", Reported);
         }

@@ -35,7 +35,7 @@ namespace Import.Tests
             var main = FormMain.Default;
             Assert.True(main.Visible);
             Assert.Equal(ConnectionStatus.Connected, GlobalItems.CurrentConnectionServer.DatabaseConnectionStatus);
-            Assert.Equal("2", main.labelTargetServerUserCount.Text);
+            Assert.Equal("3", main.labelTargetServerUserCount.Text);
             Assert.True(GlobalItems.SkipConnectivityTests);
 
             main.textBackupFile.Text = Path.Combine(folder, "missing.mdb");
@@ -45,7 +45,7 @@ namespace Import.Tests
             main.OpenBackup();
             Assert.Equal("2", main.labelBackupUserCount.Text);
             Assert.Equal("4", main.labelBackupCallHandlerCount.Text);
-            Assert.Contains("cucsource", main.labelBackupDetails.Text);
+            Assert.Contains("cuctarget", main.labelBackupDetails.Text);
 
             main.buttonNext.PerformClick();
             Assert.True(FormChooseSubscribers.Default.Visible);

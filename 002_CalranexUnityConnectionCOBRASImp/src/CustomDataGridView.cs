@@ -10,6 +10,11 @@ namespace Calranex.Unity.Connection.COBRASImport
     /// </summary>
     public class CustomDataGridView : DataGridView
     {
+        static CustomDataGridView()
+        {
+            MonoGridColumnLookup.Apply();
+        }
+
         public void ForceResize()
         {
             OnResize(new EventArgs());

@@ -233,12 +233,10 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             string strSql;
 
-            // These four modes list users from CUC_AdminUsers. All other modes use
-            // vw_UserNonSubscriber. The same four-mode test decides the search syntax below.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection ||
-                GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
-                GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
-                GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            // Hot mode lists users from the live server's vw_UserNonSubscriber, every other mode
+            // from the backup's CUC_AdminUsers, matching where the query runs below. The same
+            // test decides the search syntax below.
+            if (GlobalItems.RestoreMode != COBRASRestoreType.HotModeConnectionToConnection)
             {
                 strSql = "SELECT Alias, Firstname, LastName, DisplayName, ObjectId," +
                          " LocationObjectID,Undeletable FROM CUC_AdminUsers";
@@ -269,10 +267,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     return;
 
                 case "users with this string in their display name":
-                    if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection ||
-                        GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
-                        GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
-                        GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+                    if (GlobalItems.RestoreMode != COBRASRestoreType.HotModeConnectionToConnection)
                     {
                         // Quotes are doubled so the search text stays inside the LIKE literal; for
                         // example, O'Neil becomes o''neil after lowering. The text is trimmed and

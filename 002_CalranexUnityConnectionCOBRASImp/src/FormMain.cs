@@ -109,6 +109,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 return;
             }
 
+            DirectoryBackupDatabaseFunctions.ClearDatabaseSettings();
             Properties.Settings.Default.BackupFilesFolder = Path.GetDirectoryName(textBackupFile.Text);
             labelBackupDetails.Text = string.Format("Backup of {0} ({1}) taken {2}", DirectoryBackupDatabaseFunctions.BackedUpServerName,
                                                     DirectoryBackupDatabaseFunctions.BackedUpUnityVersion, DirectoryBackupDatabaseFunctions.BackedUpTime);

@@ -48,21 +48,30 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         }
 
         /// <summary>
-        /// Carries the users and call handlers chosen on the wizard pages into the Selected flags of
-        /// the migration backup.
+        /// Carries what was chosen on the wizard's choose pages into the Selected flags of the
+        /// backup (or migration) database, which the later pages and the import read.
         /// </summary>
         public static void UpdateSelectedFlagsInBackupDatabase()
         {
             Logger.LogMethodEntry("UpdateSelectedFlagsInBackupDatabase", "CxnHotMode");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET Selected=false");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET Selected=false");
-            foreach (var objectId in FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.ObjectId))
+            SetSelectedFlags("Subscribers", "ObjectId", FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.ObjectId));
+            SetSelectedFlags("CallHandlers", "ObjectId", FormChooseHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
+            SetSelectedFlags("CUC_PostGreetingRecording", "ObjectId", FormChoosePostGreetingRecordings.Default.GetSelectedGreetings().Select(g => g.ObjectId));
+            SetSelectedFlags("Interviewers", "ObjectId", FormChooseInterviewers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
+            SetSelectedFlags("NameLookupHandlers", "ObjectId", FormChooseDirectoryHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
+            SetSelectedFlags("CUC_KeyMapAction", "ConversationName", FormChooseCustomKeyMaps.Default.GetSelectedKeyMaps().Select(k => k.DisplayName));
+            SetSelectedFlags("PublicDistributionLists", "ObjectId", FormChooseDistributionLists.Default.GetSelectedLists().Select(l => l.ObjectId));
+            SetSelectedFlags("CUC_AdminUsers", "ObjectId", FormChooseUsersWithoutMailboxes.Default.GetSelectedUsers().Select(u => u.ObjectId));
+            SetSelectedFlags("Schedules", "ObjectId", FormChooseSchedules.Default.GetSelectedSchedules().Select(h => h.ObjectId));
+            SetSelectedFlags("CUC_RoutingRules", "ObjectId", FormChooseRoutingRules.Default.GetSelectedRoutingRules().Select(r => r.ObjectId));
+        }
+
+        private static void SetSelectedFlags(string pTable, string pKeyColumn, System.Collections.Generic.IEnumerable<string> pSelectedKeys)
+        {
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE " + pTable + " SET Selected=false");
+            foreach (var key in pSelectedKeys)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET Selected=true WHERE ObjectId=?", objectId);
-            }
-            foreach (var objectId in FormChooseHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId))
-            {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET Selected=true WHERE ObjectId=?", objectId);
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE " + pTable + " SET Selected=true WHERE " + pKeyColumn + "=?", key);
             }
         }
 

@@ -1,0 +1,56 @@
+using System.Linq;
+using System.Windows.Forms;
+using Calranex.Unity.Connection.COBRASImport;
+using Xunit;
+
+namespace Import.Tests
+{
+    public class ChoosePagesTests
+    {
+        private static int SelectedInBackup(string pTable) =>
+            DirectoryBackupDatabaseFunctions.GetCount("SELECT COUNT(*) FROM " + pTable + " WHERE Selected=true");
+
+        /// <summary>Shows the page, adds every object its list offers, and presses Next.</summary>
+        private static FrmWizardPageBase AddAllAndGoOn(FrmWizardPageBase pPage)
+        {
+            pPage.Show();
+            (pPage.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+            var next = pPage.FormNext;
+            pPage.buttonNext.PerformClick();
+            Assert.False(pPage.Visible, pPage.Name + " did not go on");
+            return (FrmWizardPageBase)next;
+        }
+
+        [Fact]
+        public void BriefcaseChoosePagesCarryTheSelectionsIntoTheBackup()
+        {
+            Sample.MakeAndOpen();
+            GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
+            using (var driver = new WizardDriver())
+            {
+                FrmWizardPageBase page = FormChooseSubscribers.Default;
+                page = AddAllAndGoOn(page);
+                Assert.IsType<FormChooseHandlers>(page);
+                page.Show();
+                page.buttonPrevious.PerformClick();
+                Assert.True(FormChooseSubscribers.Default.Visible);
+                page = AddAllAndGoOn(FormChooseSubscribers.Default);
+
+                while (!(page is FormLinkResolutionPartitions))
+                {
+                    page = AddAllAndGoOn(page);
+                }
+                page.Hide();
+                Assert.Empty(driver.Messages);
+            }
+
+            Assert.Equal(2, SelectedInBackup("Subscribers"));
+            Assert.Equal(2, SelectedInBackup("CallHandlers"));
+            Assert.Equal(2, SelectedInBackup("PublicDistributionLists"));
+            Assert.Equal(1, SelectedInBackup("CUC_PostGreetingRecording"));
+            Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));
+            Assert.Equal(1, SelectedInBackup("Schedules"));
+            Assert.Equal(2, SelectedInBackup("CUC_AdminUsers"));
+        }
+    }
+}
