@@ -25,6 +25,7 @@ namespace Import.Tests
         public void BriefcaseChoosePagesCarryTheSelectionsIntoTheBackup()
         {
             Sample.MakeAndOpen();
+            WizardDriver.ResetPages();
             GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
             using (var driver = new WizardDriver())
             {
@@ -51,6 +52,21 @@ namespace Import.Tests
             Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));
             Assert.Equal(1, SelectedInBackup("Schedules"));
             Assert.Equal(2, SelectedInBackup("CUC_AdminUsers"));
+        }
+    
+        [Fact]
+        public void TemplatesPageRefusesToGoOnWithNothingSelected()
+        {
+            Sample.MakeAndOpen();
+            WizardDriver.ResetPages();
+            GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
+            using (var driver = new WizardDriver())
+            {
+                FormChooseTemplates.Default.Show();
+                Assert.False(FormChooseTemplates.Default.buttonNext.Enabled);
+                Assert.Contains("You must select at least one object to restore", driver.Messages.Single());
+                FormChooseTemplates.Default.Hide();
+            }
         }
     }
 }
