@@ -46,7 +46,7 @@ namespace Import.Tests
             }
 
             Assert.Equal(2, SelectedInBackup("Subscribers"));
-            Assert.Equal(2, SelectedInBackup("CallHandlers"));
+            Assert.Equal(3, SelectedInBackup("CallHandlers"));
             Assert.Equal(2, SelectedInBackup("PublicDistributionLists"));
             Assert.Equal(1, SelectedInBackup("CUC_PostGreetingRecording"));
             Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));

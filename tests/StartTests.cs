@@ -44,7 +44,7 @@ namespace Import.Tests
             main.textBackupFile.Text = Path.Combine(folder, "backup.mdb");
             main.OpenBackup();
             Assert.Equal("2", main.labelBackupUserCount.Text);
-            Assert.Equal("4", main.labelBackupCallHandlerCount.Text);
+            Assert.Equal("5", main.labelBackupCallHandlerCount.Text);
             Assert.Contains("cuctarget", main.labelBackupDetails.Text);
 
             main.buttonNext.PerformClick();

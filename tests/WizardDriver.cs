@@ -13,6 +13,9 @@ namespace Import.Tests
         private readonly Timer _timer = new Timer { Interval = 100 };
         public readonly List<string> Messages = new List<string>();
 
+        /// <summary>What the next server pick dialog searches for; it takes the first object found.</summary>
+        public string PickSearch = "";
+
         public WizardDriver()
         {
             _timer.Tick += (s, e) =>
@@ -24,6 +27,14 @@ namespace Import.Tests
                         .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
                     box.DialogResult = DialogResult.OK;
                     box.Close();
+                }
+                foreach (var pick in Application.OpenForms.OfType<Calranex.Unity.Connection.COBRASImport.FrmSelectObjectFromConnection>().Where(f => f.Visible).ToList())
+                {
+                    Find<TextBox>(pick, "textSearchString").Text = PickSearch;
+                    Click(pick, "buttonFind");
+                    var grid = Find<DataGridView>(pick, "dataGridView1");
+                    if (grid.Rows.Count > 0) grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                    Click(pick, grid.Rows.Count > 0 ? "buttonOK" : "buttonCancel");
                 }
             };
             _timer.Start();
@@ -39,6 +50,37 @@ namespace Import.Tests
                 (field.GetValue(null) as Form)?.Hide();
                 field.SetValue(null, null);
             }
+        }
+
+        /// <summary>How many rows of a conflict page are still in conflict.</summary>
+        public static int CountConflicts(Form pPage) =>
+            pPage.Controls.Find("dataGridView", true).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>())
+                .Count(r => r.Cells.Cast<DataGridViewCell>().Any(c => "Conflict".Equals(c.Value?.ToString())));
+
+        /// <summary>
+        /// On a conflict page, resolves every row left in conflict by creating the object anew
+        /// under another name and extension (the page's own Create new choice and Save button).
+        /// </summary>
+        public static int ResolveConflictsByCreatingNew(Form pPage)
+        {
+            var grid = pPage.Controls.Find("dataGridView", true).OfType<DataGridView>().FirstOrDefault();
+            var createNew = pPage.Controls.Find("radioStateCreateNew", true).OfType<RadioButton>().FirstOrDefault();
+            if (grid == null || createNew == null) return 0;
+            var resolved = 0;
+            DataGridViewRow row;
+            while (resolved < 20 && (row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Cells.Cast<DataGridViewCell>().Any(c => "Conflict".Equals(c.Value?.ToString())))) != null)
+            {
+                grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                createNew.Checked = true;
+                foreach (var name in new[] { "textNewDisplayName", "textNewAlias" })
+                    foreach (var box in pPage.Controls.Find(name, true).OfType<TextBox>())
+                        box.Text = box.Text + " restored " + resolved;
+                foreach (var box in pPage.Controls.Find("textNewExtension", true).OfType<TextBox>().Where(b => b.Enabled))
+                    box.Text = "98" + resolved + "0";
+                Click(pPage, "buttonSave");
+                resolved++;
+            }
+            return resolved;
         }
 
         public static T Find<T>(Form pForm, string pName) where T : Control => (T)pForm.Controls.Find(pName, true).Single();

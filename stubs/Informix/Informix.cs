@@ -209,12 +209,14 @@ namespace IBM.Data.Informix
         public void Dispose() { }
     }
 
-    /// <summary>Rewrites the Informix-only syntax the program sends into what SQLite takes.</summary>
+    /// <summary>Rewrites the Informix-only syntax the program sends into what SQLite takes: casts,
+    /// SELECT FIRST n, and the server's fn_tolower.</summary>
     internal static class Dialect
     {
         public static string Rewrite(string pSql)
         {
             var sql = Regex.Replace(pSql, @"::\s*(datetime\s+year\s+to\s+\w+|[a-z]+(\(\d+\))?)", "", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bfn_tolower\s*\(", "lower(", RegexOptions.IgnoreCase);
             var first = Regex.Match(sql, @"^\s*select\s+(distinct\s+)?first\s+(\d+)\s+", RegexOptions.IgnoreCase);
             if (first.Success)
                 sql = "SELECT " + first.Groups[1].Value + sql.Substring(first.Length).TrimEnd(' ', ';') + " LIMIT " + first.Groups[2].Value;

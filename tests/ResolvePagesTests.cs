@@ -1,0 +1,73 @@
+using System.Linq;
+using System.Windows.Forms;
+using Calranex.Unity.Connection.COBRASImport;
+using Xunit;
+
+namespace Import.Tests
+{
+    public class ResolvePagesTests
+    {
+        private static string Backup(string pQuery) => DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "");
+
+        /// <summary>
+        /// Walks the whole Briefcase wizard on the sample: every page adds all it offers, the
+        /// unmapped backup partition is mapped from the server's partitions, and the clashes are
+        /// resolved by creating the objects anew.
+        /// </summary>
+        internal static void WalkToTheImportPage(WizardDriver pDriver)
+        {
+            GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
+            FrmWizardPageBase page = FormChooseSubscribers.Default;
+            for (var i = 0; i < 60 && !(page is FormImportObjects); i++)
+            {
+                page.Show();
+                (page.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+                var next = (FrmWizardPageBase)page.FormNext;
+                if (page is FormLinkResolutionPartitions)
+                {
+                    page.buttonNext.PerformClick();
+                    Assert.True(page.Visible);
+                    pDriver.PickSearch = "restored";
+                    var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                    foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["ExistingPartitionObjectId"].Value.ToString() == ""))
+                        typeof(FormLinkResolutionPartitions).GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, row.Index) });
+                }
+                if (WizardDriver.CountConflicts(page) > 0)
+                {
+                    page.buttonNext.PerformClick();
+                    Assert.True(page.Visible);
+                    Assert.Contains("You must resolve all conflicts before proceeding", pDriver.Messages.Last());
+                    WizardDriver.ResolveConflictsByCreatingNew(page);
+                }
+                page.buttonNext.PerformClick();
+                Assert.False(page.Visible, page.Name + " did not go on: " + string.Join(" | ", pDriver.Messages));
+                page = next;
+            }
+            Assert.IsType<FormImportObjects>(page);
+        }
+
+        [Fact]
+        public void EveryReferenceAndConflictOfTheSampleIsResolvedOnTheWayToTheImport()
+        {
+            Sample.MakeAndOpen();
+            WizardDriver.ResetPages();
+            using (var driver = new WizardDriver())
+            {
+                WalkToTheImportPage(driver);
+                Assert.Contains(driver.Messages, m => m.Contains("You must map all partitions"));
+                Assert.Equal(3, driver.Messages.Count(m => m.Contains("You must resolve all conflicts")));
+            }
+
+            Assert.Equal("part-1", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-1'"));
+            Assert.Equal("part-2", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-2'"));
+            // Sales fully matches its server handler, which it overwrites; Support clashed by name
+            // in the Restored partition and is created anew.
+            Assert.Equal("ch-2", Backup("SELECT NewObjectID FROM CallHandlers WHERE ObjectID='ch-2'"));
+            Assert.Equal("True", Backup("SELECT New FROM CallHandlers WHERE ObjectID='ch-3'"));
+            Assert.StartsWith("Support restored", Backup("SELECT TextName FROM CallHandlers WHERE ObjectID='ch-3'"));
+            Assert.StartsWith("Job Line restored", Backup("SELECT DisplayName FROM Interviewers WHERE ObjectID='ih-2'"));
+            FormImportObjects.Default.Hide();
+        }
+    }
+}
