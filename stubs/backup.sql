@@ -13,109 +13,119 @@ CREATE TABLE ProblemReport (MDBObjectID TEXT, ObjectType INT, SubObjectName TEXT
 
 CREATE TABLE CUC_Partition (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Name TEXT COLLATE NOCASE, Description TEXT,
   Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '');
-INSERT INTO CUC_Partition (ObjectID, Name) VALUES ('b-part-1', 'cuctarget Partition'), ('b-part-2', 'Old Partition');
+INSERT INTO CUC_Partition (ObjectID, Name) VALUES ('b-part-1-0000-0000-0000-000000000000', 'cuctarget Partition'), ('b-part-2-0000-0000-0000-000000000000', 'Old Partition');
 
 CREATE TABLE COS (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '');
-INSERT INTO COS (ObjectID, DisplayName) VALUES ('b-cos-1', 'Voice Mail User COS');
+INSERT INTO COS (ObjectID, DisplayName) VALUES ('b-cos-1-0000-0000-0000-000000000000', 'Voice Mail User COS');
 
 CREATE TABLE Subscribers (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, FirstName TEXT, LastName TEXT,
   DisplayName TEXT COLLATE NOCASE, DTMFAccessID TEXT, CallHandlerObjectID TEXT, COSObjectID TEXT, PartitionObjectID TEXT,
   LocationObjectID TEXT, MediaSwitchObjectID TEXT, SwitchID TEXT, Language INT DEFAULT 1033, IsTemplate BOOLEAN DEFAULT 0,
   Undeletable BOOLEAN DEFAULT 0, VoiceName BLOB, Selected BOOLEAN DEFAULT 0, New BOOLEAN DEFAULT 0, Overwrite BOOLEAN DEFAULT 0,
   Modified BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '', NewPartitionObjectID TEXT DEFAULT '',
-  ConversationName TEXT COLLATE NOCASE, DeliveryReceiptAction INT, DLobjectId TEXT COLLATE NOCASE, EmailAction INT, EmailAddress TEXT COLLATE NOCASE, exitobjectid TEXT COLLATE NOCASE, FaxAction INT, FaxServerObjectId TEXT COLLATE NOCASE, MailstoreObjectID TEXT COLLATE NOCASE, PWCantChange BOOLEAN DEFAULT 0, PWCredentialPolicyId TEXT COLLATE NOCASE, PWDoesntEXpire BOOLEAN DEFAULT 0, PWDTMF TEXT COLLATE NOCASE, PWHashSeed TEXT COLLATE NOCASE, PWMustChange BOOLEAN DEFAULT 0, ReferralExtension TEXT COLLATE NOCASE, RelayAddress TEXT COLLATE NOCASE, Roles TEXT COLLATE NOCASE, SearchByExtensionSearchSpaceObjectID TEXT COLLATE NOCASE, SearchByNameSearchSpaceObjectID TEXT COLLATE NOCASE, SMTPAddress TEXT COLLATE NOCASE, SubscriberObjectId TEXT COLLATE NOCASE, VoiceMailAction INT, WebCredentialPolicyId TEXT COLLATE NOCASE, WebPW TEXT COLLATE NOCASE, WebPWCantChange BOOLEAN DEFAULT 0, WebPWDoesntExpire BOOLEAN DEFAULT 0, WebPWMustChange BOOLEAN DEFAULT 0);
+  ConversationName TEXT COLLATE NOCASE, DeliveryReceiptAction INT, DLobjectId TEXT COLLATE NOCASE, EmailAction INT, EmailAddress TEXT COLLATE NOCASE, exitobjectid TEXT COLLATE NOCASE, FaxAction INT, FaxServerObjectId TEXT COLLATE NOCASE, MailstoreObjectID TEXT COLLATE NOCASE, PWCantChange BOOLEAN DEFAULT 0, PWCredentialPolicyId TEXT COLLATE NOCASE, PWDoesntEXpire BOOLEAN DEFAULT 0, PWDTMF TEXT COLLATE NOCASE, PWHashSeed TEXT COLLATE NOCASE, PWMustChange BOOLEAN DEFAULT 0, ReferralExtension TEXT COLLATE NOCASE, RelayAddress TEXT COLLATE NOCASE, Roles TEXT COLLATE NOCASE, SearchByExtensionSearchSpaceObjectID TEXT COLLATE NOCASE, SearchByNameSearchSpaceObjectID TEXT COLLATE NOCASE, SMTPAddress TEXT COLLATE NOCASE, SubscriberObjectId TEXT COLLATE NOCASE, VoiceMailAction INT, WebCredentialPolicyId TEXT COLLATE NOCASE, WebPW TEXT COLLATE NOCASE, WebPWCantChange BOOLEAN DEFAULT 0, WebPWDoesntExpire BOOLEAN DEFAULT 0, WebPWMustChange BOOLEAN DEFAULT 0,
+  Address TEXT COLLATE NOCASE, AddressAfterRecord TEXT COLLATE NOCASE, AddressMode TEXT COLLATE NOCASE, AltFirstName TEXT COLLATE NOCASE, AltLastName TEXT COLLATE NOCASE, AnnounceUpcomingMeetings TEXT COLLATE NOCASE, AssistantRowsPerPage TEXT COLLATE NOCASE, AutoAdvanceMsgs TEXT COLLATE NOCASE, BillingID TEXT COLLATE NOCASE, Building TEXT COLLATE NOCASE, City TEXT COLLATE NOCASE, ClientMatterCode TEXT COLLATE NOCASE, CommandDigitTimeOut TEXT COLLATE NOCASE, confirmationconfidencethreshold TEXT COLLATE NOCASE, ConfirmDeleteDeletedMessage TEXT COLLATE NOCASE, ConfirmDeleteMessage TEXT COLLATE NOCASE, ConfirmDeleteMultipleMessages TEXT COLLATE NOCASE, ContinuousAdd TEXT COLLATE NOCASE, continuousaddmode TEXT COLLATE NOCASE, ConversationVUI TEXT COLLATE NOCASE, Country TEXT COLLATE NOCASE, CreateSMTPProxyFromCorp TEXT COLLATE NOCASE, CUC_DeletedMessagesSortOrder TEXT COLLATE NOCASE, CUC_NewMessageSortORder TEXT COLLATE NOCASE, CUC_NewMessageStackOrder TEXT COLLATE NOCASE, CUC_SavedMessageSortOrder TEXT COLLATE NOCASE, CUC_SavedMessageStackOrder TEXT COLLATE NOCASE, DelayAfterGreeting TEXT COLLATE NOCASE, Department TEXT COLLATE NOCASE, DialablePhoneNumber TEXT COLLATE NOCASE, EmailAddressUseCorp TEXT COLLATE NOCASE, EmployeeID TEXT COLLATE NOCASE, EnableCalendarCapability TEXT COLLATE NOCASE, EnableExternalMessageControl TEXT COLLATE NOCASE, EnableMailboxSynchCapability TEXT COLLATE NOCASE, EnableMeetingCapability TEXT COLLATE NOCASE, EnableMessageBookmark TEXT COLLATE NOCASE, EnableMsgLocator TEXT COLLATE NOCASE, EnablePersonalRules TEXT COLLATE NOCASE, EnableSaveDraft TEXT COLLATE NOCASE, EnableTTS TEXT COLLATE NOCASE, EnableTTSOfEmailCapability TEXT COLLATE NOCASE, EnableVisualMessageLocator TEXT COLLATE NOCASE, EnAltGreetDontRingPhone TEXT COLLATE NOCASE, EnAltGreetPreventMsg TEXT COLLATE NOCASE, EnAltGreetPreventSkip TEXT COLLATE NOCASE, EncryptPrivateMessages TEXT COLLATE NOCASE, EventMask TEXT COLLATE NOCASE, ExitAction INT, ExitConversation TEXT COLLATE NOCASE, ExitObjectIDType TEXT COLLATE NOCASE, ExternalServiceObjectId TEXT COLLATE NOCASE, FailRuleObjectId TEXT COLLATE NOCASE, FaxSendNumber TEXT COLLATE NOCASE, firstdigittimeout TEXT COLLATE NOCASE, GreetByName TEXT COLLATE NOCASE, InboxAutoRefresh TEXT COLLATE NOCASE, InboxAutoResolveMessageRecipients TEXT COLLATE NOCASE, InboxMessagesPerPage TEXT COLLATE NOCASE, InitialDelay TEXT COLLATE NOCASE, Initials TEXT COLLATE NOCASE, interdigitdelay TEXT COLLATE NOCASE, IsClockMode24Hour TEXT COLLATE NOCASE, IsPrimaryMeetingService TEXT COLLATE NOCASE, jumptomessagesonlogin TEXT COLLATE NOCASE, ListInDirectory TEXT COLLATE NOCASE, LoginType TEXT COLLATE NOCASE, Manager TEXT COLLATE NOCASE, MessageLocatorSortOrder TEXT COLLATE NOCASE, messagespeed TEXT COLLATE NOCASE, MessageTypeMenu TEXT COLLATE NOCASE, messagevolume TEXT COLLATE NOCASE, nameconfirmation TEXT COLLATE NOCASE, NameConfWhenAddressing TEXT COLLATE NOCASE, NewMailUser TEXT COLLATE NOCASE DEFAULT '', NotificationEvent TEXT COLLATE NOCASE, Owner_UserObjectId TEXT COLLATE NOCASE, PCAAddressBookRowsPerPage TEXT COLLATE NOCASE, PCAHomePage TEXT COLLATE NOCASE, Phonenumber TEXT COLLATE NOCASE, PhoneType INT, PostalCode TEXT COLLATE NOCASE, promptspeed TEXT COLLATE NOCASE, promptvolume TEXT COLLATE NOCASE, RecordUnknownCallerName TEXT COLLATE NOCASE, RepeatInterval TEXT COLLATE NOCASE, RepeatMenu TEXT COLLATE NOCASE, RetainUrgentMessageFlag TEXT COLLATE NOCASE, RingPrimaryPhoneFirst TEXT COLLATE NOCASE, RouteNDRToSender TEXT COLLATE NOCASE, savemessageonhangup TEXT COLLATE NOCASE, SaveMessagesOnHangup TEXT COLLATE NOCASE, SayAltGreetWarning TEXT COLLATE NOCASE, SayANI TEXT COLLATE NOCASE, SayANIAfter TEXT COLLATE NOCASE, SayCopiedNames TEXT COLLATE NOCASE, SayDistributionList TEXT COLLATE NOCASE, SayMessageLength TEXT COLLATE NOCASE, SayMessageLengthAfter TEXT COLLATE NOCASE, SayMessageNumberAfter TEXT COLLATE NOCASE, SayMsgNumber TEXT COLLATE NOCASE, SaySender TEXT COLLATE NOCASE, SaySenderAfter TEXT COLLATE NOCASE, SaySenderExtension TEXT COLLATE NOCASE, SaySenderExtensionAfter TEXT COLLATE NOCASE, SayTimestampAfter TEXT COLLATE NOCASE, SayTimestampBefore TEXT COLLATE NOCASE, SayTotalDraftMsg TEXT COLLATE NOCASE, SayTotalNew TEXT COLLATE NOCASE, SayTotalNewEmail TEXT COLLATE NOCASE, SayTotalNewFax TEXT COLLATE NOCASE, SayTotalNewVoice TEXT COLLATE NOCASE, SayTotalReceipts TEXT COLLATE NOCASE, SayTotalSaved TEXT COLLATE NOCASE, SearchablePhoneNumber TEXT COLLATE NOCASE, SendBroadcastMsg TEXT COLLATE NOCASE, SendMessageOnHangup TEXT COLLATE NOCASE, SkipAheadTime TEXT COLLATE NOCASE, SkipBackTime TEXT COLLATE NOCASE, skipforwardtime TEXT COLLATE NOCASE, SkipPasswordForKnownDevice TEXT COLLATE NOCASE, skipreversetime TEXT COLLATE NOCASE, SpeechCompleteTimeout TEXT COLLATE NOCASE, SpeechConfidenceThreshold TEXT COLLATE NOCASE, SpeechIncompleteTimeout TEXT COLLATE NOCASE, SpeechSensitivity TEXT COLLATE NOCASE, SpeechSpeedVsAccuracy TEXT COLLATE NOCASE, Speed TEXT COLLATE NOCASE, StackOrder TEXT COLLATE NOCASE, State INT, TargetObjectId TEXT COLLATE NOCASE, TargetObjectType TEXT COLLATE NOCASE, TimeZone TEXT COLLATE NOCASE, TimeZoneId INT, Title TEXT COLLATE NOCASE, UpdateBroadcastMsg TEXT COLLATE NOCASE, UseBriefPrompts TEXT COLLATE NOCASE, UseDynamicNameSearchWeight TEXT COLLATE NOCASE, UserID TEXT COLLATE NOCASE, UserPassword TEXT COLLATE NOCASE, UserProfileNumber TEXT COLLATE NOCASE, UseShortPollForCache TEXT COLLATE NOCASE, UseVUI TEXT COLLATE NOCASE, VoiceNameRequired TEXT COLLATE NOCASE, Volume TEXT COLLATE NOCASE, Weight TEXT COLLATE NOCASE, XFerString TEXT COLLATE NOCASE);
 INSERT INTO Subscribers (ObjectID, Alias, FirstName, LastName, DisplayName, DTMFAccessID, CallHandlerObjectID, COSObjectID, PartitionObjectID)
-VALUES ('user-1', 'jsmith', 'John', 'Smith', 'John Smith', '2001', 'ch-u1', 'b-cos-1', 'b-part-1'),
-       ('user-3', 'akhan', 'Amira', 'Khan', 'Amira Khan', '2002', 'ch-u3', 'b-cos-1', 'b-part-1');
+VALUES ('user-1-0000-0000-0000-000000000000', 'jsmith', 'John', 'Smith', 'John Smith', '2001', 'ch-u1-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000'),
+       ('user-3-0000-0000-0000-000000000000', 'akhan', 'Amira', 'Khan', 'Amira Khan', '2002', 'ch-u3-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000');
 
 CREATE TABLE CallHandlers (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, TextName TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE,
   DTMFAccessID TEXT, PartitionObjectID TEXT, IsPrimary BOOLEAN DEFAULT 0, RecipientObjectID TEXT, AdministratorObjectID TEXT,
   PostGreetingRecordingObjectID TEXT, PlayAfterMessageRecordingObjectID TEXT, VoiceName BLOB, IsTemplate BOOLEAN DEFAULT 0,
   Selected BOOLEAN DEFAULT 0, New BOOLEAN DEFAULT 0, Overwrite BOOLEAN DEFAULT 0, Modified BOOLEAN DEFAULT 0,
   NewObjectID TEXT DEFAULT '', NewPartitionObjectID TEXT DEFAULT '',
-  aftermessageObjectID TEXT COLLATE NOCASE, CallSearchSpaceObjectID TEXT COLLATE NOCASE, MediaSwitchObjectID TEXT COLLATE NOCASE, ScheduleObjectName TEXT COLLATE NOCASE, SwitchID INT);
+  aftermessageObjectID TEXT COLLATE NOCASE, CallSearchSpaceObjectID TEXT COLLATE NOCASE, MediaSwitchObjectID TEXT COLLATE NOCASE, ScheduleObjectName TEXT COLLATE NOCASE, SwitchID INT,
+  AdministratorObjectIDType TEXT COLLATE NOCASE, AfterMessageAction INT, AFterMessageConversation TEXT COLLATE NOCASE, AfterMessageObjectIDType TEXT COLLATE NOCASE, DispatchDelivery TEXT COLLATE NOCASE, EditMsg TEXT COLLATE NOCASE, EnablePrePendDigits TEXT COLLATE NOCASE, Greeting BLOB, InheritSearchSpaceFromCall TEXT COLLATE NOCASE, Language INT, LanguageCode INT, Live TEXT COLLATE NOCASE, MaxMsgLen TEXT COLLATE NOCASE, MediaServerObjectId TEXT COLLATE NOCASE, OneKeyDelay TEXT COLLATE NOCASE, PlayAfterMessage TEXT COLLATE NOCASE, PlayPostGreetingRecording TEXT COLLATE NOCASE, PrePendDigits TEXT COLLATE NOCASE, RecipientObjectIdType TEXT COLLATE NOCASE, RecordedDuration TEXT COLLATE NOCASE, ReferralExtension TEXT COLLATE NOCASE, SendPrivateMsg TEXT COLLATE NOCASE, SendSecureMsg TEXT COLLATE NOCASE, SendUrgentMsg TEXT COLLATE NOCASE, SessionId TEXT COLLATE NOCASE, StreamName TEXT COLLATE NOCASE, TimeZone TEXT COLLATE NOCASE, TransferNumber TEXT COLLATE NOCASE, TransferRings TEXT COLLATE NOCASE, TransferType TEXT COLLATE NOCASE, UseCallLanguage TEXT COLLATE NOCASE, UseDefaultLanguage TEXT COLLATE NOCASE, UseDefaultTimeZone TEXT COLLATE NOCASE);
 INSERT INTO CallHandlers (ObjectID, TextName, DisplayName, DTMFAccessID, PartitionObjectID, IsPrimary, RecipientObjectID)
-VALUES ('ch-2', 'Sales', 'Sales', '3001', 'b-part-1', 0, 'user-1'),
-       ('ch-1', 'Opening Greeting', 'Opening Greeting', '', 'b-part-1', 0, 'user-3'),
-       ('ch-3', 'Support', 'Support', '3002', 'b-part-2', 0, 'user-1'),
-       ('ch-u1', 'John Smith', 'John Smith', '', 'b-part-1', 1, 'user-1'),
-       ('ch-u3', 'Amira Khan', 'Amira Khan', '', 'b-part-1', 1, 'user-3');
+VALUES ('ch-2-0000-0000-0000-000000000000', 'Sales', 'Sales', '3001', 'b-part-1-0000-0000-0000-000000000000', 0, 'user-1-0000-0000-0000-000000000000'),
+       ('ch-1-0000-0000-0000-000000000000', 'Opening Greeting', 'Opening Greeting', '', 'b-part-1-0000-0000-0000-000000000000', 0, 'user-3-0000-0000-0000-000000000000'),
+       ('ch-3-0000-0000-0000-000000000000', 'Support', 'Support', '3002', 'b-part-2-0000-0000-0000-000000000000', 0, 'user-1-0000-0000-0000-000000000000'),
+       ('ch-u1-0000-0000-0000-000000000000', 'John Smith', 'John Smith', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-1-0000-0000-0000-000000000000'),
+       ('ch-u3-0000-0000-0000-000000000000', 'Amira Khan', 'Amira Khan', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-3-0000-0000-0000-000000000000');
 
 CREATE TABLE PublicDistributionLists (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE,
   DTMFAccessID TEXT, PartitionObjectID TEXT, VoiceName BLOB, Selected BOOLEAN DEFAULT 0, New BOOLEAN DEFAULT 0,
   NewObjectID TEXT DEFAULT '', NewPartitionObjectID TEXT DEFAULT '');
 INSERT INTO PublicDistributionLists (ObjectID, Alias, DisplayName, DTMFAccessID, PartitionObjectID)
-VALUES ('dl-2', 'salesteam', 'Sales Team', '4001', 'b-part-1'),
-       ('dl-1', 'allvoicemailusers', 'All Voice Mail Users', '', 'b-part-1');
+VALUES ('dl-2-0000-0000-0000-000000000000', 'salesteam', 'Sales Team', '4001', 'b-part-1-0000-0000-0000-000000000000'),
+       ('dl-1-0000-0000-0000-000000000000', 'allvoicemailusers', 'All Voice Mail Users', '', 'b-part-1-0000-0000-0000-000000000000');
 
 CREATE TABLE PublicDistributionListMembers (DLObjectID TEXT COLLATE NOCASE, SubscriberObjectID TEXT COLLATE NOCASE);
-INSERT INTO PublicDistributionListMembers (DLObjectID, SubscriberObjectID) VALUES ('dl-2', 'user-1'), ('dl-2', 'user-3'), ('dl-1', 'user-3');
+INSERT INTO PublicDistributionListMembers (DLObjectID, SubscriberObjectID) VALUES ('dl-2-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000'), ('dl-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000'), ('dl-1-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000');
 
 CREATE TABLE NameLookupHandlers (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE,
   DTMFAccessID TEXT, PartitionObjectID TEXT, SearchScopeObjectID TEXT, ExitObjectID TEXT, NoInputObjectID TEXT,
   NoSelectionObjectID TEXT, ZeroObjectID TEXT, VoiceName BLOB, Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '',
   NewPartitionObjectID TEXT DEFAULT '');
 INSERT INTO NameLookupHandlers (ObjectID, Alias, DisplayName, DTMFAccessID, PartitionObjectID, ExitObjectID, ZeroObjectID)
-VALUES ('nl-1', 'companydirectory', 'Company Directory', '5001', 'b-part-1', 'ch-1', 'ch-2'),
-       ('nl-2', 'salesdirectory', 'Sales Directory', '5002', 'b-part-2', 'ch-2', '');
+VALUES ('nl-1-0000-0000-0000-000000000000', 'companydirectory', 'Company Directory', '5001', 'b-part-1-0000-0000-0000-000000000000', 'ch-1-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000'),
+       ('nl-2-0000-0000-0000-000000000000', 'salesdirectory', 'Sales Directory', '5002', 'b-part-2-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000', '');
 
 CREATE TABLE Interviewers (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE,
   DTMFAccessID TEXT, PartitionObjectID TEXT, RecipientObjectID TEXT, AfterMessageObjectID TEXT, VoiceName BLOB,
-  Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '', NewPartitionObjectID TEXT DEFAULT '');
+  Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '', NewPartitionObjectID TEXT DEFAULT '',
+  AfterMessageAction INT, AfterMessageConversation TEXT COLLATE NOCASE, AfterMessageObjectIDType TEXT COLLATE NOCASE, DispatchDelivery TEXT COLLATE NOCASE, Language INT, MaxMsgLength TEXT COLLATE NOCASE, QuestionNumber INT, RecipientObjectIdType TEXT COLLATE NOCASE, SendUrgentMsg TEXT COLLATE NOCASE, Stream BLOB, StreamText TEXT COLLATE NOCASE, UseCallerLanguage TEXT COLLATE NOCASE, UseDefaultLanguage TEXT COLLATE NOCASE);
 INSERT INTO Interviewers (ObjectID, Alias, DisplayName, DTMFAccessID, PartitionObjectID, RecipientObjectID)
-VALUES ('ih-1', 'survey', 'Customer Survey', '6001', 'b-part-1', 'user-1'),
-       ('ih-2', 'jobline', 'Job Line', '6002', 'b-part-2', 'user-3');
+VALUES ('ih-1-0000-0000-0000-000000000000', 'survey', 'Customer Survey', '6001', 'b-part-1-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000'),
+       ('ih-2-0000-0000-0000-000000000000', 'jobline', 'Job Line', '6002', 'b-part-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000');
 
 CREATE TABLE CUC_PostGreetingRecording (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE,
   Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '');
-INSERT INTO CUC_PostGreetingRecording (ObjectID, DisplayName) VALUES ('pgr-1', 'Call Recording Notice');
+INSERT INTO CUC_PostGreetingRecording (ObjectID, DisplayName) VALUES ('pgr-1-0000-0000-0000-000000000000', 'Call Recording Notice');
 
 CREATE TABLE CUC_PostGreetingRecordingStreams (PostGreetingRecordingObjectID TEXT COLLATE NOCASE, LanguageCode INT, Stream BLOB);
 
 CREATE TABLE Schedules (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, IsHoliday BOOLEAN DEFAULT 0,
   Selected BOOLEAN DEFAULT 0, New BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '', NewDisplayName TEXT DEFAULT '');
-INSERT INTO Schedules (ObjectID, DisplayName) VALUES ('sched-1', 'Weekdays'), ('b-sched-2', 'Weekends');
+INSERT INTO Schedules (ObjectID, DisplayName) VALUES ('sched-1-0000-0000-0000-000000000000', 'Weekdays'), ('b-sched-2-0000-0000-0000-00000000000', 'Weekends');
 CREATE TABLE CUC_Schedules (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '',
-  IsHoliday BOOLEAN DEFAULT 0);
+  IsHoliday BOOLEAN DEFAULT 0,
+  EndDate TEXT COLLATE NOCASE, StartDate TEXT COLLATE NOCASE);
 
 CREATE TABLE CUC_RoutingRules (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, Undeletable BOOLEAN DEFAULT 0,
   RuleIndex INT, State INT, Type INT, Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '',
-  NewSearchSpaceObjectID TEXT COLLATE NOCASE DEFAULT '', Route_TargetHandlerObjectid TEXT COLLATE NOCASE, SearchSpaceObjectID TEXT COLLATE NOCASE);
+  NewSearchSpaceObjectID TEXT COLLATE NOCASE DEFAULT '', Route_TargetHandlerObjectid TEXT COLLATE NOCASE, SearchSpaceObjectID TEXT COLLATE NOCASE,
+  CallType TEXT COLLATE NOCASE, LanguageCode INT, operandvalue TEXT COLLATE NOCASE, Operator TEXT COLLATE NOCASE, parameter TEXT COLLATE NOCASE, Route_Action INT, Route_TargetConversation TEXT COLLATE NOCASE, Route_TargetHandlerObjectType TEXT COLLATE NOCASE, UseCallLanguage TEXT COLLATE NOCASE, UseDefaultLanguage TEXT COLLATE NOCASE);
 INSERT INTO CUC_RoutingRules (ObjectID, DisplayName, Undeletable, RuleIndex, State, Type)
-VALUES ('rr-0', 'Attempt Sign-In', 1, 0, 0, 2), ('rr-1', 'After Hours', 0, 1, 0, 1), ('rr-2', 'Sales Line', 0, 2, 0, 1);
+VALUES ('rr-0-0000-0000-0000-000000000000', 'Attempt Sign-In', 1, 0, 0, 2), ('rr-1-0000-0000-0000-000000000000', 'After Hours', 0, 1, 0, 1), ('rr-2-0000-0000-0000-000000000000', 'Sales Line', 0, 2, 0, 1);
 CREATE TABLE RoutingRules (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '',
   ActionObjectID TEXT COLLATE NOCASE);
 
 CREATE TABLE CUC_AdminUsers (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, FirstName TEXT, LastName TEXT,
   DisplayName TEXT COLLATE NOCASE, DTMFAccessID TEXT, LocationObjectID TEXT, Undeletable BOOLEAN DEFAULT 0,
   Selected BOOLEAN DEFAULT 0, New BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '',
-  PWHashSeed TEXT COLLATE NOCASE, Roles TEXT COLLATE NOCASE, WebCredentialPolicyId TEXT COLLATE NOCASE, WebPW TEXT COLLATE NOCASE, WebPWCantChange BOOLEAN DEFAULT 0, WebPWDoesntExpire BOOLEAN DEFAULT 0, WebPWMustChange BOOLEAN DEFAULT 0);
+  PWHashSeed TEXT COLLATE NOCASE, Roles TEXT COLLATE NOCASE, WebCredentialPolicyId TEXT COLLATE NOCASE, WebPW TEXT COLLATE NOCASE, WebPWCantChange BOOLEAN DEFAULT 0, WebPWDoesntExpire BOOLEAN DEFAULT 0, WebPWMustChange BOOLEAN DEFAULT 0,
+  Address TEXT COLLATE NOCASE, BillingID TEXT COLLATE NOCASE, Building TEXT COLLATE NOCASE, City TEXT COLLATE NOCASE, Country TEXT COLLATE NOCASE, CreateSMTPProxyFromCorp TEXT COLLATE NOCASE, Department TEXT COLLATE NOCASE, EmployeeID TEXT COLLATE NOCASE, Initials TEXT COLLATE NOCASE, Language INT, Manager TEXT COLLATE NOCASE, PostalCode TEXT COLLATE NOCASE, State INT, TimeZoneId INT, Title TEXT COLLATE NOCASE);
 INSERT INTO CUC_AdminUsers (ObjectID, Alias, FirstName, LastName, DisplayName, LocationObjectID)
-VALUES ('admin-1', 'helpdesk', 'Help', 'Desk', 'Help Desk', 'loc-1'), ('b-admin-2', 'auditor', 'Audit', 'Or', 'Auditor', 'loc-1');
+VALUES ('admin-1-0000-0000-0000-000000000000', 'helpdesk', 'Help', 'Desk', 'Help Desk', 'loc-1-0000-0000-0000-000000000000'), ('b-admin-2-0000-0000-0000-00000000000', 'auditor', 'Audit', 'Or', 'Auditor', 'loc-1-0000-0000-0000-000000000000');
 
 CREATE TABLE CUC_KeyMapAction (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, ConversationName TEXT COLLATE NOCASE, KeySequence TEXT, Action INT,
-  Selected BOOLEAN DEFAULT 0, NewConversationName TEXT DEFAULT '');
-INSERT INTO CUC_KeyMapAction (ObjectID, ConversationName, KeySequence, Action) VALUES ('km-1', 'SubMenu_Alternate_Custom1', '1', 2);
+  Selected BOOLEAN DEFAULT 0, NewConversationName TEXT DEFAULT '',
+  ActionTag TEXT COLLATE NOCASE, IsVoiced TEXT COLLATE NOCASE, KeyAssignment TEXT COLLATE NOCASE, OrderInMenu TEXT COLLATE NOCASE);
+INSERT INTO CUC_KeyMapAction (ObjectID, ConversationName, KeySequence, Action) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2);
 
 CREATE TABLE Switches (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, SwitchID INT, NewObjectID TEXT DEFAULT '');
-INSERT INTO Switches (ObjectID, DisplayName, SwitchID) VALUES ('ms-1', 'PhoneSystem', 0);
+INSERT INTO Switches (ObjectID, DisplayName, SwitchID) VALUES ('ms-1-0000-0000-0000-000000000000', 'PhoneSystem', 0);
 
 CREATE TABLE DTMFAccessID (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, ParentObjectID TEXT COLLATE NOCASE, DTMFAccessID TEXT,
-  PartitionObjectID TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '');
+  PartitionObjectID TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '',
+  Alias TEXT COLLATE NOCASE);
 INSERT INTO DTMFAccessID (ObjectID, ParentObjectID, DTMFAccessID, PartitionObjectID)
-VALUES ('dtmf-1', 'user-1', '2001', 'b-part-1'), ('dtmf-2', 'user-3', '2002', 'b-part-2'), ('dtmf-3', 'ch-2', '3001', 'b-part-1'),
-       ('dtmf-4', 'dl-2', '4001', 'b-part-1'), ('dtmf-5', 'nl-1', '5001', 'b-part-1'), ('dtmf-6', 'ih-1', '6001', 'b-part-1');
+VALUES ('dtmf-1-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000', '2001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000', '2002', 'b-part-2-0000-0000-0000-000000000000'), ('dtmf-3-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000', '3001', 'b-part-1-0000-0000-0000-000000000000'),
+       ('dtmf-4-0000-0000-0000-000000000000', 'dl-2-0000-0000-0000-000000000000', '4001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-5-0000-0000-0000-000000000000', 'nl-1-0000-0000-0000-000000000000', '5001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-6-0000-0000-0000-000000000000', 'ih-1-0000-0000-0000-000000000000', '6001', 'b-part-1-0000-0000-0000-000000000000');
 
 CREATE TABLE CUC_SearchSpace (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Name TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '');
-INSERT INTO CUC_SearchSpace (ObjectID, Name) VALUES ('b-ss-1', 'cuctarget Search Space');
+INSERT INTO CUC_SearchSpace (ObjectID, Name) VALUES ('b-ss-1-0000-0000-0000-000000000000', 'cuctarget Search Space');
 CREATE TABLE CUC_NotifierRules (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, NewObjectID TEXT DEFAULT '',
-  NotificationDeviceObjectID TEXT COLLATE NOCASE, SubscriberObjectId TEXT COLLATE NOCASE);
+  NotificationDeviceObjectID TEXT COLLATE NOCASE, SubscriberObjectId TEXT COLLATE NOCASE,
+  DisplayName TEXT COLLATE NOCASE, EventMask TEXT COLLATE NOCASE, FailRuleObjectId TEXT COLLATE NOCASE, InitialDelay TEXT COLLATE NOCASE, NotificationEvent TEXT COLLATE NOCASE, RepeatInterval TEXT COLLATE NOCASE);
 CREATE TABLE CUC_Mailstores (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '');
-INSERT INTO CUC_Mailstores (ObjectID, DisplayName) VALUES ('b-ms-1', 'Unity Messaging Database');
+INSERT INTO CUC_Mailstores (ObjectID, DisplayName) VALUES ('b-ms-1-0000-0000-0000-000000000000', 'Unity Messaging Database');
 CREATE TABLE CUC_FaxServer (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, FaxServerName TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '');
 CREATE TABLE CUC_ExternalService (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, ServerType INT, NewObjectID TEXT DEFAULT '');
 CREATE TABLE CUC_SubscriberExternalServiceMap (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE,
-  ExternalServiceObjectID TEXT COLLATE NOCASE);
+  ExternalServiceObjectID TEXT COLLATE NOCASE,
+  EmailAddress TEXT COLLATE NOCASE, EmailAddressUseCorp TEXT COLLATE NOCASE, EnableCalendarCapability TEXT COLLATE NOCASE, EnableMailboxSynchCapability TEXT COLLATE NOCASE, EnableMeetingCapability TEXT COLLATE NOCASE, EnableTTSOfEmailCapability TEXT COLLATE NOCASE, IsPrimaryMeetingService TEXT COLLATE NOCASE, LoginType TEXT COLLATE NOCASE, UserID TEXT COLLATE NOCASE, UserPassword TEXT COLLATE NOCASE, UserProfileNumber TEXT COLLATE NOCASE);
 CREATE TABLE CUC_SMPPProvider (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, TextName TEXT COLLATE NOCASE, NewObjectID TEXT DEFAULT '',
   Selected BOOLEAN DEFAULT 0);
 CREATE TABLE SyncTickets (ObjectID TEXT);
@@ -124,35 +134,65 @@ CREATE TABLE Tenant (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLAT
   TenantSmtpDomain TEXT COLLATE NOCASE);
 
 -- Further tables the pages and the import read
-CREATE TABLE contactrules (Alias TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, SwitchID INT);
+CREATE TABLE contactrules (Alias TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, SwitchID INT,
+  Action INT, Extension TEXT COLLATE NOCASE, MediaSwitchObjectId TEXT COLLATE NOCASE, PersonalCallTransfer TEXT COLLATE NOCASE, PlayTransferWaitPrompt TEXT COLLATE NOCASE, RNAAction INT, TimeExpires TEXT COLLATE NOCASE, XFerAnnounce TEXT COLLATE NOCASE, XFerConfirm TEXT COLLATE NOCASE, XFerDTDetect TEXT COLLATE NOCASE, XFerHoldingMode TEXT COLLATE NOCASE, XFerIntroduce TEXT COLLATE NOCASE, XFerRings TEXT COLLATE NOCASE, XFerScreening TEXT COLLATE NOCASE, XferType TEXT COLLATE NOCASE);
 CREATE TABLE credentialpolicy (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, NewDisplayName TEXT COLLATE NOCASE DEFAULT '', NewObjectId TEXT COLLATE NOCASE DEFAULT '');
 CREATE TABLE cuc_alternatecontactnumbers (MenuEntryObjectID TEXT COLLATE NOCASE);
 CREATE TABLE cuc_alternatenames (GlobalUserObjectId TEXT COLLATE NOCASE);
-CREATE TABLE cuc_callhandlerowners (CallHandlerObjectID TEXT COLLATE NOCASE, DistributionListObjectID TEXT COLLATE NOCASE, UserObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_devicecustomconvsettings (DTMFAccessIDObjectID TEXT COLLATE NOCASE);
+CREATE TABLE cuc_callhandlerowners (CallHandlerObjectID TEXT COLLATE NOCASE, DistributionListObjectID TEXT COLLATE NOCASE, UserObjectID TEXT COLLATE NOCASE,
+  Administratorobjectid TEXT COLLATE NOCASE, AdministratorObjectIDType TEXT COLLATE NOCASE, IsPrimary BOOLEAN DEFAULT 0, ObjectId TEXT COLLATE NOCASE, OwnerType TEXT COLLATE NOCASE);
+CREATE TABLE cuc_devicecustomconvsettings (DTMFAccessIDObjectID TEXT COLLATE NOCASE,
+  AddressMode TEXT COLLATE NOCASE, CommandDigitTimeOut TEXT COLLATE NOCASE, confirmationconfidencethreshold TEXT COLLATE NOCASE, confirmdeletemessage TEXT COLLATE NOCASE, continuousaddmode TEXT COLLATE NOCASE, firstdigittimeout TEXT COLLATE NOCASE, interdigitdelay TEXT COLLATE NOCASE, jumptomessagesonlogin TEXT COLLATE NOCASE, messagespeed TEXT COLLATE NOCASE, messagevolume TEXT COLLATE NOCASE, nameconfirmation TEXT COLLATE NOCASE, promptspeed TEXT COLLATE NOCASE, promptvolume TEXT COLLATE NOCASE, repeatmenu TEXT COLLATE NOCASE, savemessageonhangup TEXT COLLATE NOCASE, sendmessageonhangup TEXT COLLATE NOCASE, skipforwardtime TEXT COLLATE NOCASE, skippasswordforknowndevice TEXT COLLATE NOCASE, skipreversetime TEXT COLLATE NOCASE, speechincompletetimeout TEXT COLLATE NOCASE, speechsensitivity TEXT COLLATE NOCASE, UseVUI TEXT COLLATE NOCASE);
 CREATE TABLE cuc_greetingstreams (CallHandlerObjectID TEXT COLLATE NOCASE, Greeting BLOB, GreetingType TEXT COLLATE NOCASE, LanguageCode INT, StreamName TEXT COLLATE NOCASE);
 CREATE TABLE cuc_mediaserver (MediaServerPrimaryHostName TEXT COLLATE NOCASE, UserName TEXT COLLATE NOCASE);
-CREATE TABLE cuc_notificationdeviceconversation (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_notificationdevicehtml (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_notificationdevicepager (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_notificationdevicesms (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_notificationdevicesmtp (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE);
+CREATE TABLE cuc_notificationdeviceconversation (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE,
+  Active BOOLEAN DEFAULT 0, AFterDialDigits TEXT COLLATE NOCASE, BusyRetryInterval TEXT COLLATE NOCASE, Conversation TEXT COLLATE NOCASE, DetectTransferLoop TEXT COLLATE NOCASE, DeviceName TEXT COLLATE NOCASE, DialDelay TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, MaxBody TEXT COLLATE NOCASE, MaxSubject TEXT COLLATE NOCASE, MediaSwitchObjectID TEXT COLLATE NOCASE, PhoneNumber TEXT COLLATE NOCASE, PromptForID TEXT COLLATE NOCASE, RetriesOnBusy TEXT COLLATE NOCASE, RetriesOnRNA TEXT COLLATE NOCASE, RingsToWait TEXT COLLATE NOCASE, RNARetryInterval TEXT COLLATE NOCASE, TransmitForcedAuthorizationCode TEXT COLLATE NOCASE, WaitConnect TEXT COLLATE NOCASE);
+CREATE TABLE cuc_notificationdevicehtml (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE, NotificationTemplateId INT,
+  Active BOOLEAN DEFAULT 0, callbackNumber TEXT COLLATE NOCASE, DeviceName TEXT COLLATE NOCASE, disableMobileNumberFromPca TEXT COLLATE NOCASE, disableTemplateSelectionFromPca TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, SMTPAddress TEXT COLLATE NOCASE);
+CREATE TABLE cuc_notificationdevicepager (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE,
+  Active BOOLEAN DEFAULT 0, AFterDialDigits TEXT COLLATE NOCASE, BusyRetryInterval TEXT COLLATE NOCASE, DeviceName TEXT COLLATE NOCASE, DialDelay TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, MaxBody TEXT COLLATE NOCASE, MaxSubject TEXT COLLATE NOCASE, MediaSwitchObjectID TEXT COLLATE NOCASE, PhoneNumber TEXT COLLATE NOCASE, RetriesOnBusy TEXT COLLATE NOCASE, RetriesOnRNA TEXT COLLATE NOCASE, RetriesOnSuccess TEXT COLLATE NOCASE, RingsToWait TEXT COLLATE NOCASE, RNARetryInterval TEXT COLLATE NOCASE, SendCallerID TEXT COLLATE NOCASE, SendCount TEXT COLLATE NOCASE, SuccessRetryInterval TEXT COLLATE NOCASE, TransmitForcedAuthorizationCode TEXT COLLATE NOCASE, WaitConnect TEXT COLLATE NOCASE);
+CREATE TABLE cuc_notificationdevicesms (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE,
+  Active BOOLEAN DEFAULT 0, DeviceName TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, MaxBody TEXT COLLATE NOCASE, MaxSubject TEXT COLLATE NOCASE, RecipientAddress TEXT COLLATE NOCASE, SendCallerID TEXT COLLATE NOCASE, SendCount TEXT COLLATE NOCASE, SenderAddress TEXT COLLATE NOCASE, SMPPProviderObjectId TEXT COLLATE NOCASE, StaticText TEXT COLLATE NOCASE);
+CREATE TABLE cuc_notificationdevicesmtp (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, SubscriberObjectID TEXT COLLATE NOCASE,
+  Active BOOLEAN DEFAULT 0, DeviceName TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, FooterText TEXT COLLATE NOCASE, HeaderText TEXT COLLATE NOCASE, MaxBody TEXT COLLATE NOCASE, MaxSubject TEXT COLLATE NOCASE, PhoneNumber TEXT COLLATE NOCASE, SendCallerID TEXT COLLATE NOCASE, SendCount TEXT COLLATE NOCASE, SendPCALink TEXT COLLATE NOCASE, SMTPAddress TEXT COLLATE NOCASE, StaticText TEXT COLLATE NOCASE);
 CREATE TABLE cuc_notificationtemplate (NewObjectId TEXT COLLATE NOCASE DEFAULT '', NotificationTemplateId INT, notificationtemplatename TEXT COLLATE NOCASE, Selected BOOLEAN DEFAULT 0, SubscriberObjectId TEXT COLLATE NOCASE);
-CREATE TABLE cuc_phonenumber (Owner_UserObjectID TEXT COLLATE NOCASE, PhoneNumber TEXT COLLATE NOCASE);
-CREATE TABLE cuc_routingruleconditions (MediaSwitchObjectID TEXT COLLATE NOCASE, OperandValue TEXT COLLATE NOCASE, RoutingRuleObjectID TEXT COLLATE NOCASE);
-CREATE TABLE cuc_scheduledetail (ScheduleObjectID TEXT COLLATE NOCASE);
+CREATE TABLE cuc_phonenumber (Owner_UserObjectID TEXT COLLATE NOCASE, PhoneNumber TEXT COLLATE NOCASE,
+  DialablePhoneNumber TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, DtmfAccessId TEXT COLLATE NOCASE, ParentObjectId TEXT COLLATE NOCASE, PartitionObjectID TEXT COLLATE NOCASE, PhoneType INT, SearchablePhoneNumber TEXT COLLATE NOCASE);
+CREATE TABLE cuc_routingruleconditions (MediaSwitchObjectID TEXT COLLATE NOCASE, OperandValue TEXT COLLATE NOCASE, RoutingRuleObjectID TEXT COLLATE NOCASE,
+  Operator TEXT COLLATE NOCASE, parameter TEXT COLLATE NOCASE);
+CREATE TABLE cuc_scheduledetail (ScheduleObjectID TEXT COLLATE NOCASE,
+  EndDate TEXT COLLATE NOCASE, EndTime TEXT COLLATE NOCASE, IsActiveFriday TEXT COLLATE NOCASE, IsActiveMonday TEXT COLLATE NOCASE, IsActiveSaturday TEXT COLLATE NOCASE, IsActiveSunday TEXT COLLATE NOCASE, IsActiveThursday TEXT COLLATE NOCASE, IsActiveTuesday TEXT COLLATE NOCASE, IsActiveWednesday TEXT COLLATE NOCASE, StartDate TEXT COLLATE NOCASE, StartTime TEXT COLLATE NOCASE, Subject TEXT COLLATE NOCASE);
 CREATE TABLE cuc_schedulesetmembermap (Exclude BOOLEAN DEFAULT 0, ScheduleObjectId TEXT COLLATE NOCASE, ScheduleSetObjectId TEXT COLLATE NOCASE);
 CREATE TABLE cuc_schedulesets (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE);
 CREATE TABLE cuc_timezone (LocalizationKey TEXT COLLATE NOCASE, TimezoneId INT);
-CREATE TABLE interviewquestions (Alias TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, Stream BLOB);
-CREATE TABLE menuentries (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Action INT, Alias TEXT COLLATE NOCASE, DestinationObjectID TEXT COLLATE NOCASE, ParentObjectid TEXT COLLATE NOCASE);
-CREATE TABLE messages (IsSecure BOOLEAN DEFAULT 0, ToSubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE messagingrules (Alias TEXT COLLATE NOCASE, DestinationObjectID TEXT COLLATE NOCASE, Greeting BLOB, ParentObjectid TEXT COLLATE NOCASE);
-CREATE TABLE mru (ParentObjectID TEXT COLLATE NOCASE);
-CREATE TABLE mwidevices (ParentObjectID TEXT COLLATE NOCASE);
-CREATE TABLE notificationdevices (DeviceType INT, MediaSwitchObjectID TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, SwitchID INT);
+CREATE TABLE InterviewQuestions (Alias TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, Stream BLOB, MaxMsgLength INT DEFAULT 30, StreamText TEXT);
+CREATE TABLE menuentries (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Action INT, Alias TEXT COLLATE NOCASE, DestinationObjectID TEXT COLLATE NOCASE, ParentObjectid TEXT COLLATE NOCASE,
+  ConversationName TEXT COLLATE NOCASE, DestinationObjectIDType TEXT COLLATE NOCASE, Locked BOOLEAN DEFAULT 0);
+CREATE TABLE messages (IsSecure BOOLEAN DEFAULT 0, ToSubscriberObjectID TEXT COLLATE NOCASE,
+  ArrivalTime TEXT COLLATE NOCASE, CallerANI TEXT COLLATE NOCASE, FromAddress TEXT COLLATE NOCASE, MessageId TEXT COLLATE NOCASE, PriorityUrgent TEXT COLLATE NOCASE, Read BOOLEAN DEFAULT 0, SensitivityPrivate TEXT COLLATE NOCASE, Subject TEXT COLLATE NOCASE, toAlias TEXT COLLATE NOCASE);
+CREATE TABLE messagingrules (Alias TEXT COLLATE NOCASE, DestinationObjectID TEXT COLLATE NOCASE, Greeting BLOB, ParentObjectid TEXT COLLATE NOCASE,
+  Action INT, ConversationName TEXT COLLATE NOCASE, DestinationObjectIdType TEXT COLLATE NOCASE, EnablePersonalVideoRecording TEXT COLLATE NOCASE, EnableTransfer TEXT COLLATE NOCASE, IgnoreDigits TEXT COLLATE NOCASE, PlayPleaseRecordPrompt TEXT COLLATE NOCASE, PlayWhat TEXT COLLATE NOCASE, RepromptDelay TEXT COLLATE NOCASE, RePrompts TEXT COLLATE NOCASE, TimeExpires TEXT COLLATE NOCASE);
+CREATE TABLE mru (ParentObjectID TEXT COLLATE NOCASE,
+  TargetObjectId TEXT COLLATE NOCASE, TargetObjectType TEXT COLLATE NOCASE, Weight TEXT COLLATE NOCASE);
+CREATE TABLE mwidevices (ParentObjectID TEXT COLLATE NOCASE,
+  Alias TEXT COLLATE NOCASE, Extension TEXT COLLATE NOCASE, MediaSwitchObjectId TEXT COLLATE NOCASE, SwitchId INT, UsePrimaryExtension BOOLEAN DEFAULT 0);
+CREATE TABLE notificationdevices (DeviceType INT, MediaSwitchObjectID TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, SwitchID INT,
+  Alias TEXT COLLATE NOCASE, RuleSchedule TEXT COLLATE NOCASE);
 CREATE TABLE objectmappinghistory (MDBObjectID TEXT COLLATE NOCASE, MDBObjectType INT, VMObjectID TEXT COLLATE NOCASE, VMServerName TEXT COLLATE NOCASE);
-CREATE TABLE privatelistmembers (ParentObjectID TEXT COLLATE NOCASE);
-CREATE TABLE privatelists (DTMFAccessId TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, VoiceName BLOB);
-CREATE TABLE smtpproxy (SubscriberObjectID TEXT COLLATE NOCASE);
-CREATE TABLE videoentries (CallHandlerObjectId TEXT COLLATE NOCASE, GreetingType TEXT COLLATE NOCASE);
+CREATE TABLE privatelistmembers (ParentObjectID TEXT COLLATE NOCASE,
+  Alias TEXT COLLATE NOCASE, ObjectID TEXT COLLATE NOCASE, ObjectIdType TEXT COLLATE NOCASE);
+CREATE TABLE privatelists (DTMFAccessId TEXT COLLATE NOCASE, ParentObjectID TEXT COLLATE NOCASE, VoiceName BLOB,
+  DisplayName TEXT COLLATE NOCASE, ObjectId TEXT COLLATE NOCASE);
+CREATE TABLE smtpproxy (SubscriberObjectID TEXT COLLATE NOCASE,
+  SMTPAddress TEXT COLLATE NOCASE);
+CREATE TABLE videoentries (CallHandlerObjectId TEXT COLLATE NOCASE, GreetingType TEXT COLLATE NOCASE,
+  LanguageCode INT, SessionId TEXT COLLATE NOCASE);
+CREATE TABLE licenseinfo (HostId TEXT COLLATE NOCASE, LicSubscribersMax TEXT COLLATE NOCASE, LicSubscribersUsed TEXT COLLATE NOCASE, LicUnityVoiceRecSessionsMax TEXT COLLATE NOCASE, MAC TEXT COLLATE NOCASE, PrimaryLocationObjectID TEXT COLLATE NOCASE, ProductType TEXT COLLATE NOCASE, ServerName TEXT COLLATE NOCASE, SpeechViewProMax TEXT COLLATE NOCASE, SpeechViewProUsed TEXT COLLATE NOCASE, SpeechViewStandardMax TEXT COLLATE NOCASE, SpeechViewStandardUsed TEXT COLLATE NOCASE, Version INT);
+
+-- Settings of the sample objects
+UPDATE Subscribers SET Language=1033, TimeZoneId=0, ExitAction=1, ExitObjectIDType=3, ExitObjectID='ch-1-0000-0000-0000-000000000000', AddressMode=0, Speed=100, Volume=50, PromptSpeed=100, PromptVolume=50,
+  ListInDirectory=1, GreetByName=1, MediaSwitchObjectID='ms-1-0000-0000-0000-000000000000', MailstoreObjectId='b-ms-1-0000-0000-0000-000000000000';
+UPDATE CallHandlers SET Language=1033, RecipientObjectIdType=1, AfterMessageAction=1, MaxMsgLen=300, EditMsg=1, IsTemplate=0,
+  MediaSwitchObjectID='ms-1-0000-0000-0000-000000000000', UseDefaultTimeZone=1;
+UPDATE Interviewers SET Language=1033, RecipientObjectIdType=1, AfterMessageAction=1, MaxMsgLength=30;
+INSERT INTO InterviewQuestions (ParentObjectID, Alias, StreamText) VALUES ('ih-1-0000-0000-0000-000000000000', '1', 'How did we do?'), ('ih-1-0000-0000-0000-000000000000', '2', 'Anything else?');

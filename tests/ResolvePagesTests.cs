@@ -59,14 +59,14 @@ namespace Import.Tests
                 Assert.Equal(3, driver.Messages.Count(m => m.Contains("You must resolve all conflicts")));
             }
 
-            Assert.Equal("part-1", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-1'"));
-            Assert.Equal("part-2", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-2'"));
+            Assert.Equal("part-1-0000-0000-0000-000000000000", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-1-0000-0000-0000-000000000000'"));
+            Assert.Equal("part-2-0000-0000-0000-000000000000", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-2-0000-0000-0000-000000000000'"));
             // Sales fully matches its server handler, which it overwrites; Support clashed by name
             // in the Restored partition and is created anew.
-            Assert.Equal("ch-2", Backup("SELECT NewObjectID FROM CallHandlers WHERE ObjectID='ch-2'"));
-            Assert.Equal("True", Backup("SELECT New FROM CallHandlers WHERE ObjectID='ch-3'"));
-            Assert.StartsWith("Support restored", Backup("SELECT TextName FROM CallHandlers WHERE ObjectID='ch-3'"));
-            Assert.StartsWith("Job Line restored", Backup("SELECT DisplayName FROM Interviewers WHERE ObjectID='ih-2'"));
+            Assert.Equal("ch-2-0000-0000-0000-000000000000", Backup("SELECT NewObjectID FROM CallHandlers WHERE ObjectID='ch-2-0000-0000-0000-000000000000'"));
+            Assert.Equal("True", Backup("SELECT New FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
+            Assert.StartsWith("Support restored", Backup("SELECT TextName FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
+            Assert.StartsWith("Job Line restored", Backup("SELECT DisplayName FROM Interviewers WHERE ObjectID='ih-2-0000-0000-0000-000000000000'"));
             FormImportObjects.Default.Hide();
         }
     }

@@ -16,22 +16,22 @@ namespace Import.Tests
         public void DistributionListIsCreatedThenGetsItsMappedMembers()
         {
             Sample.MakeAndOpen();
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET Selected=true WHERE ObjectId='dl-2'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET NewObjectID='user-1' WHERE ObjectId='user-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET Selected=true WHERE ObjectId='dl-2-0000-0000-0000-000000000000'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1-0000-0000-0000-000000000000'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET NewObjectID='user-1-0000-0000-0000-000000000000' WHERE ObjectId='user-1-0000-0000-0000-000000000000'");
 
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
             {
                 var lists = new PublicDistributionLists(Report, streams);
                 lists.FirstPassListCreation();
-                var newObjectId = Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-2'");
+                var newObjectId = Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-2-0000-0000-0000-000000000000'");
                 Assert.True(newObjectId.Length > 10);
-                Assert.Equal("4001", Server("SELECT DTMFAccessId FROM vw_distributionlist WHERE ObjectId=? AND PartitionObjectId='part-1'", newObjectId));
+                Assert.Equal("4001", Server("SELECT DTMFAccessId FROM vw_distributionlist WHERE ObjectId=? AND PartitionObjectId='part-1-0000-0000-0000-000000000000'", newObjectId));
 
                 lists.SecondPassPublicListModification();
-                Assert.Equal("user-1", Server("SELECT MemberGlobalUserObjectId FROM vw_distributionlistmember WHERE DistributionListObjectId=?", newObjectId));
+                Assert.Equal("user-1-0000-0000-0000-000000000000", Server("SELECT MemberGlobalUserObjectId FROM vw_distributionlistmember WHERE DistributionListObjectId=?", newObjectId));
                 Assert.Equal(1, GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_distributionlistmember"));
-                Assert.Equal("", Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-1'"));
+                Assert.Equal("", Backup("SELECT NewObjectID FROM PublicDistributionLists WHERE ObjectId='dl-1-0000-0000-0000-000000000000'"));
             }
         }
 
@@ -39,9 +39,9 @@ namespace Import.Tests
         public void DirectoryHandlerIsCreatedWithItsExitsPointingAtMappedHandlers()
         {
             Sample.MakeAndOpen();
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE NameLookupHandlers SET Selected=true WHERE ObjectId='nl-1'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1'");
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET NewObjectID='ch-1' WHERE ObjectId='ch-1'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE NameLookupHandlers SET Selected=true WHERE ObjectId='nl-1-0000-0000-0000-000000000000'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Partition SET NewObjectID='part-1-0000-0000-0000-000000000000'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CallHandlers SET NewObjectID='ch-1-0000-0000-0000-000000000000' WHERE ObjectId='ch-1-0000-0000-0000-000000000000'");
 
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
             {
@@ -49,9 +49,9 @@ namespace Import.Tests
                 handlers.FirstPassNameLookupHandlerCreation();
                 handlers.SecondPassNameLookupHandlerModification();
             }
-            var newObjectId = Backup("SELECT NewObjectID FROM NameLookupHandlers WHERE ObjectId='nl-1'");
+            var newObjectId = Backup("SELECT NewObjectID FROM NameLookupHandlers WHERE ObjectId='nl-1-0000-0000-0000-000000000000'");
             Assert.Equal("Company Directory", Server("SELECT DisplayName FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
-            Assert.Equal("ch-1", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
+            Assert.Equal("ch-1-0000-0000-0000-000000000000", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
             Assert.Equal("", Server("SELECT Zero_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
         }
 
@@ -62,7 +62,7 @@ namespace Import.Tests
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_PostGreetingRecording SET Selected=true");
             using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
                 new PostGreetingRecordings(Report, streams).RestorePostGreetingRecordings();
-            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='pgr-1'");
+            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='pgr-1-0000-0000-0000-000000000000'");
             Assert.Equal("Call Recording Notice", Server("SELECT DisplayName FROM vw_postgreetingrecording WHERE ObjectId=?", newObjectId));
             Assert.Contains("Call Recording Notice", Reported);
         }
@@ -78,8 +78,8 @@ namespace Import.Tests
             try
             {
                 string globalId;
-                Assert.True(CxnHotMode.GetGlobalObjectIdForUserInHotMode("user-1", out globalId));
-                Assert.Equal("user-1", globalId);
+                Assert.True(CxnHotMode.GetGlobalObjectIdForUserInHotMode("user-1-0000-0000-0000-000000000000", out globalId));
+                Assert.Equal("user-1-0000-0000-0000-000000000000", globalId);
                 Assert.False(CxnHotMode.IsLocalUserReplicatedToTargetConnectionServer("no-such-user"));
             }
             finally

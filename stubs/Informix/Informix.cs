@@ -3,7 +3,8 @@
 // hands the SQL to SQLite: the server named by the connection string's Host= is the file
 // $IFX_STANDIN_DIR/<host>.sqlite (tables named after the server's views, see server.sql).
 // The text procedures "execute procedure csp_<Object><Create|Modify|Delete>(pName=value, ...)" are
-// carried out on the object's table (vw_<object>); other procedures are handled in RunProcedure.
+// carried out on the object's table (vw_<object>), with what the server makes along with a new
+// object; the few procedures whose effect is something else are handled in Procedures.Run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -271,8 +272,30 @@ namespace IBM.Data.Informix
             return columns;
         }
 
+        private static int Execute(SqliteConnection pDb, string pSql, params object[] pValues)
+        {
+            using (var cmd = new SqliteCommand(pSql, pDb))
+            {
+                foreach (var v in pValues) cmd.Parameters.Add(new SqliteParameter { Value = v ?? DBNull.Value });
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
         public static DataTable Run(SqliteConnection pDb, string pProcedure, List<KeyValuePair<string, object>> pArgs)
         {
+            switch (pProcedure.ToLowerInvariant())
+            {
+                case "csp_allocatevoicefile":
+                    // A new, empty stream file for the caller to upload a recording into.
+                    var file = Guid.NewGuid().ToString("N") + ".wav";
+                    Execute(pDb, "INSERT INTO vw_streamfile (FileName) VALUES (?)", file);
+                    return Result(file);
+                case "csp_grammarcompilepause":
+                case "csp_networkreplicationpause":
+                    Execute(pDb, "INSERT OR REPLACE INTO pausedoperation (Name, PausedAt) VALUES (?, datetime('now'))", pProcedure.ToLowerInvariant());
+                    return Result("");
+            }
+
             var shape = Regex.Match(pProcedure, @"^csp_(\w+?)(Create|Modify|Delete)$", RegexOptions.IgnoreCase);
             if (!shape.Success)
                 throw new IfxException("Routine (" + pProcedure + ") can not be resolved.");
@@ -280,33 +303,90 @@ namespace IBM.Data.Informix
             var columns = Columns(pDb, table);
             if (columns.Count == 0)
                 throw new IfxException("Routine (" + pProcedure + ") can not be resolved.");
-            var values = pArgs.Where(a => a.Key.Length > 1 && a.Key.StartsWith("p", StringComparison.OrdinalIgnoreCase) && columns.Contains(a.Key.Substring(1)))
-                              .ToDictionary(a => a.Key.Substring(1), a => a.Value, StringComparer.OrdinalIgnoreCase);
+            var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            foreach (var a in pArgs.Where(a => a.Key.Length > 1 && a.Key.StartsWith("p", StringComparison.OrdinalIgnoreCase) && columns.Contains(a.Key.Substring(1))))
+                values[a.Key.Substring(1)] = a.Value;
             values.TryGetValue("ObjectId", out var objectId);
             var verb = shape.Groups[2].Value.ToLowerInvariant();
-            var cmd = new SqliteCommand { Connection = pDb };
             if (verb == "create")
             {
                 if (objectId == null || objectId == DBNull.Value || objectId.ToString() == "")
                     values["ObjectId"] = objectId = Guid.NewGuid().ToString();
-                cmd.CommandText = "INSERT INTO " + table + " (" + string.Join(",", values.Keys) + ") VALUES (" + string.Join(",", values.Keys.Select(k => "?")) + ")";
-                foreach (var v in values.Values) cmd.Parameters.Add(new SqliteParameter { Value = v });
+                Insert(pDb, table, values);
+                CreateOwnedObjects(pDb, table, objectId.ToString(), values);
+                return Result(objectId);
             }
-            else
+
+            // A modify or delete names its row by pObjectId, or, for objects that belong to another
+            // (a handler's menu entry, greeting or transfer option, a user's credential, ...), by
+            // the owner and type that make up the table's key.
+            var key = objectId != null
+                ? new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { { "ObjectId", objectId } }
+                : KeyColumns(pDb, table).Where(values.ContainsKey).ToDictionary(k => k, k => values[k], StringComparer.OrdinalIgnoreCase);
+            if (key.Count == 0) throw new IfxException(pProcedure + ": pObjectId is required");
+            var where = " WHERE " + string.Join(" AND ", key.Keys.Select(k => k + "=?"));
+            if (verb == "delete")
             {
-                if (objectId == null) throw new IfxException(pProcedure + ": pObjectId is required");
-                values.Remove("ObjectId");
-                if (verb == "modify" && values.Count == 0) return Result(objectId);
-                cmd.CommandText = verb == "modify"
-                    ? "UPDATE " + table + " SET " + string.Join(",", values.Keys.Select(k => k + "=?")) + " WHERE ObjectId=?"
-                    : "DELETE FROM " + table + " WHERE ObjectId=?";
-                if (verb == "modify") foreach (var v in values.Values) cmd.Parameters.Add(new SqliteParameter { Value = v });
-                cmd.Parameters.Add(new SqliteParameter { Value = objectId });
+                if (Execute(pDb, "DELETE FROM " + table + where, key.Values.ToArray()) == 0)
+                    throw new IfxException(pProcedure + ": no " + table + " row with " + string.Join(", ", key.Values));
+                return Result(objectId ?? "");
             }
-            using (cmd)
-                if (cmd.ExecuteNonQuery() == 0 && verb != "create")
-                    throw new IfxException(pProcedure + ": no " + table + " row with ObjectId " + objectId);
-            return Result(objectId);
+
+            var changes = values.Keys.Where(k => !key.ContainsKey(k)).ToList();
+            if (changes.Count > 0 && Execute(pDb, "UPDATE " + table + " SET " + string.Join(",", changes.Select(k => k + "=?")) + where,
+                                              changes.Select(k => values[k]).Concat(key.Values).ToArray()) > 0)
+                return Result(objectId ?? "");
+            if (objectId != null)
+            {
+                if (changes.Count == 0 && Execute(pDb, "UPDATE " + table + " SET ObjectId=ObjectId" + where, key.Values.ToArray()) > 0)
+                    return Result(objectId);
+                throw new IfxException(pProcedure + ": no " + table + " row with ObjectId " + objectId);
+            }
+            // The server keeps an owned object for every owner and type; the first modify of one
+            // that is not yet in this database makes it.
+            values["ObjectId"] = Guid.NewGuid().ToString();
+            Insert(pDb, table, values);
+            return Result("");
+        }
+
+        private static void Insert(SqliteConnection pDb, string pTable, Dictionary<string, object> pValues)
+        {
+            Execute(pDb, "INSERT INTO " + pTable + " (" + string.Join(",", pValues.Keys) + ") VALUES (" + string.Join(",", pValues.Keys.Select(k => "?")) + ")",
+                    pValues.Values.ToArray());
+        }
+
+        private static List<string> KeyColumns(SqliteConnection pDb, string pTable)
+        {
+            var keys = new List<string>();
+            using (var cmd = new SqliteCommand("PRAGMA table_info(" + pTable + ")", pDb))
+            using (var rdr = cmd.ExecuteReader())
+                while (rdr.Read())
+                    if (Convert.ToInt32(rdr["pk"]) > 0) keys.Add(rdr["name"].ToString());
+            return keys;
+        }
+
+        /// <summary>
+        /// What the server makes along with a new object: the extension entry of an object that
+        /// has one, and for a user its global user (and, with a mailbox, its primary call handler).
+        /// </summary>
+        private static void CreateOwnedObjects(SqliteConnection pDb, string pTable, string pObjectId, Dictionary<string, object> pValues)
+        {
+            string Value(string pName) => pValues.TryGetValue(pName, out var v) && v != DBNull.Value ? v.ToString() : null;
+            var owner = pTable == "vw_distributionlist" ? "Parent_DistributionListObjectId"
+                      : pTable == "vw_subscriber" || pTable == "vw_user" ? "Parent_GlobalUserObjectId"
+                      : new[] { "vw_callhandler", "vw_interviewhandler", "vw_directoryhandler" }.Contains(pTable) ? "Parent_HandlerObjectId" : null;
+            if (owner != null && !string.IsNullOrEmpty(Value("DTMFAccessId")))
+                Execute(pDb, "INSERT INTO vw_dtmfaccessid (ObjectId, DTMFAccessId, PartitionObjectId, " + owner + ") VALUES (?,?,?,?)",
+                        Guid.NewGuid().ToString(), Value("DTMFAccessId"), Value("PartitionObjectId"), pObjectId);
+            if (pTable != "vw_subscriber" && pTable != "vw_user") return;
+            foreach (var view in pTable == "vw_user" ? new[] { "vw_globaluser", "vw_usernonsubscriber" } : new[] { "vw_user", "vw_globaluser" })
+                Execute(pDb, "INSERT INTO " + view + " (ObjectId, Alias, DisplayName, LocationObjectId) VALUES (?,?,?,?)",
+                        pObjectId, Value("Alias"), Value("DisplayName"), Value("LocationObjectId"));
+            if (pTable != "vw_subscriber") return;
+            var handler = Guid.NewGuid().ToString();
+            Execute(pDb, "INSERT INTO vw_callhandler (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, IsPrimary, RecipientSubscriberObjectId) VALUES (?,?,?,?,1,?)",
+                    handler, Value("DisplayName"), Value("PartitionObjectId"), Value("LocationObjectId"), pObjectId);
+            Execute(pDb, "UPDATE vw_subscriber SET CallHandlerObjectId=? WHERE ObjectId=?", handler, pObjectId);
         }
 
         private static DataTable Result(object pObjectId)
