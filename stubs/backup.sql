@@ -9,7 +9,8 @@ INSERT INTO VersionInfo (UnityVersionMajor, UnityVersionMinor, UnityVersionBuild
 CREATE TABLE MDBVersion (Version INT);
 INSERT INTO MDBVersion (Version) VALUES (60);
 
-CREATE TABLE ProblemReport (MDBObjectID TEXT, ObjectType INT, SubObjectName TEXT, ProblemDescription TEXT);
+CREATE TABLE ProblemReport ([index] INTEGER PRIMARY KEY AUTOINCREMENT, MDBObjectID TEXT, ObjectType INT, SubObjectName TEXT,
+  ProblemDescription TEXT);
 
 CREATE TABLE CUC_Partition (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Name TEXT COLLATE NOCASE, Description TEXT,
   Selected BOOLEAN DEFAULT 0, NewObjectID TEXT DEFAULT '');

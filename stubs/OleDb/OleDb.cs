@@ -2,7 +2,7 @@
 // The backup databases the program opens ("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=<file>.mdb")
 // are SQLite files here. These types are compiled into the program in place of Mono's own (CS0436)
 // and hold only the members the program calls; the SQL goes to Mono.Data.Sqlite with the Access-only
-// syntax rewritten as little as SQLite needs (DELETE * FROM, TOP n, LEN, CINT, @@IDENTITY, ? and @name
+// syntax rewritten as little as SQLite needs (DELETE * FROM, TOP n, LEN, CINT, the column name index, @@IDENTITY, ? and @name
 // placeholders bound by position).
 using System;
 using System.Collections;
@@ -95,6 +95,7 @@ namespace System.Data.OleDb
             sql = Regex.Replace(sql, @"^\s*DELETE\s+\*\s+FROM", "DELETE FROM", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bLEN\s*\(", "LENGTH(", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bCINT\s*\(([^()]*)\)", "CAST($1 AS INTEGER)", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"(?<![\w""\[])index(?![\w""\]])", "[index]", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"('(?:[^']|'')*')|@\w+", m => m.Groups[1].Success ? m.Value : "?");
             var top = Regex.Match(sql, @"^\s*SELECT\s+(DISTINCT\s+)?TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
             if (top.Success)
