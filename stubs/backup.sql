@@ -197,3 +197,4 @@ UPDATE CallHandlers SET Language=1033, RecipientObjectIdType=1, AfterMessageActi
   MediaSwitchObjectID='ms-1-0000-0000-0000-000000000000', UseDefaultTimeZone=1;
 UPDATE Interviewers SET Language=1033, RecipientObjectIdType=1, AfterMessageAction=1, MaxMsgLength=30;
 INSERT INTO InterviewQuestions (ParentObjectID, Alias, StreamText) VALUES ('ih-1-0000-0000-0000-000000000000', '1', 'How did we do?'), ('ih-1-0000-0000-0000-000000000000', '2', 'Anything else?');
+INSERT INTO MessagingRules (ParentObjectid, Alias, Action, PlayWhat, TimeExpires) VALUES ('ch-2-0000-0000-0000-000000000000', 'Standard', 4, 1, NULL);

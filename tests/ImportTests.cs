@@ -1,24 +1,27 @@
 using System;
 using System.IO;
+using System.Linq;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Utility;
+using Mono.Data.Sqlite;
 using StandIn;
 using Xunit;
 
 namespace Import.Tests
 {
-    public class ImportTests
+    /// <summary>The sample walked through the whole wizard and imported once, for the tests below.</summary>
+    public class ImportRun
     {
-        private static string Server(string pQuery) => GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "");
-        private static int Count(string pQuery) => GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetCount(pQuery);
+        public readonly string Folder;
+        public readonly int ErrorCount;
+        public readonly string Log;
 
-        [Fact]
-        public void ImportRestoresTheChosenObjectsIntoTheServer()
+        public ImportRun()
         {
-            var folder = Sample.MakeAndOpen();
+            Folder = Sample.MakeAndOpen();
             WizardDriver.ResetPages();
             Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18082");
-            using (new StandInServer(Path.Combine(folder, "server"), 18082, 12026, 17994))
+            using (new StandInServer(Path.Combine(Folder, "server"), 18082, 12026, 17994))
             using (var driver = new WizardDriver())
             {
                 // The upload check reads WavTools beside the executable, which here is the test host.
@@ -29,18 +32,69 @@ namespace Import.Tests
                 page.Show();
                 WizardDriver.Click(page, "buttonStartImport");
                 page.Hide();
+                ErrorCount = Logger.ErrorCount;
+                Log = File.ReadAllText(Logger.CurrentLogFileName);
             }
+        }
 
+        public object Server(string pQuery)
+        {
+            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, "localhost.sqlite")))
+            using (var cmd = new SqliteCommand(pQuery, db))
+            {
+                db.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        public byte[] Backup(string pQuery)
+        {
+            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, "backup.mdb")))
+            using (var cmd = new SqliteCommand(pQuery, db))
+            {
+                db.Open();
+                return (byte[])cmd.ExecuteScalar();
+            }
+        }
+
+        public byte[] Uploaded(string pFileName) => File.ReadAllBytes(Path.Combine(Folder, "server", "files", pFileName));
+    }
+
+    [Collection("Import")]
+    public class ImportTests : IClassFixture<ImportRun>
+    {
+        private readonly ImportRun _run;
+        public ImportTests(ImportRun pRun) { _run = pRun; }
+
+        [Fact]
+        public void ImportRestoresTheChosenObjectsIntoTheServer()
+        {
             // Overwritten objects are changed in place, clashing ones created anew beside them.
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM vw_distributionlist"));
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM vw_distributionlistmember WHERE DistributionListObjectId='dl-2-0000-0000-0000-000000000000'"));
-            Assert.Equal("9810", Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
-            Assert.Equal("ch-1-0000-0000-0000-000000000000", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId='nl-1-0000-0000-0000-000000000000'"));
-            Assert.Equal(12, Count("SELECT COUNT(*) FROM vw_menuentry WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000'"));
-            Assert.Equal(1, Count("SELECT COUNT(*) FROM vw_usernonsubscriber WHERE Alias='auditor'"));
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM vw_routingrule"));
-            // The one error: the report template is not beside the test host.
-            Assert.Equal(1, Logger.ErrorCount);
+            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlist"));
+            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlistmember WHERE DistributionListObjectId='dl-2-0000-0000-0000-000000000000'"));
+            Assert.Equal("9810", _run.Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
+            Assert.Equal("ch-1-0000-0000-0000-000000000000", _run.Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId='nl-1-0000-0000-0000-000000000000'"));
+            Assert.Equal(12L, _run.Server("SELECT COUNT(*) FROM vw_menuentry WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000'"));
+            Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_usernonsubscriber WHERE Alias='auditor'"));
+            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
+            // The import's one error: the report template is not beside the test host. Before it
+            // starts, the greeting archive stops at the zip component's licence check and the
+            // greetings come from the backup instead.
+            Assert.Equal(1, _run.ErrorCount);
+            Assert.Contains("The component is not licensed", _run.Log);
+        }
+
+        [Fact]
+        public void RecordingsReachTheServerAndItsObjectsNameThem()
+        {
+            var voiceName = (string)_run.Server("SELECT VoiceName FROM vw_subscriber WHERE ObjectId='user-1-0000-0000-0000-000000000000'");
+            Assert.Equal(_run.Backup("SELECT VoiceName FROM Subscribers WHERE ObjectID='user-1-0000-0000-0000-000000000000'"), _run.Uploaded(voiceName));
+
+            var greeting = (string)_run.Server("SELECT StreamFile FROM vw_greetingstreamfile WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000' AND GreetingType='Standard' AND LanguageCode=1033");
+            Assert.Equal(_run.Backup("SELECT Greeting FROM CUC_GreetingStreams WHERE LanguageCode=1033"), _run.Uploaded(greeting));
+
+            var question = (string)_run.Server("SELECT VoiceFile FROM vw_interviewhandlerquestion WHERE InterviewHandlerObjectId='ih-1-0000-0000-0000-000000000000' AND QuestionNumber=1");
+            Assert.Equal(_run.Backup("SELECT Stream FROM InterviewQuestions WHERE Alias='1'"), _run.Uploaded(question));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
+using Calranex.Utility;
 using Ionic.Zip;
 using StandIn;
 using Xunit;
@@ -75,6 +77,44 @@ namespace Import.Tests
 
                 Assert.False(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "wrong", wav, "abc.wav", "", "", false));
                 Assert.False(ConnectionWAVFiles.UploadWavFile("localhost", "administrator", "ecsbulab", wav, "abc.wav", "", "", true));
+            }
+        }
+    
+        [Fact]
+        public void GreetingComesFromTheArchiveBehindTheLicenceCheck()
+        {
+            var folder = Sample.MakeAndOpen();
+            var wav = MakeWav(folder);
+            var archive = Path.Combine(folder, "backup.zip");
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(wav, "").FileName = "Greetings/sales_standard.wav";
+                zip.Save(archive);
+            }
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18083");
+            Chilkat.ComponentLicence.UnlockedByTest = true;
+            try
+            {
+                using (var server = new StandInServer(Path.Combine(folder, "server"), 18083, 12027, 17995))
+                using (var helper = new FileArchiveHelper(archive))
+                using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, helper))
+                {
+                    const string handler = "ch-2-0000-0000-0000-000000000000";
+                    Assert.True(streams.AddStreamToProcessingQueue(StreamObjectType.Greeting,
+                        "SELECT Greeting as StreamFile FROM CUC_GreetingStreams WHERE CallHandlerObjectId='" + handler + "' AND LanguageCode=1033",
+                        UnityGreetingType.Standard, "Call Handler:Sales", handler, UnityObjectType.CallHandler, 1033, "Greetings\\sales_standard.wav"));
+                    streams.FinishedAddingNewStreamsToProcessingQueue();
+                    streams.StartProcessingStreamsQueue();
+                    Assert.True(streams.StreamProcessingTask.Wait(30000));
+
+                    var uploaded = GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(
+                        "SELECT StreamFile FROM vw_greetingstreamfile WHERE CallHandlerObjectId=? AND LanguageCode=1033", false, "", handler);
+                    Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(Path.Combine(server.FilesFolder, uploaded)));
+                }
+            }
+            finally
+            {
+                Chilkat.ComponentLicence.UnlockedByTest = false;
             }
         }
     }
