@@ -24,8 +24,8 @@ namespace Import.Tests
             using (new StandInServer(Path.Combine(Folder, "server"), 18082, 12026, 17994))
             using (var driver = new WizardDriver())
             {
-                // The upload check reads WavTools beside the executable, which here is the test host.
-                GlobalItems.CliArguments = new System.Collections.Generic.List<string> { "/SkipConnectivityTests" };
+                Sample.PlaceProgramFilesBesideTheExecutable();
+                GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
                 GlobalItems.GetCliStrings();
                 ResolvePagesTests.WalkToTheImportPage(driver);
                 var page = FormImportObjects.Default;
@@ -77,11 +77,12 @@ namespace Import.Tests
             Assert.Equal(12L, _run.Server("SELECT COUNT(*) FROM vw_menuentry WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_usernonsubscriber WHERE Alias='auditor'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
-            // The import's one error: the report template is not beside the test host. Before it
-            // starts, the greeting archive stops at the zip component's licence check and the
-            // greetings come from the backup instead.
-            Assert.Equal(1, _run.ErrorCount);
+            // Before the import starts, the greeting archive stops at the zip component's licence
+            // check, so the greetings come from the backup instead; the import itself has no error.
             Assert.Contains("The component is not licensed", _run.Log);
+            Assert.Equal(0, _run.ErrorCount);
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(Logger.CurrentLogFileName), "Report_localhost_*.HTML"),
+                          f => File.GetLastWriteTime(f) > DateTime.Now.AddMinutes(-2));
         }
 
         [Fact]

@@ -22,6 +22,19 @@ namespace Import.Tests
             return dir;
         }
 
+        /// <summary>
+        /// The program reads HTMLTemplate.txt and WavTools\beep.wav beside its executable; under the
+        /// test runner that is the test host's folder, so they are placed there.
+        /// </summary>
+        public static void PlaceProgramFilesBesideTheExecutable()
+        {
+            var folder = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+            var source = Path.Combine(RepoRoot, "002_CalranexUnityConnectionCOBRASImp");
+            Directory.CreateDirectory(Path.Combine(folder, "WavTools"));
+            File.Copy(Path.Combine(source, "HTMLTemplate.txt"), Path.Combine(folder, "HTMLTemplate.txt"), true);
+            File.Copy(Path.Combine(source, "WavTools", "beep.wav"), Path.Combine(folder, "WavTools", "beep.wav"), true);
+        }
+
         /// <summary>Makes the sample in a new folder and returns it.</summary>
         public static string Make()
         {
