@@ -15,6 +15,7 @@ namespace Import.Tests
         public readonly string Folder;
         public readonly int ErrorCount;
         public readonly string Log;
+        public readonly int ReportsWritten;
 
         public ImportRun()
         {
@@ -28,12 +29,16 @@ namespace Import.Tests
                 GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
                 GlobalItems.GetCliStrings();
                 ResolvePagesTests.WalkToTheImportPage(driver);
+                var reports = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
+                Func<int> reportCount = () => Directory.Exists(reports) ? Directory.GetFiles(reports, "Report_*.HTML").Length : 0;
+                var reportsBefore = reportCount();
                 var page = FormImportObjects.Default;
                 page.Show();
                 WizardDriver.Click(page, "buttonStartImport");
                 page.Hide();
                 ErrorCount = Logger.ErrorCount;
                 Log = File.ReadAllText(Logger.CurrentLogFileName);
+                ReportsWritten = reportCount() - reportsBefore;
             }
         }
 
@@ -81,8 +86,7 @@ namespace Import.Tests
             // check, so the greetings come from the backup instead; the import itself has no error.
             Assert.Contains("The component is not licensed", _run.Log);
             Assert.Equal(0, _run.ErrorCount);
-            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(Logger.CurrentLogFileName), "Report_localhost_*.HTML"),
-                          f => File.GetLastWriteTime(f) > DateTime.Now.AddMinutes(-2));
+            Assert.Equal(1, _run.ReportsWritten);
         }
 
         [Fact]
