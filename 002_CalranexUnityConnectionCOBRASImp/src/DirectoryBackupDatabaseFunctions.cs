@@ -3347,7 +3347,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             foreach (string path in Directory.GetFiles(pathToFolder))
             {
-                if (path.StartsWith(pathToFolder + "\\UnityMessage_Backup_", StringComparison.InvariantCultureIgnoreCase) &
+                if (path.StartsWith(pathToFolder + Path.DirectorySeparatorChar + "UnityMessage_Backup_", StringComparison.InvariantCultureIgnoreCase) &
                     path.EndsWith(".MDB", StringComparison.InvariantCultureIgnoreCase))
                 {
                     string cs = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + path;

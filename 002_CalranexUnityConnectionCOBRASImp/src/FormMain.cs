@@ -110,6 +110,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             }
 
             DirectoryBackupDatabaseFunctions.ClearDatabaseSettings();
+            DirectoryBackupDatabaseFunctions.ClearMessageConnectionStringList();
             Properties.Settings.Default.BackupFilesFolder = Path.GetDirectoryName(textBackupFile.Text);
             labelBackupDetails.Text = string.Format("Backup of {0} ({1}) taken {2}", DirectoryBackupDatabaseFunctions.BackedUpServerName,
                                                     DirectoryBackupDatabaseFunctions.BackedUpUnityVersion, DirectoryBackupDatabaseFunctions.BackedUpTime);

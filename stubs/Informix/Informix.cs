@@ -211,13 +211,15 @@ namespace IBM.Data.Informix
     }
 
     /// <summary>Rewrites the Informix-only syntax the program sends into what SQLite takes: casts,
-    /// SELECT FIRST n, and the server's fn_tolower.</summary>
+    /// SELECT FIRST n, the server's fn_tolower, and views named with their database.</summary>
     internal static class Dialect
     {
         public static string Rewrite(string pSql)
         {
             var sql = Regex.Replace(pSql, @"::\s*(datetime\s+year\s+to\s+\w+|[a-z]+(\(\d+\))?)", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bfn_tolower\s*\(", "lower(", RegexOptions.IgnoreCase);
+            // A mail store's own database ("UnityMbxDb1:vw_message") is part of the one file here.
+            sql = Regex.Replace(sql, @"\b\w+:(?=vw_)", "", RegexOptions.IgnoreCase);
             var first = Regex.Match(sql, @"^\s*select\s+(distinct\s+)?first\s+(\d+)\s+", RegexOptions.IgnoreCase);
             if (first.Success)
                 sql = "SELECT " + first.Groups[1].Value + sql.Substring(first.Length).TrimEnd(' ', ';') + " LIMIT " + first.Groups[2].Value;
@@ -367,7 +369,8 @@ namespace IBM.Data.Informix
 
         /// <summary>
         /// What the server makes along with a new object: the extension entry of an object that
-        /// has one, and for a user its global user (and, with a mailbox, its primary call handler).
+        /// has one, and for a user its global user (and, with a mailbox, its primary call handler
+        /// and the mailbox itself).
         /// </summary>
         private static void CreateOwnedObjects(SqliteConnection pDb, string pTable, string pObjectId, Dictionary<string, object> pValues)
         {
@@ -387,6 +390,8 @@ namespace IBM.Data.Informix
             Execute(pDb, "INSERT INTO vw_callhandler (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, IsPrimary, RecipientSubscriberObjectId) VALUES (?,?,?,?,1,?)",
                     handler, Value("DisplayName"), Value("PartitionObjectId"), Value("LocationObjectId"), pObjectId);
             Execute(pDb, "UPDATE vw_subscriber SET CallHandlerObjectId=? WHERE ObjectId=?", handler, pObjectId);
+            Execute(pDb, "INSERT INTO vw_mailbox (MailboxObjectId, MailboxID, UserObjectID, MailboxStoreObjectId) VALUES (?,?,?,?)",
+                    "mbox-" + pObjectId, "mbox-" + pObjectId, pObjectId, Value("MailboxStoreObjectId"));
         }
 
         private static DataTable Result(object pObjectId)

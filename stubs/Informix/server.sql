@@ -202,3 +202,12 @@ INSERT INTO vw_mailstoremap (ObjectID, DisplayName) VALUES ('mbx-1-0000-0000-000
 -- The users without a mailbox are users too.
 INSERT INTO vw_user (ObjectId, Alias, DisplayName, LocationObjectId) SELECT ObjectId, Alias, DisplayName, LocationObjectId FROM vw_usernonsubscriber;
 INSERT INTO vw_globaluser (ObjectId, Alias, DisplayName, LocationObjectId) SELECT ObjectId, Alias, DisplayName, LocationObjectId FROM vw_usernonsubscriber;
+
+-- The users' mailboxes (in the mail store UnityMbxDb1) and the messages in them
+CREATE TABLE vw_mailbox (MailboxObjectId TEXT COLLATE NOCASE PRIMARY KEY, MailboxID TEXT COLLATE NOCASE, UserObjectID TEXT COLLATE NOCASE,
+  MailboxStoreObjectId TEXT COLLATE NOCASE, bytesize INTEGER DEFAULT 0, receive INTEGER DEFAULT 1);
+INSERT INTO vw_mailbox (MailboxObjectId, MailboxID, UserObjectID, MailboxStoreObjectId)
+SELECT 'mbox-' || ObjectId, 'mbox-' || ObjectId, ObjectId, 'mbx-1-0000-0000-0000-000000000000' FROM vw_subscriber;
+CREATE TABLE vw_message (MessageObjectId TEXT COLLATE NOCASE PRIMARY KEY, MailboxObjectId TEXT COLLATE NOCASE);
+UPDATE vw_subscriber SET SMTPAddress = Alias || '@cuctarget.example.local';
+INSERT INTO vw_smtpaddress (isprimary, object_globaluserobjectid, smtpaddress) SELECT 1, ObjectId, SMTPAddress FROM vw_subscriber;

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using Calranex.Unity.Connection.COBRASImport;
+using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
+using MimeKit;
+using StandIn;
+using Xunit;
+
+namespace Import.Tests
+{
+    public class MessageTests
+    {
+        private static VoiceMessages NewVoiceMessages() =>
+            new VoiceMessages(GlobalItems.CurrentConnectionServer, DirectoryBackupDatabaseFunctions.GetListOfMessageBackupConnectionStrings(),
+                              true, false, "secret", false, false);
+
+        [Fact]
+        public void MessagesReachTheirUsersMailboxesBehindTheLicenceCheck()
+        {
+            var folder = Sample.MakeAndOpen();
+            Sample.PlaceProgramFilesBesideTheExecutable();
+            DirectoryBackupDatabaseFunctions.ClearMessageConnectionStringList();
+            Assert.True(DirectoryBackupDatabaseFunctions.AreMessagesAvailableForRestore());
+            Assert.Equal(3, DirectoryBackupDatabaseFunctions.GetVoiceMessageCount());
+
+            var refused = Assert.Throws<Exception>(() => NewVoiceMessages());
+            Assert.Contains("ZIP library not registered", refused.Message);
+
+            Chilkat.ComponentLicence.UnlockedByTest = true;
+            try
+            {
+                Assert.False(DirectoryBackupDatabaseFunctions.IsSecureMessagePasswordValid("wrong"));
+                Assert.True(DirectoryBackupDatabaseFunctions.IsSecureMessagePasswordValid("secret"));
+                using (var server = new StandInServer(Path.Combine(folder, "server"), 18084, 25, 17996))
+                using (var messages = NewVoiceMessages())
+                {
+                    Assert.True(messages.CanSendSmtpMessageToConnection(), messages.LastError);
+                    messages.AddUserToMailboxProcessingQueue("user-1-0000-0000-0000-000000000000", "user-1-0000-0000-0000-000000000000", "jsmith");
+                    messages.AddUserToMailboxProcessingQueue("user-3-0000-0000-0000-000000000000", "user-3-0000-0000-0000-000000000000", "akhan");
+                    messages.FinishedAddingNewMailboxesToProcessingQueue();
+                    messages.StartProcessingMailboxesQueue();
+                    Assert.True(messages.MailboxProcessingTask.Wait(60000));
+
+                    var sent = Directory.GetFiles(server.MailFolder).Select(f => MimeMessage.Load(f)).ToList();
+                    Assert.Equal(3, sent.Count);
+                    var callMeBack = sent.Single(m => m.Subject == "Call me back");
+                    Assert.Equal("jsmith@cuctarget.example.local", callMeBack.To.Mailboxes.Single().Address);
+                    Assert.Equal("NEW", callMeBack.Headers["X-CalranexUnity-Status"]);
+                    Assert.Equal("READ", sent.Single(m => m.Subject == "Budget").Headers["X-CalranexUnity-Status"]);
+                    var secure = sent.Single(m => m.Subject == "Confidential");
+                    Assert.Equal("akhan@cuctarget.example.local", secure.To.Mailboxes.Single().Address);
+                    Assert.Equal("1", secure.Headers["X-CalranexUnity-Secure"]);
+                    Assert.Equal("jsmith@cuctarget.example.local", secure.From.Mailboxes.Single().Address);
+                    Assert.IsType<MimePart>(secure.Body);
+                }
+            }
+            finally
+            {
+                Chilkat.ComponentLicence.UnlockedByTest = false;
+            }
+        }
+    }
+}
