@@ -40,7 +40,12 @@ namespace Import.Tests
                     messages.AddUserToMailboxProcessingQueue("user-3-0000-0000-0000-000000000000", "user-3-0000-0000-0000-000000000000", "akhan");
                     messages.FinishedAddingNewMailboxesToProcessingQueue();
                     messages.StartProcessingMailboxesQueue();
-                    Assert.True(messages.MailboxProcessingTask.Wait(60000));
+                    // The mailbox work reports its progress on the import page through the UI thread,
+                    // so the wait keeps that thread's messages going, as the import page does.
+                    var deadline = DateTime.Now.AddMinutes(1);
+                    while (!messages.MailboxProcessingTask.IsCompleted && DateTime.Now < deadline)
+                        System.Windows.Forms.Application.DoEvents();
+                    Assert.True(messages.MailboxProcessingTask.IsCompleted);
 
                     var sent = Directory.GetFiles(server.MailFolder).Select(f => MimeMessage.Load(f)).ToList();
                     Assert.Equal(3, sent.Count);

@@ -105,7 +105,10 @@ namespace Import.Tests
                         UnityGreetingType.Standard, "Call Handler:Sales", handler, UnityObjectType.CallHandler, 1033, "Greetings\\sales_standard.wav"));
                     streams.FinishedAddingNewStreamsToProcessingQueue();
                     streams.StartProcessingStreamsQueue();
-                    Assert.True(streams.StreamProcessingTask.Wait(30000));
+                    var deadline = DateTime.Now.AddSeconds(30);
+                    while (!streams.StreamProcessingTask.IsCompleted && DateTime.Now < deadline)
+                        System.Windows.Forms.Application.DoEvents();
+                    Assert.True(streams.StreamProcessingTask.IsCompleted);
 
                     var uploaded = GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(
                         "SELECT StreamFile FROM vw_greetingstreamfile WHERE CallHandlerObjectId=? AND LanguageCode=1033", false, "", handler);

@@ -16,6 +16,10 @@ namespace Calranex.Utility
         private static RichTextBox _richTextBox;
         private static Action<string> _errorWarningInfoCallback;
 
+        /// <summary>Set while the callback runs, so an error it logs itself does not call it again.</summary>
+        [ThreadStatic]
+        private static bool _inCallback;
+
         public static string ApplicationName = "COBRASImport";
 
         /// <summary>Debug lines and method entries are written only while this is set.</summary>
@@ -80,7 +84,18 @@ namespace Calranex.Utility
                 Console.ResetColor();
             }
             if (displayToUser && !skipWriteInGUILog) AppendToRichTextBox(lines);
-            if (callback != null && (isErrorLine || isWarningLine)) callback(text);
+            if (callback != null && (isErrorLine || isWarningLine) && !_inCallback)
+            {
+                _inCallback = true;
+                try
+                {
+                    callback(text);
+                }
+                finally
+                {
+                    _inCallback = false;
+                }
+            }
         }
 
         private static void AppendToRichTextBox(string pLine)
