@@ -43,7 +43,7 @@ namespace Import.Tests
                     // The mailbox work reports its progress on the import page through the UI thread,
                     // so the wait keeps that thread's messages going, as the import page does.
                     var deadline = DateTime.Now.AddMinutes(1);
-                    while (!messages.MailboxProcessingTask.IsCompleted && DateTime.Now < deadline)
+                    while (!messages.MailboxProcessingTask.Wait(50) && DateTime.Now < deadline)
                         System.Windows.Forms.Application.DoEvents();
                     Assert.True(messages.MailboxProcessingTask.IsCompleted);
 

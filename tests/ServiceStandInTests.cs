@@ -106,7 +106,7 @@ namespace Import.Tests
                     streams.FinishedAddingNewStreamsToProcessingQueue();
                     streams.StartProcessingStreamsQueue();
                     var deadline = DateTime.Now.AddSeconds(30);
-                    while (!streams.StreamProcessingTask.IsCompleted && DateTime.Now < deadline)
+                    while (!streams.StreamProcessingTask.Wait(50) && DateTime.Now < deadline)
                         System.Windows.Forms.Application.DoEvents();
                     Assert.True(streams.StreamProcessingTask.IsCompleted);
 
