@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
 using MimeKit;
@@ -58,6 +59,45 @@ namespace Import.Tests
                     Assert.Equal("1", secure.Headers["X-CalranexUnity-Secure"]);
                     Assert.Equal("jsmith@cuctarget.example.local", secure.From.Mailboxes.Single().Address);
                     Assert.IsType<MimePart>(secure.Body);
+                }
+            }
+            finally
+            {
+                Chilkat.ComponentLicence.UnlockedByTest = false;
+            }
+        }
+    
+        [Fact]
+        public void ImportCanRestoreOnlyTheMessagesOfExistingUsers()
+        {
+            var folder = Sample.MakeAndOpen();
+            Sample.PlaceProgramFilesBesideTheExecutable();
+            WizardDriver.ResetPages();
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18085");
+            Chilkat.ComponentLicence.UnlockedByTest = true;
+            try
+            {
+                using (var server = new StandInServer(Path.Combine(folder, "server"), 18085, 25, 17997))
+                using (var driver = new WizardDriver())
+                {
+                    GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
+                    GlobalItems.GetCliStrings();
+                    ResolvePagesTests.WalkToTheImportPage(driver);
+                    var page = FormImportObjects.Default;
+                    page.Show();
+                    var includeMessages = WizardDriver.Find<CheckBox>(page, "chkIncludeVoiceMessages");
+                    Assert.True(includeMessages.Enabled);
+                    includeMessages.Checked = true;
+                    WizardDriver.Find<CheckBox>(page, "chkRestoreONLYMessagesForExistingUsers").Checked = true;
+                    WizardDriver.Click(page, "buttonStartImport");
+                    page.Hide();
+
+                    // The secure message is skipped (secure messages were not chosen); the existing
+                    // users' own settings are left as they were.
+                    Assert.Equal(new[] { "Budget", "Call me back" },
+                                 Directory.GetFiles(server.MailFolder).Select(f => MimeMessage.Load(f).Subject).OrderBy(x => x));
+                    Assert.Equal("", GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(
+                        "SELECT VoiceName FROM vw_subscriber WHERE ObjectId='user-1-0000-0000-0000-000000000000'", true, ""));
                 }
             }
             finally
