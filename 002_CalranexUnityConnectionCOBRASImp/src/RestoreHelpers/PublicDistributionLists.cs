@@ -7,198 +7,34 @@ using IBM.Data.Informix;
 namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 {
     /// <summary>
-    /// Restores public distribution lists in two passes, like the call handlers and interviewers:
-    /// the first pass creates the selected lists that have no mapped id yet, the second applies
-    /// their settings and adds their members once the users exist on the server.
+    /// Restores public distribution lists in two passes; the second also adds their members once
+    /// the users exist on the server.
     /// </summary>
-    public class PublicDistributionLists : IDisposable
+    public class PublicDistributionLists : TwoPassObjectRestore
     {
-        public static Action<string, int, int> ObjectStatusUpdate;
-        private readonly RecordedStreams _recordedStreams;
-
         public PublicDistributionLists(Action<string, int, int> pObjectStatusUpdate, RecordedStreams pRecordedStreams)
-        {
-            if (pObjectStatusUpdate == null)
-            {
-                throw new ArgumentException("Null ObjectStatusUpdate action passed to PublicDistributionLists constructor");
-            }
-
-            if (pRecordedStreams == null)
-            {
-                throw new ArgumentException("Null RecordedStreams instance passed to PublicDistributionLists constructor");
-            }
-
-            ObjectStatusUpdate = pObjectStatusUpdate;
-            _recordedStreams = pRecordedStreams;
-        }
-
-        public void Dispose()
+            : base(pObjectStatusUpdate, pRecordedStreams, "PublicDistributionLists", "distribution list", "distributionlist", UnityObjectType.DistributionList)
         {
         }
 
-        public void FirstPassListCreation()
+        protected override string DefaultPartitionObjectId => FormChooseTemplates.Default.GetDistributionListPartitionObjectId;
+
+        public void FirstPassListCreation() => CreateNewObjects("FirstPassListCreation");
+
+        public void SecondPassPublicListModification() => UpdateObjects("SecondPassPublicListModification");
+
+        protected override void AddObjectParams(ConnectionAdoNetDatabaseFunctions pDb, DataRow pRow, bool pCreating)
         {
-            Logger.LogMethodEntry("FirstPassListCreation", this);
-            Logger.Log("**** First Pass Creation of Public Distribution Lists ****", true, true);
-            DirectoryBackupDatabaseFunctions.CurrentUnityObjectType = UnityObjectType.DistributionList;
-
-            DataTable lists;
-            var result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(
-                "SELECT * FROM PublicDistributionLists WHERE Selected=TRUE AND LEN(NewObjectId) < 10", out lists);
-            if (!result.Successful)
+            if (pCreating)
             {
-                Logger.Log("(error) fetching lists from backup in FirstPassListCreation on PublicDistributionLists.cs:" + result, true, true, false, false, true);
-                Logger.Log("Fatal error, exiting restore.", true, true);
-                GlobalItems.UserCancelationRequested = true;
-                return;
-            }
-
-            if (lists.Rows.Count == 0)
-            {
-                Logger.Log("    No distribution lists selected for restore that need to be created as new", true, true);
-                return;
-            }
-
-            var processed = 0;
-            foreach (var row in lists.Rows.Cast<DataRow>())
-            {
-                processed++;
-                DirectoryBackupDatabaseFunctions.CurrentObjectId = row["ObjectId"].ToString();
-                DirectoryBackupDatabaseFunctions.CurrentSubObjectName = "Top Level";
-                ObjectStatusUpdate(row["DisplayName"].ToString(), processed, lists.Rows.Count);
-
-                var newObjectId = CreateNewList(row);
-                if (string.IsNullOrEmpty(newObjectId))
-                {
-                    Logger.Log("(error) distribution list creation failed.", true, true);
-                }
-                else if (!DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET NewObjectId=? WHERE ObjectId=?", newObjectId, row["ObjectId"].ToString()))
-                {
-                    Logger.Log("(error) updating newObjectID mapping in FirstPassListCreation on PublicDistributionLists.cs", true, true);
-                }
-                else
-                {
-                    Logger.Log("    New distribution list objectid=" + newObjectId, true, false);
-                }
-
-                if (GlobalItems.UserCancelationRequested)
-                {
-                    return;
-                }
+                pDb.AddCommandParam("pAlias", IfxType.VarChar, pRow["Alias"].ToString());
             }
         }
 
-        private string CreateNewList(DataRow pRow)
+        protected override void RestoreOwnedObjects(DataRow pRow)
         {
-            Logger.LogMethodEntry("CreateNewList", this);
-            var db = GlobalItems.DestinationConnectionServer.DatabaseFunctions;
-            Logger.Log("    Creating distribution list=" + pRow["DisplayName"], true, true);
-
-            db.StartNewCommand("csp_distributionlistcreate");
-            db.AddCommandParam("pAlias", IfxType.VarChar, pRow["Alias"].ToString());
-            db.AddCommandParam("pDisplayName", IfxType.VarChar, pRow["DisplayName"].ToString());
-            db.AddCommandParam("pDTMFAccessID", IfxType.VarChar, pRow["DTMFAccessId"].ToString());
-            db.AddCommandParam("pLocationObjectId", IfxType.Char, db.PrimaryLocationObjectId);
-            db.AddCommandParam("pPartitionObjectId", IfxType.Char, GetPartitionObjectId(pRow));
-            if ((GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
-                && GlobalItems.CurrentConnectionServer.IsConnectionVersionAtLeast(10, 5, 2, 0, 0))
-            {
-                db.AddCommandParam("pTenantObjectId", IfxType.Char, GlobalItems.CurrentTenantObjectId);
-            }
-
-            string newObjectId;
-            var result = db.ExecuteProc(out newObjectId, "pObjectId", false);
-            if (!result.Successful)
-            {
-                Logger.Log("(error) creating distribution list in CreateNewList on PublicDistributionLists.cs:" + result, true, true);
-                return "";
-            }
-            return newObjectId;
-        }
-
-        /// <summary>
-        /// The partition chosen on the conflict page, else the mapped backup partition, else the
-        /// default partition for new lists on the templates page.
-        /// </summary>
-        private static string GetPartitionObjectId(DataRow pRow)
-        {
-            if (!string.IsNullOrEmpty(pRow["NewPartitionObjectId"].ToString()))
-            {
-                return pRow["NewPartitionObjectId"].ToString();
-            }
-
-            string partitionObjectId;
-            if (DirectoryBackupDatabaseFunctions.GetNewObjectId(pRow["PartitionObjectId"].ToString(), UnityObjectType.Partition, out partitionObjectId, false))
-            {
-                return partitionObjectId;
-            }
-            return FormChooseTemplates.Default.GetDistributionListPartitionObjectId;
-        }
-
-        public void SecondPassPublicListModification()
-        {
-            Logger.LogMethodEntry("SecondPassPublicListModification", this);
-            Logger.Log("**** Second Pass Public Distribution List Modification Start ****", true, true);
-            DirectoryBackupDatabaseFunctions.CurrentUnityObjectType = UnityObjectType.DistributionList;
-
-            DataTable lists;
-            var result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(
-                "SELECT * FROM PublicDistributionLists WHERE Selected=TRUE AND LEN(NewObjectId) > 10", out lists);
-            if (!result.Successful)
-            {
-                Logger.Log("(error) fetching data in SecondPassPublicListModification on PublicDistributionLists.cs:" + result, true, true);
-                return;
-            }
-
-            if (lists.Rows.Count == 0)
-            {
-                Logger.Log("    No distribution lists that need to be modified included in the backup", true, true);
-                return;
-            }
-
-            var processed = 0;
-            foreach (var row in lists.Rows.Cast<DataRow>())
-            {
-                processed++;
-                DirectoryBackupDatabaseFunctions.CurrentObjectId = row["ObjectId"].ToString();
-                ObjectStatusUpdate(row["DisplayName"].ToString(), processed, lists.Rows.Count);
-
-                DirectoryBackupDatabaseFunctions.CurrentSubObjectName = "Top Level";
-                UpdateTopLevelListData(row);
-
-                DirectoryBackupDatabaseFunctions.CurrentSubObjectName = "Members";
-                AddMembersToList(row["ObjectId"].ToString(), row["NewObjectId"].ToString());
-
-                if (GlobalItems.UserCancelationRequested)
-                {
-                    return;
-                }
-            }
-        }
-
-        private void UpdateTopLevelListData(DataRow pRow)
-        {
-            var db = GlobalItems.DestinationConnectionServer.DatabaseFunctions;
-            var newObjectId = pRow["NewObjectId"].ToString();
-
-            db.StartNewCommand("csp_distributionlistmodify");
-            db.AddCommandParam("pObjectId", IfxType.Char, newObjectId);
-            db.AddCommandParam("pDisplayName", IfxType.VarChar, pRow["DisplayName"].ToString());
-            db.AddCommandParam("pDTMFAccessID", IfxType.VarChar, pRow["DTMFAccessId"].ToString());
-            db.AddCommandParam("pPartitionObjectId", IfxType.Char, GetPartitionObjectId(pRow));
-            var result = db.ExecuteProc();
-            if (!result.Successful)
-            {
-                Logger.Log("(error) updating distribution list in UpdateTopLevelListData on PublicDistributionLists.cs:" + result, true, true);
-            }
-
-            if (!string.IsNullOrEmpty(pRow["VoiceName"].ToString()))
-            {
-                Logger.Log("    Placing distribution list's voice name on queue for processing", true, true);
-                var query = string.Format("SELECT VoiceName as StreamFile FROM PublicDistributionLists WHERE ObjectId='{0}'", pRow["ObjectId"].ToString().Replace("'", "''"));
-                _recordedStreams.AddStreamToProcessingQueue(StreamObjectType.VoiceName, query, null, "Distribution List:" + pRow["DisplayName"],
-                                                            newObjectId, UnityObjectType.DistributionList, 0, "");
-            }
+            DirectoryBackupDatabaseFunctions.CurrentSubObjectName = "Members";
+            AddMembersToList(pRow["ObjectId"].ToString(), pRow["NewObjectId"].ToString());
         }
 
         /// <summary>
