@@ -14,19 +14,21 @@ namespace Import.Tests
         /// unmapped backup partition is mapped from the server's partitions, and the clashes are
         /// resolved by creating the objects anew.
         /// </summary>
-        internal static void WalkToTheImportPage(WizardDriver pDriver)
+        /// <summary>Walks the wizard from the first choose page; pChoose makes the choices on each page (by default all rows).</summary>
+        internal static void WalkToTheImportPage(WizardDriver pDriver, COBRASRestoreType pMode = COBRASRestoreType.Briefcase, System.Action<FrmWizardPageBase> pChoose = null)
         {
-            GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
+            GlobalItems.RestoreMode = pMode;
             FrmWizardPageBase page = FormChooseSubscribers.Default;
             for (var i = 0; i < 60 && !(page is FormImportObjects); i++)
             {
                 page.Show();
-                (page.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+                if (pChoose != null) pChoose(page);
+                else (page.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
                 var next = (FrmWizardPageBase)page.FormNext;
-                if (page is FormLinkResolutionPartitions)
+                if (page is FormLinkResolutionPartitions && pMode == COBRASRestoreType.Briefcase)
                 {
                     page.buttonNext.PerformClick();
-                    Assert.True(page.Visible);
+                    Assert.True(page.Visible, page.Name + ": " + string.Join(" | ", pDriver.Messages));
                     pDriver.PickSearch = "restored";
                     var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
                     foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["ExistingPartitionObjectId"].Value.ToString() == ""))
@@ -36,7 +38,7 @@ namespace Import.Tests
                 if (WizardDriver.CountConflicts(page) > 0)
                 {
                     page.buttonNext.PerformClick();
-                    Assert.True(page.Visible);
+                    Assert.True(page.Visible, page.Name + ": " + string.Join(" | ", pDriver.Messages));
                     Assert.Contains("You must resolve all conflicts before proceeding", pDriver.Messages.Last());
                     WizardDriver.ResolveConflictsByCreatingNew(page);
                 }

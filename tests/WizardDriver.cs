@@ -16,10 +16,20 @@ namespace Import.Tests
         /// <summary>What the next server pick dialog searches for; it takes the first object found.</summary>
         public string PickSearch = "";
 
+        /// <summary>The server the login dialog of a hot mode target logs in to.</summary>
+        public string TargetServer = "";
+
         public WizardDriver()
         {
             _timer.Tick += (s, e) =>
             {
+                foreach (var login in Application.OpenForms.OfType<Calranex.Unity.Connection.COBRASImport.FormRemoteLoginForm>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    login.textServerName.Text = TargetServer;
+                    login.textLoginName.Text = "administrator";
+                    login.textPassword.Text = "ecsbulab";
+                    login.buttonLogin.PerformClick();
+                }
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
                     // Mono's message box draws its text itself and keeps it in a private field.

@@ -337,7 +337,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // see if there is a name match only
             selectCommand = "Select DisplayName from vw_user WHERE fn_tolower(Alias)=?";
 
-            string existingObject = GlobalItems.DestinationConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(selectCommand, false, "", new object[] { pAlias.QuerySafe().ToLower() });
+            string existingObject = GlobalItems.DestinationConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(selectCommand, true, "", new object[] { pAlias.QuerySafe().ToLower() });
             // The alias check is not scoped to a partition, so an alias clash stays a conflict
             // whichever partition is chosen.
             if (existingObject.Length > 0)
@@ -507,7 +507,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             sqlCommand = "SELECT CallHandlerObjectId from vw_subscriber WHERE ObjectId=?";
             // The handler id is looked up on the target server by the target subscriber id. The
             // backup row below is keyed by the old subscriber id.
-            string handlerObjectId = GlobalItems.DestinationConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(sqlCommand, false, "", new object[] { pCxnObjectId });
+            string handlerObjectId = GlobalItems.DestinationConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(sqlCommand, true, "", new object[] { pCxnObjectId });
 
 
             // Only the user's primary handler records get the new id.

@@ -312,8 +312,11 @@ namespace IBM.Data.Informix
             var verb = shape.Groups[2].Value.ToLowerInvariant();
             if (verb == "create")
             {
+                // A user made to replace a global user replicated from another server (a user
+                // moved here) takes over that global user's id.
                 if (objectId == null || objectId == DBNull.Value || objectId.ToString() == "")
-                    values["ObjectId"] = objectId = Guid.NewGuid().ToString();
+                    values["ObjectId"] = objectId = values.TryGetValue("ReplacesGlobalUserObjectID", out var replaced) && replaced.ToString().Length > 0
+                        ? replaced : Guid.NewGuid().ToString();
                 Insert(pDb, table, values);
                 CreateOwnedObjects(pDb, table, objectId.ToString(), values);
                 return Result(objectId);
@@ -329,6 +332,8 @@ namespace IBM.Data.Informix
             var where = " WHERE " + string.Join(" AND ", key.Keys.Select(k => k + "=?"));
             if (verb == "delete")
             {
+                if (table == "vw_subscriber" && objectId != null)
+                    DeleteOwnedObjects(pDb, objectId.ToString());
                 if (Execute(pDb, "DELETE FROM " + table + where, key.Values.ToArray()) == 0)
                     throw new IfxException(pProcedure + ": no " + table + " row with " + string.Join(", ", key.Values));
                 return Result(objectId ?? "");
@@ -383,15 +388,28 @@ namespace IBM.Data.Informix
                         Guid.NewGuid().ToString(), Value("DTMFAccessId"), Value("PartitionObjectId"), pObjectId);
             if (pTable != "vw_subscriber" && pTable != "vw_user") return;
             foreach (var view in pTable == "vw_user" ? new[] { "vw_globaluser", "vw_usernonsubscriber" } : new[] { "vw_user", "vw_globaluser" })
-                Execute(pDb, "INSERT INTO " + view + " (ObjectId, Alias, DisplayName, LocationObjectId) VALUES (?,?,?,?)",
+                Execute(pDb, "INSERT OR REPLACE INTO " + view + " (ObjectId, Alias, DisplayName, LocationObjectId) VALUES (?,?,?,?)",
                         pObjectId, Value("Alias"), Value("DisplayName"), Value("LocationObjectId"));
             if (pTable != "vw_subscriber") return;
+            // its primary alias, and an address the server makes up at its location
+            Execute(pDb, "INSERT INTO vw_alias (ObjectID, alias, isaddressable, isprimary, Object_GlobalUserObjectID) VALUES (?,?,1,1,?)", Guid.NewGuid().ToString(), Value("Alias"), pObjectId);
+            Execute(pDb, "UPDATE vw_subscriber SET SmtpAddress=? || '@' || (SELECT SmtpDomain FROM vw_locationvms WHERE ObjectId=vw_subscriber.LocationObjectId) WHERE ObjectId=?",
+                    Guid.NewGuid().ToString(), pObjectId);
             var handler = Guid.NewGuid().ToString();
-            Execute(pDb, "INSERT INTO vw_callhandler (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, IsPrimary, RecipientSubscriberObjectId) VALUES (?,?,?,?,1,?)",
+            Execute(pDb, "INSERT INTO vw_callhandler (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, IsPrimary, Recipient_SubscriberObjectID) VALUES (?,?,?,?,1,?)",
                     handler, Value("DisplayName"), Value("PartitionObjectId"), Value("LocationObjectId"), pObjectId);
             Execute(pDb, "UPDATE vw_subscriber SET CallHandlerObjectId=? WHERE ObjectId=?", handler, pObjectId);
             Execute(pDb, "INSERT INTO vw_mailbox (MailboxObjectId, MailboxID, UserObjectID, MailboxStoreObjectId) VALUES (?,?,?,?)",
                     "mbox-" + pObjectId, "mbox-" + pObjectId, pObjectId, Value("MailboxStoreObjectId"));
+        }
+
+        /// <summary>What goes with a deleted user: its user entries, primary call handler, extension, alias and mailbox.</summary>
+        private static void DeleteOwnedObjects(SqliteConnection pDb, string pObjectId)
+        {
+            Execute(pDb, "DELETE FROM vw_callhandler WHERE ObjectId IN (SELECT CallHandlerObjectId FROM vw_subscriber WHERE ObjectId=?)", pObjectId);
+            foreach (var delete in new[] { "vw_user WHERE ObjectId", "vw_globaluser WHERE ObjectId", "vw_mailbox WHERE UserObjectID", "vw_dtmfaccessid WHERE Parent_GlobalUserObjectId",
+                                        "vw_alias WHERE Object_GlobalUserObjectID" })
+                Execute(pDb, "DELETE FROM " + delete + "=?", pObjectId);
         }
 
         private static DataTable Result(object pObjectId)

@@ -43,11 +43,11 @@ CREATE TABLE vw_globaluser (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT
 INSERT INTO vw_globaluser (ObjectId, Alias, DisplayName, LocationObjectId) VALUES ('user-1-0000-0000-0000-000000000000', 'jsmith', 'John Smith', 'loc-1-0000-0000-0000-000000000000'), ('user-2-0000-0000-0000-000000000000', 'operator', 'Operator', 'loc-1-0000-0000-0000-000000000000'), ('user-3-0000-0000-0000-000000000000', 'akhan', 'Amira Khan', 'loc-1-0000-0000-0000-000000000000');
 
 CREATE TABLE vw_callhandler (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, DTMFAccessId TEXT,
-  PartitionObjectId TEXT, LocationObjectId TEXT, IsPrimary INTEGER DEFAULT 0, RecipientSubscriberObjectId TEXT,
-  RecipientDistributionListObjectId TEXT, TemplateObjectId TEXT, VoiceName TEXT, IsTemplate INTEGER DEFAULT 0,
+  PartitionObjectId TEXT, LocationObjectId TEXT, IsPrimary INTEGER DEFAULT 0,
+  TemplateObjectId TEXT, VoiceName TEXT, IsTemplate INTEGER DEFAULT 0,
   Language INTEGER, Recipient_SubscriberObjectID TEXT COLLATE NOCASE,
   TenantObjectId TEXT COLLATE NOCASE, CallSearchSpaceObjectID TEXT COLLATE NOCASE, DispatchDelivery TEXT COLLATE NOCASE, EditMsg TEXT COLLATE NOCASE, EnablePrePendDigits TEXT COLLATE NOCASE, InheritSearchSpaceFromCall TEXT COLLATE NOCASE, MaxMsgLen TEXT COLLATE NOCASE, MediaSwitchObjectID TEXT COLLATE NOCASE, OneKeyDelay TEXT COLLATE NOCASE, PlayAfterMessage TEXT COLLATE NOCASE, PlayAfterMessageRecordingObjectID TEXT COLLATE NOCASE, PlayPostGreetingRecording TEXT COLLATE NOCASE, PostGreetingRecordingObjectID TEXT COLLATE NOCASE, PrePendDigits TEXT COLLATE NOCASE, ScheduleSetObjectID TEXT COLLATE NOCASE, SendPrivateMsg TEXT COLLATE NOCASE, SendSecureMsg TEXT COLLATE NOCASE, SendUrgentMsg TEXT COLLATE NOCASE, TimeZone TEXT COLLATE NOCASE, UseDefaultTimeZone TEXT COLLATE NOCASE);
-INSERT INTO vw_callhandler (ObjectId, DisplayName, DTMFAccessId, PartitionObjectId, LocationObjectId, IsPrimary, RecipientSubscriberObjectId)
+INSERT INTO vw_callhandler (ObjectId, DisplayName, DTMFAccessId, PartitionObjectId, LocationObjectId, IsPrimary, Recipient_SubscriberObjectID)
 VALUES ('ch-1-0000-0000-0000-000000000000', 'Opening Greeting', '', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000', 0, 'user-2-0000-0000-0000-000000000000'),
        ('ch-2-0000-0000-0000-000000000000', 'Sales', '3001', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000', 0, 'user-1-0000-0000-0000-000000000000'),
        ('ch-3-0000-0000-0000-000000000000', 'Support', '3002', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000', 0, 'user-2-0000-0000-0000-000000000000'),
@@ -111,6 +111,7 @@ INSERT INTO vw_scheduleset (ObjectId, DisplayName, LocationObjectId) VALUES ('ss
 -- Further tables the pages and the import read
 CREATE TABLE vw_alias (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, alias TEXT COLLATE NOCASE, isaddressable INTEGER DEFAULT 0, isprimary INTEGER DEFAULT 0, Object_ContactObjectId TEXT COLLATE NOCASE, Object_GlobalUserObjectID TEXT COLLATE NOCASE,
   MailName TEXT COLLATE NOCASE, SmtpAddress TEXT COLLATE NOCASE);
+CREATE VIEW tbl_alias AS SELECT * FROM vw_alias;
 CREATE TABLE vw_alternatecontactnumber (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, MenuEntryObjectID TEXT COLLATE NOCASE, TransferNumber TEXT COLLATE NOCASE,
   DisplayName TEXT COLLATE NOCASE, TransferRings TEXT COLLATE NOCASE, TransferType TEXT COLLATE NOCASE);
 CREATE TABLE vw_alternatename (ObjectId TEXT COLLATE NOCASE, FirstName TEXT COLLATE NOCASE, LastName TEXT COLLATE NOCASE, UserObjectId TEXT COLLATE NOCASE,
@@ -209,5 +210,5 @@ CREATE TABLE vw_mailbox (MailboxObjectId TEXT COLLATE NOCASE PRIMARY KEY, Mailbo
 INSERT INTO vw_mailbox (MailboxObjectId, MailboxID, UserObjectID, MailboxStoreObjectId)
 SELECT 'mbox-' || ObjectId, 'mbox-' || ObjectId, ObjectId, 'mbx-1-0000-0000-0000-000000000000' FROM vw_subscriber;
 CREATE TABLE vw_message (MessageObjectId TEXT COLLATE NOCASE PRIMARY KEY, MailboxObjectId TEXT COLLATE NOCASE);
-UPDATE vw_subscriber SET SMTPAddress = Alias || '@cuctarget.example.local';
+UPDATE vw_subscriber SET SMTPAddress = Alias || '@cuctarget.example.local', MailboxStoreObjectId = 'mbx-1-0000-0000-0000-000000000000';
 INSERT INTO vw_smtpaddress (isprimary, object_globaluserobjectid, smtpaddress) SELECT 1, ObjectId, SMTPAddress FROM vw_subscriber;

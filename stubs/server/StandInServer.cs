@@ -33,6 +33,7 @@ namespace StandIn
             var httpPort = pHttpPort != 0 ? pHttpPort : int.TryParse(Environment.GetEnvironmentVariable("CUC_FILE_SERVICE_PORT"), out var port) ? port : 8081;
             _http.Prefixes.Add("http://localhost:" + httpPort + "/wav/");
             _http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/wav/");
+            _http.Prefixes.Add("http://" + Dns.GetHostName() + ":" + httpPort + "/wav/"); // the hot mode target of the sample
             _http.Start();
             _smtp = new TcpListener(IPAddress.Loopback, pSmtpPort);
             _smtp.Start();

@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows.Forms;
+using Calranex.Unity.Connection.COBRASImport;
+using Calranex.Utility;
+using Mono.Data.Sqlite;
+using StandIn;
+using Xunit;
+
+namespace Import.Tests
+{
+    [Collection("Import")]
+    public class HotModeTests
+    {
+        private static object Query(string pDatabase, string pQuery)
+        {
+            using (var db = new SqliteConnection("Data Source=" + pDatabase))
+            using (var cmd = new SqliteCommand(pQuery, db))
+            {
+                db.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>Keeps only the rows whose column holds one of the values ticked on a choose page.</summary>
+        private static void Choose(Form pPage, string pColumn, params string[] pValues)
+        {
+            WizardDriver.Click(pPage, "buttonAddRowsToGrid");
+            foreach (DataGridViewRow row in WizardDriver.Find<DataGridView>(pPage, "dataGridView").Rows)
+                row.Cells["selected"].Value = pValues.Contains(row.Cells[pColumn].Value.ToString());
+        }
+
+        [Fact]
+        public void HotModeMovesTheChosenUsersToTheTargetAndCopiesTheHandler()
+        {
+            var folder = Sample.Make();
+            var target = Path.Combine(folder, Dns.GetHostName() + ".sqlite");
+            var source = Path.Combine(folder, "localhost.sqlite");
+            string error;
+            Assert.True(GlobalItems.CurrentConnectionServer.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
+            WizardDriver.ResetPages();
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18083");
+            using (new StandInServer(Path.Combine(folder, "server"), 18083, 12027, 17995))
+            using (var driver = new WizardDriver { TargetServer = Dns.GetHostName() })
+            {
+                Sample.PlaceProgramFilesBesideTheExecutable();
+                GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
+                GlobalItems.GetCliStrings();
+                var main = FormMain.Default;
+                main.Show();
+                WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
+                Assert.Equal(ConnectionStatus.Connected, GlobalItems.TargetConnectionServer.DatabaseConnectionStatus);
+                main.buttonNext.PerformClick();
+                main.Hide();
+
+                ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.HotModeConnectionToConnection, page =>
+                {
+                    if (page is FormChooseSubscribers) Choose(page, "Alias", "jsmith", "akhan");
+                    if (page is FormChooseHandlers) Choose(page, "DisplayName", "Sales");
+                    if (page is FormUserMoveReplacementMap)
+                    {
+                        driver.PickSearch = "Operator";
+                        var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                        grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                        typeof(FormUserMoveReplacementMap).GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, 0) });
+                        WizardDriver.Click(page, "buttonCopyToAllUnmappedRows");
+                    }
+                });
+                var import = FormImportObjects.Default;
+                import.Show();
+                WizardDriver.Click(import, "buttonStartImport");
+                import.Hide();
+                Assert.True(Logger.ErrorCount == 0, string.Join(Environment.NewLine, File.ReadAllLines(Logger.CurrentLogFileName).Where(l => l.Contains("(error)"))));
+            }
+
+            Assert.Equal(2L, Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
+            Assert.Equal(0L, Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
+            Assert.Equal(1L, Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
+            // Sales is copied to the target, taking messages for its moved user; on the source it
+            // now takes them for the replacement.
+            Assert.Equal("user-1-0000-0000-0000-000000000000", Query(target, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+            Assert.Equal("user-2-0000-0000-0000-000000000000", Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+        }
+    }
+}
