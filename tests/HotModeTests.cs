@@ -79,10 +79,11 @@ namespace Import.Tests
             Assert.Equal(2L, Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
             Assert.Equal(0L, Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
             Assert.Equal(1L, Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
-            // Sales is copied to the target, taking messages for its moved user; on the source it
-            // now takes them for the replacement.
+            // Sales is copied to the target, taking messages for its moved user there; on the source
+            // it keeps that recipient, and the replacement now owns it.
             Assert.Equal("user-1-0000-0000-0000-000000000000", Query(target, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
-            Assert.Equal("user-2-0000-0000-0000-000000000000", Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+            Assert.Equal("user-1-0000-0000-0000-000000000000", Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+            Assert.Equal("user-2-0000-0000-0000-000000000000", Query(source, "SELECT UserObjectID FROM vw_callhandlerowner WHERE TargetHandlerObjectID='ch-2-0000-0000-0000-000000000000'"));
         }
     }
 }

@@ -9,3 +9,4 @@ DELETE FROM vw_mailbox WHERE UserObjectID IN (SELECT ObjectId FROM vw_subscriber
 DELETE FROM vw_user WHERE ObjectId IN (SELECT ObjectId FROM vw_subscriber);
 DELETE FROM vw_subscriber;
 DELETE FROM vw_callhandler WHERE ObjectId <> 'ch-1-0000-0000-0000-000000000000';
+DELETE FROM vw_callhandlerowner;

@@ -203,8 +203,8 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         /// Moves the selected users from the source to the target server: each is made on the
         /// target in place of its replicated global user and given its settings; once its messages
         /// are counted there as on the source (unless /SkipHotModeMessageCountCheck), the handlers
-        /// on the source that take its messages are pointed at the replacement user chosen for it,
-        /// and it is removed from the source.
+        /// it owns on the source are handed to the replacement user chosen for it (references to it
+        /// as a message recipient stay, as the replacement page says), and it is removed from the source.
         /// </summary>
         public static void MigrateUsers()
         {
@@ -254,15 +254,15 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 }
 
                 var replacement = FormUserMoveReplacementMap.Default.GetMapping(sourceObjectId);
-                DataTable handlers;
-                source.DatabaseFunctions.FillDataTableBlocking("SELECT ObjectId FROM vw_callhandler WHERE IsPrimary=0 AND Recipient_SubscriberObjectID=?", out handlers, false, sourceObjectId);
-                foreach (DataRow handler in handlers.Rows)
+                DataTable ownerships;
+                source.DatabaseFunctions.FillDataTableBlocking("SELECT ObjectId FROM vw_callhandlerowner WHERE UserObjectID=?", out ownerships, false, sourceObjectId);
+                foreach (DataRow ownership in ownerships.Rows)
                 {
-                    source.DatabaseFunctions.StartNewCommand("csp_CallHandlerModify");
-                    source.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.Char, handler["ObjectId"].ToString());
-                    source.DatabaseFunctions.AddCommandParam("pRecipient_SubscriberObjectId", IfxType.Char, replacement);
+                    source.DatabaseFunctions.StartNewCommand("csp_CallHandlerOwnerModify");
+                    source.DatabaseFunctions.AddCommandParam("pObjectId", IfxType.Char, ownership["ObjectId"].ToString());
+                    source.DatabaseFunctions.AddCommandParam("pUserObjectID", IfxType.Char, replacement);
                     result = source.DatabaseFunctions.ExecuteProc();
-                    if (!result.Successful) Logger.Log("(error) pointing a handler at the replacement user in MigrateUsers:" + result, true, true);
+                    if (!result.Successful) Logger.Log("(error) handing a handler to the replacement user in MigrateUsers:" + result, true, true);
                 }
 
                 source.DatabaseFunctions.StartNewCommand("csp_SubscriberDelete");
