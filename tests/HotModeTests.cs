@@ -5,7 +5,6 @@ using System.Net;
 using System.Windows.Forms;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Utility;
-using Mono.Data.Sqlite;
 using StandIn;
 using Xunit;
 
@@ -14,16 +13,6 @@ namespace Import.Tests
     [Collection("Import")]
     public class HotModeTests
     {
-        private static object Query(string pDatabase, string pQuery)
-        {
-            using (var db = new SqliteConnection("Data Source=" + pDatabase))
-            using (var cmd = new SqliteCommand(pQuery, db))
-            {
-                db.Open();
-                return cmd.ExecuteScalar();
-            }
-        }
-
         /// <summary>Keeps only the rows whose column holds one of the values ticked on a choose page.</summary>
         private static void Choose(Form pPage, string pColumn, params string[] pValues)
         {
@@ -40,14 +29,11 @@ namespace Import.Tests
             var source = Path.Combine(folder, "localhost.sqlite");
             string error;
             Assert.True(GlobalItems.CurrentConnectionServer.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
-            WizardDriver.ResetPages();
+            Sample.PrepareWizard();
             Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18083");
             using (new StandInServer(Path.Combine(folder, "server"), 18083, 12027, 17995))
             using (var driver = new WizardDriver { TargetServer = Dns.GetHostName() })
             {
-                Sample.PlaceProgramFilesBesideTheExecutable();
-                GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
-                GlobalItems.GetCliStrings();
                 var main = FormMain.Default;
                 main.Show();
                 WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
@@ -76,14 +62,14 @@ namespace Import.Tests
                 Assert.True(Logger.ErrorCount == 0, string.Join(Environment.NewLine, File.ReadAllLines(Logger.CurrentLogFileName).Where(l => l.Contains("(error)"))));
             }
 
-            Assert.Equal(2L, Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
-            Assert.Equal(0L, Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
-            Assert.Equal(1L, Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
+            Assert.Equal(2L, Sample.Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
+            Assert.Equal(0L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
+            Assert.Equal(1L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
             // Sales is copied to the target, taking messages for its moved user there; on the source
             // it keeps that recipient, and the replacement now owns it.
-            Assert.Equal("user-1-0000-0000-0000-000000000000", Query(target, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
-            Assert.Equal("user-1-0000-0000-0000-000000000000", Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
-            Assert.Equal("user-2-0000-0000-0000-000000000000", Query(source, "SELECT UserObjectID FROM vw_callhandlerowner WHERE TargetHandlerObjectID='ch-2-0000-0000-0000-000000000000'"));
+            Assert.Equal("user-1-0000-0000-0000-000000000000", Sample.Query(target, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+            Assert.Equal("user-1-0000-0000-0000-000000000000", Sample.Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
+            Assert.Equal("user-2-0000-0000-0000-000000000000", Sample.Query(source, "SELECT UserObjectID FROM vw_callhandlerowner WHERE TargetHandlerObjectID='ch-2-0000-0000-0000-000000000000'"));
         }
     }
 }

@@ -20,14 +20,11 @@ namespace Import.Tests
         public ImportRun()
         {
             Folder = Sample.MakeAndOpen();
-            WizardDriver.ResetPages();
+            Sample.PrepareWizard();
             Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18082");
             using (new StandInServer(Path.Combine(Folder, "server"), 18082, 12026, 17994))
             using (var driver = new WizardDriver())
             {
-                Sample.PlaceProgramFilesBesideTheExecutable();
-                GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
-                GlobalItems.GetCliStrings();
                 ResolvePagesTests.WalkToTheImportPage(driver);
                 var reports = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
                 Func<int> reportCount = () => Directory.Exists(reports) ? Directory.GetFiles(reports, "Report_*.HTML").Length : 0;
@@ -42,15 +39,7 @@ namespace Import.Tests
             }
         }
 
-        public object Server(string pQuery)
-        {
-            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, "localhost.sqlite")))
-            using (var cmd = new SqliteCommand(pQuery, db))
-            {
-                db.Open();
-                return cmd.ExecuteScalar();
-            }
-        }
+        public object Server(string pQuery) => Sample.Query(Path.Combine(Folder, "localhost.sqlite"), pQuery);
 
         public byte[] Backup(string pQuery)
         {

@@ -35,6 +35,26 @@ namespace Import.Tests
             File.Copy(Path.Combine(source, "WavTools", "beep.wav"), Path.Combine(folder, "WavTools", "beep.wav"), true);
         }
 
+        /// <summary>Fresh wizard pages, no command-line switches, and the program's files beside it.</summary>
+        public static void PrepareWizard()
+        {
+            WizardDriver.ResetPages();
+            PlaceProgramFilesBesideTheExecutable();
+            Calranex.Unity.Connection.COBRASImport.GlobalItems.CliArguments = new System.Collections.Generic.List<string>();
+            Calranex.Unity.Connection.COBRASImport.GlobalItems.GetCliStrings();
+        }
+
+        /// <summary>A value from one of the sample's databases.</summary>
+        public static object Query(string pDatabase, string pQuery)
+        {
+            using (var db = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + pDatabase))
+            using (var cmd = new Mono.Data.Sqlite.SqliteCommand(pQuery, db))
+            {
+                db.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
         /// <summary>Makes the sample in a new folder and returns it.</summary>
         public static string Make()
         {

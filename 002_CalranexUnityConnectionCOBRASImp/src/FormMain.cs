@@ -32,6 +32,13 @@ namespace Calranex.Unity.Connection.COBRASImport
         }
 
         private bool _backupIsValid;
+        private bool _backupHasTenant;
+
+        /// <summary>The tenant restore modes, in the order comboTenantMode lists them.</summary>
+        private static readonly COBRASRestoreType[] TenantModes =
+        {
+            COBRASRestoreType.TenantModeBackupToTenantSystem, COBRASRestoreType.TenantModeBackupToStandalone, COBRASRestoreType.StandalonetoTenantBackup
+        };
 
         public FormMain()
         {
@@ -56,13 +63,19 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void RadioRestoreMode_CheckedChanged(object sender, EventArgs e)
         {
             if (!((RadioButton)sender).Checked) return;
-            GlobalItems.RestoreMode = radioHotMode.Checked ? COBRASRestoreType.HotModeConnectionToConnection : COBRASRestoreType.Briefcase;
-            textBackupFile.Enabled = buttonBrowse.Enabled = radioBriefcase.Checked;
+            GlobalItems.RestoreMode = radioHotMode.Checked ? COBRASRestoreType.HotModeConnectionToConnection
+                                    : radioTenant.Checked ? TenantModes[comboTenantMode.SelectedIndex] : COBRASRestoreType.Briefcase;
+            textBackupFile.Enabled = buttonBrowse.Enabled = !radioHotMode.Checked;
             if (radioHotMode.Checked && (GlobalItems.TargetConnectionServer == null || GlobalItems.TargetConnectionServer.DatabaseConnectionStatus != ConnectionStatus.Connected))
             {
                 LoginToTargetServer();
             }
             UpdateServerCounts();
+        }
+
+        private void ComboTenantMode_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (radioTenant.Checked) GlobalItems.RestoreMode = TenantModes[comboTenantMode.SelectedIndex];
         }
 
         /// <summary>Hot mode moves users to another server: ask for its login as the login window does for the source.</summary>
@@ -116,11 +129,23 @@ namespace Calranex.Unity.Connection.COBRASImport
                                                     DirectoryBackupDatabaseFunctions.BackedUpUnityVersion, DirectoryBackupDatabaseFunctions.BackedUpTime);
             labelBackupUserCount.Text = DirectoryBackupDatabaseFunctions.GetCount("SELECT COUNT(*) FROM Subscribers").ToString();
             labelBackupCallHandlerCount.Text = DirectoryBackupDatabaseFunctions.GetCount("SELECT COUNT(*) FROM CallHandlers").ToString();
+            _backupHasTenant = DirectoryBackupDatabaseFunctions.FillTenantInfo();
+            if (_backupHasTenant) labelBackupDetails.Text += " - tenant " + DirectoryBackupDatabaseFunctions.TenantAlias;
+            UpdateTenantChoice();
             DirectoryBackupDatabaseFunctions.LogBackupAdminInfo();
+        }
+
+        /// <summary>The tenant modes are offered when the backup holds a tenant or the server has tenants.</summary>
+        private void UpdateTenantChoice()
+        {
+            var server = GlobalItems.CurrentConnectionServer;
+            radioTenant.Enabled = _backupHasTenant || (server != null && server.DatabaseConnectionStatus == ConnectionStatus.Connected &&
+                                                       server.DatabaseFunctions.GetCount("SELECT COUNT(*) FROM vw_tenant") > 0);
         }
 
         private void UpdateServerCounts()
         {
+            UpdateTenantChoice();
             ShowCounts(GlobalItems.DestinationConnectionServer, labelTargetServerUserCount, labelTargetServerHandlerCount);
             ShowCounts(GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection ? GlobalItems.CurrentConnectionServer : null,
                        labelSourceServerUserCount, labelSourceServerHandlerCount);
@@ -144,8 +169,43 @@ namespace Calranex.Unity.Connection.COBRASImport
             }
 
             OpenBackup();
-            if (_backupIsValid) return true;
-            MessageBox.Show("Choose a valid directory backup file (.mdb) to restore from.");
+            if (!_backupIsValid)
+            {
+                MessageBox.Show("Choose a valid directory backup file (.mdb) to restore from.");
+                return false;
+            }
+            return !radioTenant.Checked || TenantReady();
+        }
+
+        /// <summary>
+        /// The tenant a tenant mode restores into: the tenant backup's own, made on this server
+        /// when it is not there yet, or, for a backup restored into a tenant, the one it names,
+        /// which must be there already. The pages that follow list only that tenant's objects.
+        /// </summary>
+        private bool TenantReady()
+        {
+            if (GlobalItems.RestoreMode != COBRASRestoreType.StandalonetoTenantBackup && !_backupHasTenant)
+            {
+                MessageBox.Show("This backup holds no tenant; restore it into a tenant of this server, or as a Briefcase restore.");
+                return false;
+            }
+
+            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem)
+            {
+                using (var tenant = new RestoreHelpers.Tenant(DirectoryBackupDatabaseFunctions.TenantAlias, DirectoryBackupDatabaseFunctions.TenantDomain))
+                {
+                    tenant.TenantCreation();
+                    string tenantObjectId, tenantDomain;
+                    if (tenant.DoesTenantExistInConnection(DirectoryBackupDatabaseFunctions.TenantAlias, out tenantObjectId, out tenantDomain)) return true;
+                }
+            }
+            else if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.GetQureyForTenantPartition().Length > 0)
+            {
+                return true;
+            }
+
+            MessageBox.Show("The tenant " + DirectoryBackupDatabaseFunctions.TenantAlias + " is not available on " +
+                            GlobalItems.CurrentConnectionServer.DatabaseServerName + " - see the log for details.");
             return false;
         }
     }

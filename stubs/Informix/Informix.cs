@@ -374,8 +374,8 @@ namespace IBM.Data.Informix
 
         /// <summary>
         /// What the server makes along with a new object: the extension entry of an object that
-        /// has one, and for a user its global user (and, with a mailbox, its primary call handler
-        /// and the mailbox itself).
+        /// has one, for a user its global user (and, with a mailbox, its primary call handler
+        /// and the mailbox itself), and for a tenant its partition, search space and templates.
         /// </summary>
         private static void CreateOwnedObjects(SqliteConnection pDb, string pTable, string pObjectId, Dictionary<string, object> pValues)
         {
@@ -386,6 +386,23 @@ namespace IBM.Data.Informix
             if (owner != null && !string.IsNullOrEmpty(Value("DTMFAccessId")))
                 Execute(pDb, "INSERT INTO vw_dtmfaccessid (ObjectId, DTMFAccessId, PartitionObjectId, " + owner + ") VALUES (?,?,?,?)",
                         Guid.NewGuid().ToString(), Value("DTMFAccessId"), Value("PartitionObjectId"), pObjectId);
+            if (pTable == "vw_tenant")
+            {
+                // a new tenant's partition and search space, and its templates made from the server's own
+                var tenant = Value("Alias");
+                var location = "(SELECT ObjectId FROM vw_locationvms LIMIT 1)";
+                Execute(pDb, "INSERT INTO vw_partition (ObjectId, Name, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-partition", tenant + " Partition");
+                Execute(pDb, "INSERT INTO vw_searchspace (ObjectId, Name, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-searchspace", tenant + " Search Space");
+                Execute(pDb, "INSERT INTO vw_tenantattributemapping (ObjectId, attributeObjectId, attributeType, tenantObjectId) VALUES (?,?,0,?), (?,?,5,?)",
+                        pObjectId + "-0", pObjectId + "-partition", pObjectId, pObjectId + "-5", pObjectId + "-searchspace", pObjectId);
+                Execute(pDb, "INSERT INTO vw_subscribertemplate (ObjectId, Alias, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, TenantObjectId) " +
+                             "SELECT ?, ?, ?, ?, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, ? FROM vw_subscribertemplate WHERE TenantObjectId IS NULL LIMIT 1",
+                        pObjectId + "-usertemplate", tenant + "usertemplate", tenant + " User Template", pObjectId + "-partition", pObjectId);
+                Execute(pDb, "INSERT INTO vw_callhandlertemplate (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, RecipientSubscriberObjectId, TenantObjectId) " +
+                             "SELECT ?, ?, ?, LocationObjectId, MediaSwitchObjectId, RecipientSubscriberObjectId, ? FROM vw_callhandlertemplate WHERE TenantObjectId IS NULL LIMIT 1",
+                        pObjectId + "-handlertemplate", tenant + " Call Handler Template", pObjectId + "-partition", pObjectId);
+                return;
+            }
             if (pTable != "vw_subscriber" && pTable != "vw_user") return;
             foreach (var view in pTable == "vw_user" ? new[] { "vw_globaluser", "vw_usernonsubscriber" } : new[] { "vw_user", "vw_globaluser" })
                 Execute(pDb, "INSERT OR REPLACE INTO " + view + " (ObjectId, Alias, DisplayName, LocationObjectId) VALUES (?,?,?,?)",

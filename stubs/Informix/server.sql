@@ -112,6 +112,7 @@ INSERT INTO vw_scheduleset (ObjectId, DisplayName, LocationObjectId) VALUES ('ss
 CREATE TABLE vw_alias (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, alias TEXT COLLATE NOCASE, isaddressable INTEGER DEFAULT 0, isprimary INTEGER DEFAULT 0, Object_ContactObjectId TEXT COLLATE NOCASE, Object_GlobalUserObjectID TEXT COLLATE NOCASE,
   MailName TEXT COLLATE NOCASE, SmtpAddress TEXT COLLATE NOCASE);
 CREATE VIEW tbl_alias AS SELECT * FROM vw_alias;
+CREATE VIEW tbl_tenantattributemapping AS SELECT * FROM vw_tenantattributemapping;
 CREATE TABLE vw_alternatecontactnumber (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, MenuEntryObjectID TEXT COLLATE NOCASE, TransferNumber TEXT COLLATE NOCASE,
   DisplayName TEXT COLLATE NOCASE, TransferRings TEXT COLLATE NOCASE, TransferType TEXT COLLATE NOCASE);
 CREATE TABLE vw_alternatename (ObjectId TEXT COLLATE NOCASE, FirstName TEXT COLLATE NOCASE, LastName TEXT COLLATE NOCASE, UserObjectId TEXT COLLATE NOCASE,
@@ -179,6 +180,12 @@ CREATE TABLE vw_streamfile (filename TEXT COLLATE NOCASE, TimeDeleted TEXT COLLA
 CREATE TABLE vw_subscriber_list (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE);
 CREATE TABLE vw_tenant (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, alias TEXT COLLATE NOCASE, attributeObjectId TEXT COLLATE NOCASE, attributetype INTEGER, mediaswitchobjectid TEXT COLLATE NOCASE, smtpdomain TEXT COLLATE NOCASE);
 CREATE TABLE vw_tenantattributemapping (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, attributeObjectId TEXT COLLATE NOCASE, attributeType INTEGER, tenantObjectId TEXT COLLATE NOCASE);
+-- This server is a tenant system: one tenant, with its partition and user template.
+INSERT INTO vw_tenant (ObjectID, alias, smtpdomain) VALUES ('tn-acme-0000-0000-0000-000000000000', 'acme', 'acme.example.local');
+INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-acme-0000-0000-0000-000000000000', 'acme Partition', '', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_tenantattributemapping (ObjectID, attributeObjectId, attributeType, tenantObjectId) VALUES ('tam-acme-0000-0000-0000-000000000000', 'part-acme-0000-0000-0000-000000000000', 0, 'tn-acme-0000-0000-0000-000000000000');
+INSERT INTO vw_subscribertemplate (ObjectId, Alias, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, TenantObjectId)
+SELECT 'ut-acme-0000-0000-0000-000000000000', 'acmeusertemplate', 'acme User Template', 'part-acme-0000-0000-0000-000000000000', LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, 'tn-acme-0000-0000-0000-000000000000' FROM vw_subscribertemplate;
 CREATE TABLE vw_timezone (Bias INTEGER, DisplayName TEXT COLLATE NOCASE, LocalizationKey TEXT COLLATE NOCASE, TimezoneId INTEGER);
 CREATE TABLE vw_usertemplate (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, COSObjectId TEXT);
 INSERT INTO vw_usertemplate (ObjectId, Alias, DisplayName, COSObjectId) VALUES ('ut-0-0000-0000-0000-000000000000', 'administratortemplate', 'Administrator Template', NULL), ('ut-1-0000-0000-0000-000000000000', 'voicemailusertemplate', 'Voice Mail User Template', 'cos-1-0000-0000-0000-000000000000');

@@ -158,7 +158,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             // The version checks read CurrentConnectionServer, but this query runs against
             // DestinationConnectionServer. Both the alias column and the parameter are lowercased,
             // so the match ignores case.
-            var result = GlobalItems.DestinationConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSql, out dt, true, pTenantName.ToLower());
+            var result = GlobalItems.DestinationConnectionServer.DatabaseFunctions.FillDataTableBlocking(strSql, out dt, false, pTenantName.ToLower());
             if (result.Successful == false)
             {
                 Logger.Log("(error) in DoesTenantExistInConnection on Tenant.cs: " + result.ToString());
