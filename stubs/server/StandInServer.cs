@@ -1,8 +1,9 @@
 // Stand-in for the voice-mail server's own services that the program talks to besides its
 // database: the HTTP file service (WAV files uploaded with PUT and served back with GET under
 // /wav/<name>), SMTP (restored messages, stored as .eml files) and IMAP (login only). It listens on
-// loopback only and keeps what it receives in the folder it is given. Logins are checked against
-// the dblogin table of the server database the Informix stand-in serves ($IFX_STANDIN_DIR/<host>.sqlite).
+// loopback (HTTP also under this machine's name, the sample's hot mode target) and keeps what it
+// receives in the folder it is given. Logins are checked against the dblogin table of the server
+// database the Informix stand-in serves ($IFX_STANDIN_DIR/<host>.sqlite).
 //
 //     mono StandInServer.exe <folder>      (ports: CUC_FILE_SERVICE_PORT or 8081, SMTP 25, IMAP 7993)
 using System;
@@ -33,7 +34,7 @@ namespace StandIn
             var httpPort = pHttpPort != 0 ? pHttpPort : int.TryParse(Environment.GetEnvironmentVariable("CUC_FILE_SERVICE_PORT"), out var port) ? port : 8081;
             _http.Prefixes.Add("http://localhost:" + httpPort + "/wav/");
             _http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/wav/");
-            _http.Prefixes.Add("http://" + Dns.GetHostName() + ":" + httpPort + "/wav/"); // the hot mode target of the sample
+            _http.Prefixes.Add("http://" + Dns.GetHostName() + ":" + httpPort + "/wav/"); // the sample's hot mode target
             _http.Start();
             _smtp = new TcpListener(IPAddress.Loopback, pSmtpPort);
             _smtp.Start();
