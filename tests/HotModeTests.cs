@@ -43,7 +43,16 @@ namespace Import.Tests
 
                 ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.HotModeConnectionToConnection, page =>
                 {
-                    if (page is FormChooseSubscribers) Choose(page, "Alias", "jsmith", "akhan");
+                    if (page is FormChooseSubscribers)
+                    {
+                        Choose(page, "Alias", "jsmith", "akhan");
+                        // a user the target does not know yet (not replicated) cannot move
+                        Sample.Query(target, "UPDATE vw_globaluser SET ObjectId='not-yet' WHERE Alias='akhan'");
+                        page.buttonNext.PerformClick();
+                        Assert.True(page.Visible);
+                        Assert.Contains("Amira Khan cannot be found as a global user", driver.Messages.Last());
+                        Sample.Query(target, "UPDATE vw_globaluser SET ObjectId='user-3-0000-0000-0000-000000000000' WHERE Alias='akhan'");
+                    }
                     if (page is FormChooseHandlers) Choose(page, "DisplayName", "Sales");
                     if (page is FormUserMoveReplacementMap)
                     {
@@ -55,16 +64,19 @@ namespace Import.Tests
                         WizardDriver.Click(page, "buttonCopyToAllUnmappedRows");
                     }
                 });
+                // A message on the source that the target does not hold keeps its user there.
+                Sample.Query(source, "INSERT INTO vw_message (MessageObjectId, MailboxObjectId) VALUES ('msg-1', 'mbox-user-3-0000-0000-0000-000000000000')");
                 var import = FormImportObjects.Default;
                 import.Show();
                 WizardDriver.Click(import, "buttonStartImport");
                 import.Hide();
-                Assert.True(Logger.ErrorCount == 0, string.Join(Environment.NewLine, File.ReadAllLines(Logger.CurrentLogFileName).Where(l => l.Contains("(error)"))));
+                var errors = File.ReadAllLines(Logger.CurrentLogFileName).Where(l => l.Contains("(error)")).ToList();
+                Assert.True(Logger.ErrorCount == 1 && errors[0].Contains("messages of Amira Khan on the target server do not match"), string.Join(Environment.NewLine, errors));
             }
 
             Assert.Equal(2L, Sample.Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
-            Assert.Equal(0L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));
-            Assert.Equal(1L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
+            Assert.Equal(0L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias='jsmith'"));
+            Assert.Equal(2L, Sample.Query(source, "SELECT COUNT(*) FROM vw_subscriber"));
             // Sales is copied to the target, taking messages for its moved user there; on the source
             // it keeps that recipient, and the replacement now owns it.
             Assert.Equal("user-1-0000-0000-0000-000000000000", Sample.Query(target, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
