@@ -70,8 +70,8 @@ namespace Import.Tests
                 import.Show();
                 WizardDriver.Click(import, "buttonStartImport");
                 import.Hide();
-                var errors = File.ReadAllLines(Logger.CurrentLogFileName).Where(l => l.Contains("(error)")).ToList();
-                Assert.True(Logger.ErrorCount == 1 && errors[0].Contains("messages of Amira Khan on the target server do not match"), string.Join(Environment.NewLine, errors));
+                Assert.Equal(1, Logger.ErrorCount);
+                Assert.Contains("(error) the messages of Amira Khan on the target server do not match", File.ReadAllText(Logger.CurrentLogFileName));
             }
 
             Assert.Equal(2L, Sample.Query(target, "SELECT COUNT(*) FROM vw_subscriber WHERE Alias IN ('jsmith','akhan')"));

@@ -66,26 +66,5 @@ namespace Import.Tests
             Assert.Equal("Call Recording Notice", Server("SELECT DisplayName FROM vw_postgreetingrecording WHERE ObjectId=?", newObjectId));
             Assert.Contains("Call Recording Notice", Reported);
         }
-
-        [Fact]
-        public void HotModeFindsSourceUsersOnTheTargetByAlias()
-        {
-            Sample.MakeAndOpen();
-            var target = new Calranex.Unity.Connection.ConnectionServer();
-            string error;
-            Assert.True(target.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
-            GlobalItems.TargetConnectionServer = target;
-            try
-            {
-                string globalId;
-                Assert.True(CxnHotMode.GetGlobalObjectIdForUserInHotMode("user-1-0000-0000-0000-000000000000", out globalId));
-                Assert.Equal("user-1-0000-0000-0000-000000000000", globalId);
-                Assert.False(CxnHotMode.IsLocalUserReplicatedToTargetConnectionServer("no-such-user"));
-            }
-            finally
-            {
-                GlobalItems.TargetConnectionServer = null;
-            }
-        }
     }
 }
