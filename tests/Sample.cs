@@ -55,9 +55,11 @@ namespace Import.Tests
             }
         }
 
-        /// <summary>Makes the sample in a new folder and returns it.</summary>
+        /// <summary>Makes the sample in a new folder and returns it; the program starts over in Briefcase mode with fresh pages.</summary>
         public static string Make()
         {
+            Calranex.Unity.Connection.COBRASImport.GlobalItems.RestoreMode = Calranex.Unity.Connection.COBRASImport.COBRASRestoreType.Briefcase;
+            WizardDriver.ResetPages();
             var folder = Path.Combine(Path.GetTempPath(), "import-sample-" + Guid.NewGuid().ToString("N"));
             var run = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(RepoRoot, "stubs", "sample") + "\" \"" + folder + "\"")
             {
