@@ -10,11 +10,10 @@ namespace Import.Tests
         private static string Backup(string pQuery) => DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "");
 
         /// <summary>
-        /// Walks the whole Briefcase wizard on the sample: every page adds all it offers, the
-        /// unmapped backup partition is mapped from the server's partitions, and the clashes are
-        /// resolved by creating the objects anew.
+        /// Walks the wizard on the sample from the first choose page: every page adds all it offers
+        /// (or pChoose makes the choices), in Briefcase mode the unmapped backup partition is mapped
+        /// from the server's partitions, and the clashes are resolved by creating the objects anew.
         /// </summary>
-        /// <summary>Walks the wizard from the first choose page; pChoose makes the choices on each page (by default all rows).</summary>
         internal static void WalkToTheImportPage(WizardDriver pDriver, COBRASRestoreType pMode = COBRASRestoreType.Briefcase, System.Action<FrmWizardPageBase> pChoose = null)
         {
             GlobalItems.RestoreMode = pMode;

@@ -48,19 +48,15 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         public static void UpdateSelectedFlagsInBackupDatabase()
         {
             Logger.LogMethodEntry("UpdateSelectedFlagsInBackupDatabase", "CxnHotMode");
-            SetSelectedFlags("Subscribers", "ObjectId", FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.ObjectId));
-            SetSelectedFlags("CallHandlers", "ObjectId", FormChooseHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
-            SetSelectedFlags("CUC_PostGreetingRecording", "ObjectId", FormChoosePostGreetingRecordings.Default.GetSelectedGreetings().Select(g => g.ObjectId));
-            SetSelectedFlags("Interviewers", "ObjectId", FormChooseInterviewers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
-            SetSelectedFlags("NameLookupHandlers", "ObjectId", FormChooseDirectoryHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId));
+            foreach (var table in new[] { "Subscribers", "CallHandlers", "CUC_PostGreetingRecording", "Interviewers", "NameLookupHandlers",
+                                          "PublicDistributionLists", "CUC_AdminUsers", "Schedules", "CUC_RoutingRules" })
+            {
+                SetSelectedFlags(table, "ObjectId", ChosenObjectIds(table));
+            }
             SetSelectedFlags("CUC_KeyMapAction", "ConversationName", FormChooseCustomKeyMaps.Default.GetSelectedKeyMaps().Select(k => k.DisplayName));
-            SetSelectedFlags("PublicDistributionLists", "ObjectId", FormChooseDistributionLists.Default.GetSelectedLists().Select(l => l.ObjectId));
-            SetSelectedFlags("CUC_AdminUsers", "ObjectId", FormChooseUsersWithoutMailboxes.Default.GetSelectedUsers().Select(u => u.ObjectId));
-            SetSelectedFlags("Schedules", "ObjectId", FormChooseSchedules.Default.GetSelectedSchedules().Select(h => h.ObjectId));
-            SetSelectedFlags("CUC_RoutingRules", "ObjectId", FormChooseRoutingRules.Default.GetSelectedRoutingRules().Select(r => r.ObjectId));
         }
 
-        private static void SetSelectedFlags(string pTable, string pKeyColumn, System.Collections.Generic.IEnumerable<string> pSelectedKeys)
+        private static void SetSelectedFlags(string pTable, string pKeyColumn, IEnumerable<string> pSelectedKeys)
         {
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE " + pTable + " SET Selected=false");
             foreach (var key in pSelectedKeys)
@@ -89,14 +85,14 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             { "MailstoreObjectID", "MailboxStoreObjectId" }, { "TextName", "DisplayName" }, { "RecipientObjectID", "Recipient_SubscriberObjectID" }
         };
 
+        /// <summary>The ids of the objects of a backup table chosen on their choose page.</summary>
         private static IEnumerable<string> ChosenObjectIds(string pTable)
         {
             switch (pTable)
             {
                 case "Subscribers": return FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.ObjectId);
-                // the chosen handlers and the moving users' own
-                case "CallHandlers": return FormChooseHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId)
-                                            .Concat(FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.CallHandlerObjectId));
+                case "CallHandlers": return FormChooseHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId);
+                case "PublicDistributionLists": return FormChooseDistributionLists.Default.GetSelectedLists().Select(l => l.ObjectId);
                 case "Interviewers": return FormChooseInterviewers.Default.GetSelectedHandlers().Select(h => h.ObjectId);
                 case "NameLookupHandlers": return FormChooseDirectoryHandlers.Default.GetSelectedHandlers().Select(h => h.ObjectId);
                 case "CUC_PostGreetingRecording": return FormChoosePostGreetingRecordings.Default.GetSelectedGreetings().Select(g => g.ObjectId);
@@ -147,7 +143,10 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             if (!DirectoryBackupDatabaseFunctions.BackupDatabaseFilesPresent(CurrentBackupFilePath)) return false;
             for (var i = 0; i < MigrationTables.GetLength(0); i++)
             {
-                if (!CopyRows(MigrationTables[i, 0], MigrationTables[i, 1], ChosenObjectIds(MigrationTables[i, 0])?.ToList())) return false;
+                var objectIds = ChosenObjectIds(MigrationTables[i, 0])?.ToList();
+                if (MigrationTables[i, 0] == "CallHandlers") // the moving users' own handlers too
+                    objectIds.AddRange(FormChooseSubscribers.Default.GetSelectedUsers().Select(u => u.CallHandlerObjectId));
+                if (!CopyRows(MigrationTables[i, 0], MigrationTables[i, 1], objectIds)) return false;
             }
             UpdateSelectedFlagsInBackupDatabase();
             return true;
