@@ -7,17 +7,22 @@ INSERT INTO CUC_Partition (ObjectID, Name) VALUES ('b-part-1-0000-0000-0000-0000
 INSERT INTO COS (ObjectID, DisplayName) VALUES ('b-cos-1-0000-0000-0000-000000000000', 'Voice Mail User COS');
 INSERT INTO Subscribers (ObjectID, Alias, FirstName, LastName, DisplayName, DTMFAccessID, CallHandlerObjectID, COSObjectID, PartitionObjectID)
 VALUES ('user-1-0000-0000-0000-000000000000', 'jsmith', 'John', 'Smith', 'John Smith', '2001', 'ch-u1-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000'),
-       ('user-3-0000-0000-0000-000000000000', 'akhan', 'Amira', 'Khan', 'Amira Khan', '2002', 'ch-u3-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000');
+       ('user-3-0000-0000-0000-000000000000', 'akhan', 'Amira', 'Khan', 'Amira Khan', '2002', 'ch-u3-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000'),
+       ('user-4-0000-0000-0000-000000000000', 'mlopez', 'Maria', 'Lopez', 'Maria Lopez', '2003', 'ch-u4-0000-0000-0000-000000000000', 'b-cos-1-0000-0000-0000-000000000000', 'b-part-1-0000-0000-0000-000000000000');
 INSERT INTO CallHandlers (ObjectID, TextName, DisplayName, DTMFAccessID, PartitionObjectID, IsPrimary, RecipientObjectID)
 VALUES ('ch-2-0000-0000-0000-000000000000', 'Sales', 'Sales', '3001', 'b-part-1-0000-0000-0000-000000000000', 0, 'user-1-0000-0000-0000-000000000000'),
        ('ch-1-0000-0000-0000-000000000000', 'Opening Greeting', 'Opening Greeting', '', 'b-part-1-0000-0000-0000-000000000000', 0, 'user-3-0000-0000-0000-000000000000'),
+       ('ch-4-0000-0000-0000-000000000000', 'Billing', 'Billing', '3003', 'b-part-1-0000-0000-0000-000000000000', 0, 'user-4-0000-0000-0000-000000000000'),
        ('ch-3-0000-0000-0000-000000000000', 'Support', 'Support', '3002', 'b-part-2-0000-0000-0000-000000000000', 0, 'user-1-0000-0000-0000-000000000000'),
        ('ch-u1-0000-0000-0000-000000000000', 'John Smith', 'John Smith', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-1-0000-0000-0000-000000000000'),
-       ('ch-u3-0000-0000-0000-000000000000', 'Amira Khan', 'Amira Khan', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-3-0000-0000-0000-000000000000');
+       ('ch-u3-0000-0000-0000-000000000000', 'Amira Khan', 'Amira Khan', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-3-0000-0000-0000-000000000000'),
+       ('ch-u4-0000-0000-0000-000000000000', 'Maria Lopez', 'Maria Lopez', '', 'b-part-1-0000-0000-0000-000000000000', 1, 'user-4-0000-0000-0000-000000000000');
 INSERT INTO PublicDistributionLists (ObjectID, Alias, DisplayName, DTMFAccessID, PartitionObjectID)
 VALUES ('dl-2-0000-0000-0000-000000000000', 'salesteam', 'Sales Team', '4001', 'b-part-1-0000-0000-0000-000000000000'),
-       ('dl-1-0000-0000-0000-000000000000', 'allvoicemailusers', 'All Voice Mail Users', '', 'b-part-1-0000-0000-0000-000000000000');
-INSERT INTO PublicDistributionListMembers (DLObjectID, SubscriberObjectID) VALUES ('dl-2-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000'), ('dl-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000'), ('dl-1-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000');
+       ('dl-1-0000-0000-0000-000000000000', 'allvoicemailusers', 'All Voice Mail Users', '', 'b-part-1-0000-0000-0000-000000000000'),
+       ('dl-3-0000-0000-0000-000000000000', 'supportteam', 'Support Team', '4002', 'b-part-1-0000-0000-0000-000000000000');
+INSERT INTO PublicDistributionListMembers (DLObjectID, SubscriberObjectID) VALUES ('dl-2-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000'), ('dl-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000'), ('dl-1-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000'),
+       ('dl-3-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000'), ('dl-3-0000-0000-0000-000000000000', 'user-4-0000-0000-0000-000000000000');
 INSERT INTO NameLookupHandlers (ObjectID, Alias, DisplayName, DTMFAccessID, PartitionObjectID, ExitObjectID, ZeroObjectID)
 VALUES ('nl-1-0000-0000-0000-000000000000', 'companydirectory', 'Company Directory', '5001', 'b-part-1-0000-0000-0000-000000000000', 'ch-1-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000'),
        ('nl-2-0000-0000-0000-000000000000', 'salesdirectory', 'Sales Directory', '5002', 'b-part-2-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000', '');
@@ -30,11 +35,15 @@ INSERT INTO CUC_RoutingRules (ObjectID, DisplayName, Undeletable, RuleIndex, Sta
 VALUES ('rr-0-0000-0000-0000-000000000000', 'Attempt Sign-In', 1, 0, 0, 2), ('rr-1-0000-0000-0000-000000000000', 'After Hours', 0, 1, 0, 1), ('rr-2-0000-0000-0000-000000000000', 'Sales Line', 0, 2, 0, 1);
 INSERT INTO CUC_AdminUsers (ObjectID, Alias, FirstName, LastName, DisplayName, LocationObjectID)
 VALUES ('admin-1-0000-0000-0000-000000000000', 'helpdesk', 'Help', 'Desk', 'Help Desk', 'loc-1-0000-0000-0000-000000000000'), ('b-admin-2-0000-0000-0000-00000000000', 'auditor', 'Audit', 'Or', 'Auditor', 'loc-1-0000-0000-0000-000000000000');
-INSERT INTO CUC_KeyMapAction (ObjectID, ConversationName, KeySequence, Action) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2);
+INSERT INTO CUC_KeyMapAction (ObjectID, ConversationName, KeySequence, Action, ActionTag, IsVoiced, KeyAssignment, OrderInMenu)
+VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2, 'PlayNewMessages', 1, '3', 1);
+INSERT INTO cuc_Configuration (ObjectID, FullName, ValueString, Type) VALUES ('cfg-1-0000-0000-0000-000000000000', 'System.Conversations.MaxGreetingLengthSeconds', '300', 3),
+  ('cfg-2-0000-0000-0000-000000000000', 'System.Messaging.MaxMessageLengthSeconds', '600', 3);
 INSERT INTO Switches (ObjectID, DisplayName, SwitchID) VALUES ('ms-1-0000-0000-0000-000000000000', 'PhoneSystem', 0);
 INSERT INTO DTMFAccessID (ObjectID, ParentObjectID, DTMFAccessID, PartitionObjectID)
 VALUES ('dtmf-1-0000-0000-0000-000000000000', 'user-1-0000-0000-0000-000000000000', '2001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-2-0000-0000-0000-000000000000', 'user-3-0000-0000-0000-000000000000', '2002', 'b-part-2-0000-0000-0000-000000000000'), ('dtmf-3-0000-0000-0000-000000000000', 'ch-2-0000-0000-0000-000000000000', '3001', 'b-part-1-0000-0000-0000-000000000000'),
-       ('dtmf-4-0000-0000-0000-000000000000', 'dl-2-0000-0000-0000-000000000000', '4001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-5-0000-0000-0000-000000000000', 'nl-1-0000-0000-0000-000000000000', '5001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-6-0000-0000-0000-000000000000', 'ih-1-0000-0000-0000-000000000000', '6001', 'b-part-1-0000-0000-0000-000000000000');
+       ('dtmf-4-0000-0000-0000-000000000000', 'dl-2-0000-0000-0000-000000000000', '4001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-5-0000-0000-0000-000000000000', 'nl-1-0000-0000-0000-000000000000', '5001', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-6-0000-0000-0000-000000000000', 'ih-1-0000-0000-0000-000000000000', '6001', 'b-part-1-0000-0000-0000-000000000000'),
+       ('dtmf-7-0000-0000-0000-000000000000', 'user-4-0000-0000-0000-000000000000', '2003', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-8-0000-0000-0000-000000000000', 'ch-4-0000-0000-0000-000000000000', '3003', 'b-part-1-0000-0000-0000-000000000000'), ('dtmf-9-0000-0000-0000-000000000000', 'dl-3-0000-0000-0000-000000000000', '4002', 'b-part-1-0000-0000-0000-000000000000');
 INSERT INTO CUC_SearchSpace (ObjectID, Name) VALUES ('b-ss-1-0000-0000-0000-000000000000', 'cuctarget Search Space');
 INSERT INTO CUC_Mailstores (ObjectID, DisplayName) VALUES ('b-ms-1-0000-0000-0000-000000000000', 'Unity Messaging Database');
 -- Settings of the sample objects

@@ -14,7 +14,7 @@ namespace Import.Tests
         private static FrmWizardPageBase AddAllAndGoOn(FrmWizardPageBase pPage)
         {
             pPage.Show();
-            (pPage.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+            WizardDriver.ChooseAll(pPage);
             var next = pPage.FormNext;
             pPage.buttonNext.PerformClick();
             Assert.False(pPage.Visible, pPage.Name + " did not go on");
@@ -45,12 +45,15 @@ namespace Import.Tests
                 Assert.Empty(driver.Messages);
             }
 
-            Assert.Equal(2, SelectedInBackup("Subscribers"));
-            Assert.Equal(3, SelectedInBackup("CallHandlers"));
-            Assert.Equal(2, SelectedInBackup("PublicDistributionLists"));
+            // The backup's own objects, those the server lacks among them.
+            Assert.Equal(3, SelectedInBackup("Subscribers"));
+            Assert.Equal(4, SelectedInBackup("CallHandlers"));
+            Assert.Equal(3, SelectedInBackup("PublicDistributionLists"));
             Assert.Equal(1, SelectedInBackup("CUC_PostGreetingRecording"));
             Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));
-            Assert.Equal(1, SelectedInBackup("Schedules"));
+            Assert.Equal(2, SelectedInBackup("Schedules"));
+            // The backup holds only custom key map 2; ticking it chooses that map.
+            Assert.Equal(1, SelectedInBackup("CUC_KeyMapAction"));
             Assert.Equal(2, SelectedInBackup("CUC_AdminUsers"));
         }
     

@@ -63,14 +63,22 @@ namespace Import.Tests
         [Fact]
         public void ImportRestoresTheChosenObjectsIntoTheServer()
         {
-            // Overwritten objects are changed in place, clashing ones created anew beside them.
-            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlist"));
+            // Overwritten objects are changed in place, clashing ones created anew beside them, and
+            // those only in the backup are created.
+            Assert.Equal(3L, _run.Server("SELECT COUNT(*) FROM vw_distributionlist"));
+            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlistmember m, vw_distributionlist l WHERE m.DistributionListObjectId=l.ObjectId AND l.Alias='supportteam'"));
+            var newUser = (string)_run.Server("SELECT ObjectId FROM vw_subscriber WHERE Alias='mlopez' AND DTMFAccessId='2003'");
+            Assert.Equal(newUser, _run.Server("SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Billing' AND DTMFAccessId='3003'"));
+            Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_subscriber WHERE Alias='jsmith'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlistmember WHERE DistributionListObjectId='dl-2-0000-0000-0000-000000000000'"));
-            Assert.Equal("9810", _run.Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
+            Assert.Equal("9800", _run.Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
             Assert.Equal("ch-1-0000-0000-0000-000000000000", _run.Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId='nl-1-0000-0000-0000-000000000000'"));
             Assert.Equal(12L, _run.Server("SELECT COUNT(*) FROM vw_menuentry WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_usernonsubscriber WHERE Alias='auditor'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
+            // The chosen configuration setting and custom key map reach the server.
+            Assert.Equal("300", _run.Server("SELECT Value FROM vw_configuration WHERE FullName='System.Conversations.MaxGreetingLengthSeconds'"));
+            Assert.Equal("3", _run.Server("SELECT KeyAssignment FROM vw_keymapaction WHERE ConversationName='SubMenu_Alternate_Custom1'"));
             // Before the import starts, the greeting archive stops at the zip component's licence
             // check, so the greetings come from the backup instead; the import itself has no error.
             Assert.Contains("The component is not licensed", _run.Log);
@@ -83,6 +91,10 @@ namespace Import.Tests
         {
             var voiceName = (string)_run.Server("SELECT VoiceName FROM vw_subscriber WHERE ObjectId='user-1-0000-0000-0000-000000000000'");
             Assert.Equal(_run.Backup("SELECT VoiceName FROM Subscribers WHERE ObjectID='user-1-0000-0000-0000-000000000000'"), _run.Uploaded(voiceName));
+            voiceName = (string)_run.Server("SELECT VoiceName FROM vw_subscriber WHERE Alias='mlopez'");
+            Assert.Equal(_run.Backup("SELECT VoiceName FROM Subscribers WHERE Alias='mlopez'"), _run.Uploaded(voiceName));
+            voiceName = (string)_run.Server("SELECT VoiceName FROM vw_callhandler WHERE DisplayName='Billing'");
+            Assert.Equal(_run.Backup("SELECT VoiceName FROM CallHandlers WHERE TextName='Billing'"), _run.Uploaded(voiceName));
 
             var greeting = (string)_run.Server("SELECT StreamFile FROM vw_greetingstreamfile WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000' AND GreetingType='Standard' AND LanguageCode=1033");
             Assert.Equal(_run.Backup("SELECT Greeting FROM CUC_GreetingStreams WHERE LanguageCode=1033"), _run.Uploaded(greeting));

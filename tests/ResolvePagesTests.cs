@@ -22,7 +22,7 @@ namespace Import.Tests
             {
                 page.Show();
                 if (pChoose != null) pChoose(page);
-                else (page.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+                else WizardDriver.ChooseAll(page);
                 var next = (FrmWizardPageBase)page.FormNext;
                 if (page is FormLinkResolutionPartitions && pMode == COBRASRestoreType.Briefcase)
                 {

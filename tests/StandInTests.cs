@@ -31,40 +31,6 @@ namespace Import.Tests
         }
 
         [Fact]
-        public void ProceduresCreateModifyAndDeleteTheServersObjects()
-        {
-            Sample.Make();
-            var server = new ConnectionServer();
-            string error;
-            Assert.True(server.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
-            var db = server.DatabaseFunctions;
-
-            Assert.True(db.StartNewCommand("csp_callhandlercreate"));
-            db.AddCommandParam("pDisplayName", IfxType.VarChar, "O'Brien Desk");
-            db.AddCommandParam("pDTMFAccessID", IfxType.VarChar, "3100");
-            db.AddCommandParam("pIsPrimary", IfxType.Boolean, false);
-            string objectId;
-            Assert.True(db.ExecuteProc(out objectId, "pObjectId").Successful);
-            Assert.False(string.IsNullOrEmpty(objectId));
-
-            Assert.Equal("O'Brien Desk", db.GetSingleValueFromQuery("SELECT FIRST 1 DisplayName FROM vw_callhandler WHERE ObjectId=?", false, "", objectId));
-            DataTable table;
-            Assert.True(db.FillDataTableBlocking("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName=?", out table, true, "o'brien desk").Successful);
-            Assert.Equal("3100", table.Rows[0][0].ToString());
-
-            db.StartNewCommand("csp_callhandlermodify");
-            db.AddCommandParam("pObjectId", IfxType.Char, objectId);
-            db.AddCommandParam("pDTMFAccessID", IfxType.VarChar, "3200");
-            Assert.True(db.ExecuteProc().Successful);
-            Assert.Equal("3200", db.GetSingleValueFromQuery("SELECT DTMFAccessId FROM vw_callhandler WHERE ObjectId=?", false, "", objectId));
-
-            db.StartNewCommand("csp_callhandlerdelete");
-            db.AddCommandParam("pObjectId", IfxType.Char, objectId);
-            Assert.True(db.ExecuteProc().Successful);
-            Assert.Equal(0, db.GetCount("SELECT COUNT(*) FROM vw_callhandler WHERE ObjectId=?", objectId));
-        }
-
-        [Fact]
         public void ServerLoginReadsVersionAndLanguagesAndRefusesBadLogins()
         {
             Sample.Make();

@@ -62,6 +62,15 @@ namespace Import.Tests
             }
         }
 
+        /// <summary>Chooses all a choose page offers: adds every object its list offers, ticks every key map and setting.</summary>
+        public static void ChooseAll(Form pPage)
+        {
+            (pPage.Controls.Find("buttonAddRowsToGrid", true).FirstOrDefault() as Button)?.PerformClick();
+            foreach (var list in pPage.Controls.Find("checkedListBoxKeyMaps", true).OfType<CheckedListBox>())
+                for (var i = 0; i < list.Items.Count; i++) list.SetItemChecked(i, true);
+            if (pPage is Calranex.Unity.Connection.COBRASImport.FormChooseConfigurationSettings) Find<CheckBox>(pPage, "checkSelectAll").Checked = true;
+        }
+
         /// <summary>How many rows of a conflict page are still in conflict.</summary>
         public static int CountConflicts(Form pPage) =>
             pPage.Controls.Find("dataGridView", true).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>())

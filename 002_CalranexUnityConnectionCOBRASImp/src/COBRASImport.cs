@@ -128,33 +128,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         /// <summary>Restoring from DB Backup in Connection 10.5 - New mode</summary>
         TenantModeBackupToStandalone,
         /// <summary>Restoring from DB Backup in Connection 10.5 - New mode</summary>
-        StandalonetoTenantBackup,
-        /// <summary>The restore mode has not been determined</summary>
-        Unknown,
-        /// <summary>Restoring from a backup directory (the default Briefcase backup folder)</summary>
-        FromBackupDirectory,
-        /// <summary>Restoring a backup into a Connection server</summary>
-        BackupToConnection,
-        /// <summary>Restoring into a 7.6 cluster</summary>
-        Cluster76,
-        /// <summary>Moving objects from a cold-standby Connection server to another</summary>
-        ColdModeConnectionToConnection,
-        /// <summary>Restoring a Connection backup into a Domino backup</summary>
-        ConnectionToDominoBackup,
-        /// <summary>Restoring after a host name change</summary>
-        HostnameChange,
-        /// <summary>Restoring a hot-mode backup file into an existing Connection server</summary>
-        HotModeBackupFileToExistingConnection,
-        /// <summary>Restoring a single user back to its original server</summary>
-        SingleUserModeBackToOrigServer,
-        /// <summary>Restoring a standalone backup</summary>
-        StandaloneBackup,
-        /// <summary>Restoring a standalone backup into a standalone server</summary>
-        StandaloneBackupToStandalone,
-        /// <summary>Moving objects from one standalone server to another</summary>
-        StandaloneToStandalone,
-        /// <summary>Restoring a standalone server into a standalone backup</summary>
-        StandaloneToStandaloneBackup
+        StandalonetoTenantBackup
     }
 
     #endregion

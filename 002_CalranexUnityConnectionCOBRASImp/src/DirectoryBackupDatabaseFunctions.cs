@@ -580,7 +580,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             }
 
             // we should have data in the call handler table - if we don't - and this is not a message only restore, we're likely not dealing with a valid backup file
-            if (GlobalItems.RestoreMode == COBRASRestoreType.ColdModeConnectionToConnection && GetCount("SELECT COUNT(*) FROM CallHandlers") < 1)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase && GetCount("SELECT COUNT(*) FROM CallHandlers") < 1)
             {
                 Logger.Log(
                     "MDB File contains an empty table for call handler data - this is invalid.",

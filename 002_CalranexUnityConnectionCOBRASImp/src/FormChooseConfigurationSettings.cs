@@ -217,7 +217,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             Calranex.Utility.Logger.Log("Entering FormChooseConfigurationSettings");
             // we need to populate grid from backup DB!
-            if (GlobalItems.RestoreMode != COBRASRestoreType.FromBackupDirectory) return;
+            if (GlobalItems.RestoreMode != COBRASRestoreType.Briefcase) return;
             if (!DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection) return;  // don't bother!
             if (DirectoryBackupDatabaseFunctions.BackedupDatabaseRev < 46) return;  // too old to support dynamic configuration table restore
 

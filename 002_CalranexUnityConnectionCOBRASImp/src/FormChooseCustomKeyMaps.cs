@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using Calranex.Utility;
 
 namespace Calranex.Unity.Connection.COBRASImport
 {
@@ -42,13 +43,13 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             List<ObjectDetails> selectedItems = new List<ObjectDetails>();
 
-            // The position in the list, not the text shown, picks the conversation name. Position
-            // 0 gives submenu_alternate_custom, 1 gives submenu_alternate_custom1, and so on up to
-            // 5.
-            foreach (int index in this.checkedListBoxKeyMaps.CheckedIndices)
+            // The map's number in the item's text picks the conversation name: the list holds only
+            // the maps the backup has. Map 1 gives submenu_alternate_custom, map 2 gives
+            // submenu_alternate_custom1, and so on up to map 6.
+            foreach (object checkedItem in this.checkedListBoxKeyMaps.CheckedItems)
             {
                 ObjectDetails item = new ObjectDetails();
-                item.ObjectId = index.ToString(); // index of the checked item; the conversation name goes into DisplayName
+                item.ObjectId = (checkedItem.ToString().Substring("Restore custom key map ".Length).ToInt() - 1).ToString(); // the map's index; the conversation name goes into DisplayName
                 switch (item.ObjectId)
                 {
                     case "0":
@@ -107,7 +108,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // Backup-based modes read every name from the backup table with no filter, so any name
             // outside the six below reaches the default case. The other modes ask the source
             // server's view for custom names only.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.FromBackupDirectory ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)

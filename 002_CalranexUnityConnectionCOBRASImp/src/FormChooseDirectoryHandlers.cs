@@ -235,7 +235,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // AddHandlerByObjectId and buttonAddRowsToGrid_Click, and all copies must list the
             // same modes, or one query reads one source while its follow-up lookup reads the
             // other.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.Unknown || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
             {
                 result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(
                     "SELECT ObjectID, DTMFAccessID FROM NameLookupHandlers", out oDataTable);
@@ -305,7 +305,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // example, O'Neil becomes O''Neil.
             string strSafeObjectId = pHandlerObjectId.Replace("'", "''");
 
-            if (GlobalItems.RestoreMode == COBRASRestoreType.Unknown || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
             {
                 strQuery = "SELECT DisplayName, DTMFAccessID, ObjectID From NameLookupHandlers WHERE ObjectId='" + strSafeObjectId + "'";
                 result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(strQuery, out oDataTable);
@@ -412,7 +412,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void buttonAddRowsToGrid_Click(object sender, EventArgs e)
         {
             string strQuery;
-            if (GlobalItems.RestoreMode == COBRASRestoreType.Unknown || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
             {
                 strQuery = "SELECT DisplayName, DTMFAccessId, ObjectId FROM NameLookupHandlers";
             }
@@ -464,7 +464,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                         // matched against the lowercased display name, so the match there ignores
                         // case. An empty box gives LIKE '%%', which matches every non-null name.
                         string strSearch = textGeneric.Text.Trim().ToLower().Replace("'", "''");
-                        if (GlobalItems.RestoreMode == COBRASRestoreType.Unknown || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+                        if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
                         {
                             strQuery += " WHERE DisplayName LIKE '%" + strSearch + "%'";
                         }
@@ -501,7 +501,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             checkSelectAll.Checked = true;
 
             DbFetchResult result;
-            if (GlobalItems.RestoreMode == COBRASRestoreType.Unknown || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
             {
                 // This out argument replaces the _dataTableCsv field with the fetched table. It
                 // drops the columns made by InitalizeCsvDataTable, which is why "selected" is

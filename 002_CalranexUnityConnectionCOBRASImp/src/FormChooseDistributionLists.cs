@@ -301,7 +301,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             DataTable dtAllLists;
             DbFetchResult ret;
-            if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+            if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
@@ -365,7 +365,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             string strSql;
             DataTable dtMatches;
             DbFetchResult ret;
-            if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+            if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
@@ -430,7 +430,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             string error;
 
-            if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+            if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
@@ -724,7 +724,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             string strSql = "";
             DbFetchResult ret;
 
-            if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+            if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                 (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
@@ -788,7 +788,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     return;
 
                 case "lists with this string in their display name":
-                    if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+                    if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                         (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                         (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                         (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
@@ -833,7 +833,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                                     {
                                         Thread.Sleep(10);
 
-                                        if ((GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandaloneBackup) ||
+                                        if ((GlobalItems.RestoreMode == COBRASRestoreType.Briefcase) ||
                                             (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone) ||
                                             (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) ||
                                             (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))

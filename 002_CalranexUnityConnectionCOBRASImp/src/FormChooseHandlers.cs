@@ -144,7 +144,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                         if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                             GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                             GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                            GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                            GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                         {
                             using (FrmSelectObjectFromBackupDatabase frm = new FrmSelectObjectFromBackupDatabase(SearchObjectType.DistributionList))
                             {
@@ -224,7 +224,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
             {
                 // TextName is aliased to DisplayName so both sources yield the same column names.
                 // UpdateGridDisplay and GetSelectedHandlers look up those names.
@@ -252,7 +252,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                             GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                             GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                            GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                            GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         // Doubling single quotes keeps the value inside the SQL literal. Example:
                         // O'Brien becomes 'O''Brien'.
@@ -316,7 +316,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                             GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                             GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                            GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                            GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         // Connection backups key switches by the ObjectID string, so the value is
                         // quoted. Other backups key them by the numeric SwitchId, left unquoted.
@@ -345,7 +345,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                         GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                         GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                        GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                        GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         // Input is trimmed, lowercased and wrapped in wildcards. Example: " Sales
                         // " becomes LIKE '%sales%'.
@@ -360,7 +360,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     break;
 
                 case "handlers associated with this search partition":
-                    if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                    if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         strSql += " AND PartitionObjectId='" + DirectoryBackupDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboObjectList) + "'";
                     }
@@ -404,7 +404,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // Short delay so the modal splash below is normally up before the task can try to
                 // close it.
                 Thread.Sleep(10);
-                if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                 {
                     // The out parameter replaces the form's table from the worker thread, before
                     // the table is bound on the UI thread.
@@ -533,7 +533,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                             GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                             GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                            GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                            GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         if (DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection)
                         {
@@ -571,15 +571,14 @@ namespace Calranex.Unity.Connection.COBRASImport
                     if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                             GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                             GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup ||
-                            GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+                            GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
                     {
                         DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "CUC_Partition", "Name",
                                                                                  "ObjectID", "");
                     }
                     else
                     {
-                        DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_Partition", "Description",
-                                                                                 "ObjectID", "WHERE LocationObjectId='" + GlobalItems.CurrentConnectionServer.PrimaryLocationObjectId + "'");
+                        GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_Partition", "Description", "ObjectID");
                     }
                     break;
 
@@ -718,7 +717,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             checkSelectAll.Checked = false;
             DataTable dt;
             DbFetchResult ret;
-            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
             {
                 ret = DirectoryBackupDatabaseFunctions.FillDataTableBlocking("SELECT ObjectID, DTMFAccessID FROM CallHandlers WHERE IsPrimary =0 ", out dt);
             }
@@ -781,7 +780,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             Logger.Log("[debug] AddHandlerByObjectId - Searching for handler by ObjectID=" + pCallHandlerObjectId, true,true,false,true,false,false);
 
             DataTable dtHandler;
-            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
             {
                 strSql = "SELECT TextName as DisplayName, DTMFAccessID, ObjectID " +
                          "From CallHandlers " +
@@ -840,7 +839,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 pExtension = "";
             }
             string errorString;
-            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.StandaloneToStandalone)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup || GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
             {
                 if (!DirectoryBackupDatabaseFunctions.FindCallHandlerByNameOrExtension(pDisplayName, pExtension, out pMatchCount, out strRetObjectId, out errorString))
                 {

@@ -155,7 +155,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					comboObjectList.Visible = true;
 					// Backup modes list partitions from the backup database by name; otherwise the
 					// live server's partitions for its primary location are listed by description.
-					if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 						GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 						GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 						GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -164,8 +164,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					}
 					else
 					{
-						DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_Partition", "Description", "ObjectID",
-							"WHERE LocationObjectId='" + GlobalItems.CurrentConnectionServer.PrimaryLocationObjectId + "'");
+						GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_Partition", "Description", "ObjectID");
 					}
 					break;
 				case "all interview handlers":
@@ -289,7 +288,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 			DataTable handlers;
 			DbFetchResult result;
-			if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 				GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -365,7 +364,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 			Logger.Log("[debug] AddHandlerByObjectId - Searching for handler by ObjectID=" + pHandlerObjectId, true, true, false, true, false, false, false);
 
 			DataTable handlers;
-			if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 				GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -434,7 +433,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 				pExtension = "";
 			}
 
-			if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 				GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -697,7 +696,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 			switch (comboObjectSelectionType.Text.ToLower())
 			{
 				case "handlers with this distribution list as recipient":
-					if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 						GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 						GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 						GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -775,7 +774,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 		private void ButtonAddRowsToGrid_Click(object sender, EventArgs e)
 		{
 			string query = "";
-			bool isBackupMode = GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackup ||
+			bool isBackupMode = GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 				GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 				GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup;

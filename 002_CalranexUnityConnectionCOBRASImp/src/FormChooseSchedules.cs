@@ -264,7 +264,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // Backup modes read the Schedules table from the backup database; every other mode
             // reads vw_Schedule on the current server. The same mode list picks the filter and the
             // data source below.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.BackupToConnection ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -281,7 +281,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     break;
 
                 case "schedules with this string in their display name":
-                    if (GlobalItems.RestoreMode == COBRASRestoreType.BackupToConnection ||
+                    if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                         GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                         GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                         GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -334,7 +334,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             DbFetchResult result;
 
-            if (GlobalItems.RestoreMode == COBRASRestoreType.BackupToConnection ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)

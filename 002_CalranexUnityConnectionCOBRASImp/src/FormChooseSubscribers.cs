@@ -236,7 +236,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					// Backup modes pick the list from the backup database. That dialog reports a
 					// cancel through CancelHit, while the live dialog reports it through
 					// DialogResult.
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						using (FrmSelectObjectFromBackupDatabase frm2 = new FrmSelectObjectFromBackupDatabase(SearchObjectType.DistributionList)) {
 							frm2.ShowDialog();
 							if (!frm2.CancelHit) {
@@ -276,7 +276,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 		{
 			string strSql;
 			//Get the query string ready
-			if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 				strSql = @"SELECT Subscribers.Alias, Subscribers.isTemplate, Subscribers.Firstname, Subscribers.LastName, Subscribers.DisplayName, Subscribers.DTMFAccessId, Subscribers.ObjectId, Subscribers.CallHandlerObjectId, Subscribers.LocationObjectID,Subscribers.Undeletable, COS.DisplayName as COSDisplayName FROM Subscribers INNER JOIN COS ON Subscribers.COSObjectID=COS.ObjectID";
 			} else {
 				strSql = @"SELECT vw_Subscriber.Alias, vw_Subscriber.IsTemplate, vw_Subscriber.Firstname, vw_Subscriber.LastName, vw_Subscriber.DisplayName, vw_Subscriber.DTMFAccessId, vw_Subscriber.ObjectId, vw_Subscriber.CallHandlerObjectId, vw_Subscriber.LocationObjectID, vw_Subscriber.Undeletable, vw_COS.DisplayName as COSDisplayName FROM vw_Subscriber INNER JOIN vw_COS ON vw_Subscriber.COSObjectID=vw_COS.ObjectID";
@@ -284,7 +284,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 			switch (comboObjectSelectionType.Text.ToLower()) {
 				case "users in this class of service":
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						strSql = strSql + " WHERE COS.ObjectId='" + DirectoryBackupDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboObjectList) + "'";
 					} else {
 						strSql = strSql + " WHERE vw_COS.ObjectId='" + ConnectionAdoNetDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboObjectList) + "'";
@@ -297,7 +297,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 						return;
 					}
 
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						strSql = "SELECT Subscribers.Alias, subscribers.IsTemplate, Subscribers.Firstname, Subscribers.LastName, Subscribers.DisplayName, " + "Subscribers.DTMFAccessId, Subscribers.ObjectId, Subscribers.CallHandlerObjectId, Subscribers.LocationObjectID,Subscribers.Undeletable, COS.DisplayName as COSDisplayName " + "FROM Subscribers, COS, PublicDistributionListMembers WHERE Subscribers.COSObjectID=COS.ObjectID AND PublicDistributionListMembers.SubscriberObjectId=Subscribers.ObjectId AND PublicDistributionListMembers.DLobjectId='" + textObjectID.Text + "'";
 					} else {
 						strSql = "SELECT vw_subscriber.Alias, vw_Subscriber.IsTemplate, vw_subscriber.Firstname, vw_subscriber.LastName, vw_subscriber.DisplayName, " + "vw_subscriber.DTMFAccessId, vw_subscriber.ObjectId, vw_subscriber.CallHandlerObjectId, vw_subscriber.LocationObjectID,vw_subscriber.Undeletable, vw_COS.DisplayName as COSDisplayName " + "FROM vw_subscriber, vw_COS, vw_DistributionListMember WHERE vw_subscriber.COSObjectID=vw_COS.ObjectID AND vw_DistributionListMember.MemberGlobalUserObjectID=vw_subscriber.ObjectId AND vw_DistributionListMember.DistributionListObjectId='" + textObjectID.Text + "'";
@@ -359,7 +359,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					return;
 				//Exiting sub without doing anything else
 				case "users associated with this phone system":
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						// Connection backups key switches by a quoted ObjectID. Unity backups key
 						// them by the numeric SwitchId, compared unquoted. UpdateInputOptions
 						// fills the list from the matching id column for each case.
@@ -375,7 +375,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					}
 					break;
 				case "users with this string in their display name":
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						// The text is trimmed, lower-cased and has its quotes doubled, so O'Neil
 						// becomes '%o''neil%'. An empty box gives '%%', which matches every
 						// non-null display name. The backup branch compares the stored name as it
@@ -386,7 +386,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					}
 					break;
 				case "users associated with this search partition":
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						strSql = strSql + " WHERE PartitionObjectId='" + DirectoryBackupDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboObjectList) + "'";
 					} else {
 						strSql = strSql + " WHERE PartitionObjectId='" + ConnectionAdoNetDatabaseFunctions.GetIdFromCurrentComboBoxItem(comboObjectList) + "'";
@@ -434,7 +434,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 				Thread.Sleep(10);
 
 				DbFetchResult result;
-				if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+				if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 					// The fetched table replaces _dataTableCsv outright. The columns built by
 					// InitalizeCsvDataTable are gone, and the grid shows the query's own columns.
 					result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(strSql, out _dataTableCsv, false);
@@ -618,7 +618,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 			switch (comboObjectSelectionType.Text.ToLower()) {
 				case "users in this class of service":
 					comboObjectList.Visible = true;
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "COS", "DisplayName", "ObjectID");
 					} else {
 						GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_COS", "DisplayName", "ObjectID");
@@ -640,7 +640,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					break;
 				case "users associated with this phone system":
 					comboObjectList.Visible = true;
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						if (DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection) {
 							//Source is Connection
 							DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "Switches", "DisplayName", "ObjectID");
@@ -662,7 +662,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 					comboObjectList.Visible = true;
 					// Partitions are listed by Name in the backup and by Description on the live
 					// server. Both return ObjectID for the query.
-					if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+					if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 						DirectoryBackupDatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "CUC_Partition", "Name", "ObjectID");
 					} else {
 						GlobalItems.CurrentConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboObjectList, "vw_Partition", "Description", "ObjectID");
@@ -856,7 +856,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 			DataTable dtData;
 			DbFetchResult result;
 
-			if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 				// The backup search leaves out undeletable users; the live search does not filter
 				// them.
 				result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking("SELECT ObjectID, DTMFAccessID FROM Subscribers where undeletable =0", out dtData, false);
@@ -917,7 +917,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 			DbFetchResult result;
 			DataTable dt;
-			if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem | GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 				strSql = "SELECT subscribers.Alias, subscribers.IsTemplate, subscribers.FirstName, subscribers.LastName, subscribers.DisplayName, subscribers.DTMFAccessID, subscribers.ObjectID, subscribers.callhandlerobjectid, subscribers.LocationObjectId, COS.DisplayName as CosDisplayName FROM subscribers INNER JOIN Cos on Cos.ObjectId=Subscribers.CosObjectID WHERE Subscribers.Objectid='" + pSubscriberObjectId + "'";
 				result = DirectoryBackupDatabaseFunctions.FillDataTableBlocking(strSql, out dt, false);
 
@@ -977,7 +977,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 			string foundObjectId;
 			string foundDisplayName;
 			//Do the search based on the target system or when restore mode is hot
-			if (GlobalItems.RestoreMode == COBRASRestoreType.ConnectionToDominoBackup | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone | GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem
 						| GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
 				//backup source is Unity
 				if (!DirectoryBackupDatabaseFunctions.FindUserByAliasOrExtension(pAlias, pExtension, out pMatchCount, out foundObjectId, out foundDisplayName)) {

@@ -155,7 +155,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 "INNER JOIN CUC_SubscriberExternalServiceMap ON CUC_SubscriberExternalServiceMap.ExternalServiceObjectID=CUC_ExternalService.ObjectID ) " +
                 "inner join Subscribers on Subscribers.objectid=CUC_subscriberexternalservicemap.subscriberobjectid " +
                 "WHERE Subscribers.selected=true";
-            if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeBackupFileToExistingConnection)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase)
             {
                 // only worry about external services on users being created
                 query += " AND Subscribers.New=true";

@@ -145,7 +145,7 @@ namespace Calranex.Unity.Connection.COBRASImport {
 
 			// In these restore modes only new subscribers count. Keep this filter identical to the
 			// one in LinksToBeResolved, or the page may expect rows and load none.
-			if (GlobalItems.RestoreMode == COBRASRestoreType.HostnameChange ||
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {
@@ -184,7 +184,7 @@ namespace Calranex.Unity.Connection.COBRASImport {
 			                "INNER JOIN Subscribers ON CUC_Mailstores.ObjectID=Subscribers.MailstoreObjectID " +
 			                "WHERE Subscribers.Selected = TRUE";
 
-			if (GlobalItems.RestoreMode == COBRASRestoreType.HostnameChange ||
+			if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
 			    GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup) {

@@ -193,7 +193,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             // This filter must stay the same as the one in LinksToBeResolved, or the page could
             // skip itself while services still need mapping, or load an empty list.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.SingleUserModeBackToOrigServer ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
@@ -231,7 +231,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                       "AND Subscribers.objectid = CUC_notificationdevicesms.subscriberobjectid " +
                       "AND Subscribers.Selected = TRUE";
 
-            if (GlobalItems.RestoreMode == COBRASRestoreType.SingleUserModeBackToOrigServer ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)

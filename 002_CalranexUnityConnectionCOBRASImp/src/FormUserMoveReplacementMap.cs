@@ -184,7 +184,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             _dataTable.Clear();
 
-            if (GlobalItems.RestoreMode == COBRASRestoreType.Cluster76 ||
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone ||
                 GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem ||
                 GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)

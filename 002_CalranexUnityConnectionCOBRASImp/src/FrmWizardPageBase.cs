@@ -66,7 +66,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             FormNext.Height = this.Height;
 
             //for some reason this doesn't do anything on FormChooseHandlers.FormClosing method, so we're using this instead
-            if ((FormNext.Name == "FormChooseHandlers") && (GlobalItems.RestoreMode == COBRASRestoreType.HotModeBackupFileToExistingConnection))
+            if ((FormNext.Name == "FormChooseHandlers") && (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase))
             {
                 //check to see if we're restoring a subscriber
                 if (FormChooseSubscribers.Default.IsAtLeastOneSubscriberSelectedForRestore())

@@ -58,9 +58,9 @@ VALUES ('ch-1-0000-0000-0000-000000000000', 'Opening Greeting', '', 'part-1-0000
 
 CREATE TABLE vw_distributionlist (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE,
   DTMFAccessId TEXT, PartitionObjectId TEXT, LocationObjectId TEXT, TenantObjectId TEXT, VoiceName TEXT);
-INSERT INTO vw_distributionlist (ObjectId, Alias, DisplayName, PartitionObjectId, LocationObjectId)
-VALUES ('dl-1-0000-0000-0000-000000000000', 'allvoicemailusers', 'All Voice Mail Users', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000'),
-       ('dl-2-0000-0000-0000-000000000000', 'salesteam', 'Sales Team', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_distributionlist (ObjectId, Alias, DisplayName, DTMFAccessId, PartitionObjectId, LocationObjectId)
+VALUES ('dl-1-0000-0000-0000-000000000000', 'allvoicemailusers', 'All Voice Mail Users', '', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000'),
+       ('dl-2-0000-0000-0000-000000000000', 'salesteam', 'Sales Team', '4001', 'part-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000');
 CREATE TABLE vw_distributionlistmember (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, DistributionListObjectId TEXT COLLATE NOCASE,
   MemberGlobalUserObjectId TEXT COLLATE NOCASE, MemberDistributionListObjectId TEXT);
 
@@ -94,7 +94,7 @@ INSERT INTO vw_callhandlertemplate (ObjectId, DisplayName, PartitionObjectId, Lo
 CREATE TABLE vw_keymapaction (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, ConversationName TEXT COLLATE NOCASE, KeySequence TEXT, Action INTEGER,
   ActionTag TEXT COLLATE NOCASE, LanguageCode INTEGER,
   IsVoiced TEXT COLLATE NOCASE, KeyAssignment TEXT COLLATE NOCASE, OrderInMenu TEXT COLLATE NOCASE);
-INSERT INTO vw_keymapaction (ObjectId, ConversationName, KeySequence, Action) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2);
+INSERT INTO vw_keymapaction (ObjectId, ConversationName, KeySequence, Action, ActionTag, LanguageCode) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2, 'PlayNewMessages', 1033);
 CREATE TABLE vw_usernonsubscriber (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, FirstName TEXT, LastName TEXT,
   DisplayName TEXT COLLATE NOCASE, DTMFAccessId TEXT, LocationObjectId TEXT, Undeletable INTEGER DEFAULT 0,
   readonly INTEGER DEFAULT 0);
@@ -119,6 +119,8 @@ CREATE TABLE vw_alternatename (ObjectId TEXT COLLATE NOCASE, FirstName TEXT COLL
   GlobalUserObjectId TEXT COLLATE NOCASE);
 CREATE TABLE vw_callhandlernonprimary (ObjectID TEXT COLLATE NOCASE PRIMARY KEY);
 CREATE TABLE vw_configuration (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, FullName TEXT COLLATE NOCASE, setting TEXT COLLATE NOCASE, Value TEXT COLLATE NOCASE);
+INSERT INTO vw_configuration (ObjectID, FullName, Value) VALUES ('cfg-1-0000-0000-0000-000000000000', 'System.Conversations.MaxGreetingLengthSeconds', '90'),
+  ('cfg-2-0000-0000-0000-000000000000', 'System.Messaging.MaxMessageLengthSeconds', '600');
 CREATE TABLE vw_contact (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, DTMFAccessId TEXT COLLATE NOCASE);
 CREATE TABLE vw_credentialpolicy (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE);
 CREATE TABLE vw_devicecustomconvsetting_base (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, device_DTMFAccessIDObjectID TEXT COLLATE NOCASE);

@@ -226,7 +226,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
 
             // In these restore modes only the Schedules row keyed by the given id is updated, and
             // the member map lookup below is not done.
-            if (GlobalItems.RestoreMode == COBRASRestoreType.StandaloneBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToStandalone || GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem || GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup)
             {
                 queryString = "UPDATE Schedules SET NewObjectId=? WHERE ObjectId=?";
                 if (!DirectoryBackupDatabaseFunctions.ExecuteNonQuery(queryString , pVmNewScheduleObjectid , pMdbScheduleObjectId))
