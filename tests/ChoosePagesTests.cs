@@ -46,10 +46,10 @@ namespace Import.Tests
             }
 
             // The backup's own objects, those the server lacks among them.
-            Assert.Equal(3, SelectedInBackup("Subscribers"));
-            Assert.Equal(4, SelectedInBackup("CallHandlers"));
+            Assert.Equal(4, SelectedInBackup("Subscribers"));
+            Assert.Equal(5, SelectedInBackup("CallHandlers"));
             Assert.Equal(3, SelectedInBackup("PublicDistributionLists"));
-            Assert.Equal(1, SelectedInBackup("CUC_PostGreetingRecording"));
+            Assert.Equal(2, SelectedInBackup("CUC_PostGreetingRecording"));
             Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));
             Assert.Equal(2, SelectedInBackup("Schedules"));
             // The backup holds only custom key map 2; ticking it chooses that map.

@@ -71,10 +71,13 @@ namespace Import.Tests
             Assert.Equal(newUser, _run.Server("SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Billing' AND DTMFAccessId='3003'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_subscriber WHERE Alias='jsmith'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_distributionlistmember WHERE DistributionListObjectId='dl-2-0000-0000-0000-000000000000'"));
-            Assert.Equal("9800", _run.Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
+            Assert.Equal("9810", _run.Server("SELECT DTMFAccessId FROM vw_callhandler WHERE DisplayName LIKE 'Support restored%'"));
             Assert.Equal("ch-1-0000-0000-0000-000000000000", _run.Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId='nl-1-0000-0000-0000-000000000000'"));
             Assert.Equal(12L, _run.Server("SELECT COUNT(*) FROM vw_menuentry WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_usernonsubscriber WHERE Alias='auditor'"));
+            // The post greeting recording the server has by name is overwritten, the other created.
+            Assert.Equal("spgr-1-0000-0000-0000-000000000000", _run.Server("SELECT group_concat(ObjectId) FROM vw_postgreetingrecording WHERE DisplayName='Call Recording Notice'"));
+            Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_postgreetingrecording WHERE DisplayName='Holiday Notice'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
             // The chosen configuration setting and custom key map reach the server.
             Assert.Equal("300", _run.Server("SELECT Value FROM vw_configuration WHERE FullName='System.Conversations.MaxGreetingLengthSeconds'"));
@@ -98,6 +101,9 @@ namespace Import.Tests
 
             var greeting = (string)_run.Server("SELECT StreamFile FROM vw_greetingstreamfile WHERE CallHandlerObjectId='ch-2-0000-0000-0000-000000000000' AND GreetingType='Standard' AND LanguageCode=1033");
             Assert.Equal(_run.Backup("SELECT Greeting FROM CUC_GreetingStreams WHERE LanguageCode=1033"), _run.Uploaded(greeting));
+
+            var notice = (string)_run.Server("SELECT StreamFile FROM vw_postgreetingrecordingstreamfile WHERE PostGreetingRecordingObjectId='spgr-1-0000-0000-0000-000000000000'");
+            Assert.Equal(_run.Backup("SELECT Stream FROM CUC_PostGreetingRecordingStreams WHERE PostGreetingRecordingObjectID='pgr-1-0000-0000-0000-000000000000'"), _run.Uploaded(notice));
 
             var question = (string)_run.Server("SELECT VoiceFile FROM vw_interviewhandlerquestion WHERE InterviewHandlerObjectId='ih-1-0000-0000-0000-000000000000' AND QuestionNumber=1");
             Assert.Equal(_run.Backup("SELECT Stream FROM InterviewQuestions WHERE Alias='1'"), _run.Uploaded(question));

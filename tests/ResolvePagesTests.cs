@@ -57,7 +57,7 @@ namespace Import.Tests
             {
                 WalkToTheImportPage(driver);
                 Assert.Contains(driver.Messages, m => m.Contains("You must map all partitions"));
-                Assert.Equal(3, driver.Messages.Count(m => m.Contains("You must resolve all conflicts")));
+                Assert.Equal(4, driver.Messages.Count(m => m.Contains("You must resolve all conflicts")));
             }
 
             Assert.Equal("part-1-0000-0000-0000-000000000000", Backup("SELECT NewObjectID FROM CUC_Partition WHERE ObjectID='b-part-1-0000-0000-0000-000000000000'"));
@@ -68,6 +68,45 @@ namespace Import.Tests
             Assert.Equal("True", Backup("SELECT New FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
             Assert.StartsWith("Support restored", Backup("SELECT TextName FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
             Assert.StartsWith("Job Line restored", Backup("SELECT DisplayName FROM Interviewers WHERE ObjectID='ih-2-0000-0000-0000-000000000000'"));
+            FormImportObjects.Default.Hide();
+        }
+
+        [Fact]
+        public void AnExtensionTakenOnTheServerIsAConflictAndTheChoiceSavedForItLandsOnItsRow()
+        {
+            Sample.MakeAndOpen();
+            WizardDriver.ResetPages();
+            using (var driver = new WizardDriver())
+            {
+                WalkToTheImportPage(driver, COBRASRestoreType.Briefcase, page =>
+                {
+                    WizardDriver.ChooseAll(page);
+                    if (!(page is FormConflictResolutionSubscribers) || !page.Visible) return;
+                    // Back and on again: the page reloads and does not hang.
+                    page.buttonPrevious.PerformClick();
+                    FormConflictResolutionCallHandlers.Default.buttonNext.PerformClick();
+                    Assert.True(page.Visible);
+
+                    var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                    System.Func<string, DataGridViewRow> row = pObjectId => grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["ObjectId"].Value.ToString() == pObjectId);
+                    var rosa = row("user-5-0000-0000-0000-000000000000");
+                    Assert.Contains("extension of [User] Operator", rosa.Cells["Status"].Value.ToString());
+
+                    grid.CurrentCell = rosa.Cells["Alias"];
+                    WizardDriver.Find<RadioButton>(page, "radioStateCreateNew").Checked = true;
+                    WizardDriver.Find<TextBox>(page, "textNewAlias").Text = "adiaz";
+                    WizardDriver.Click(page, "buttonSave");
+                    Assert.Contains("conflict with another object in the system", driver.Messages.Last());
+                    WizardDriver.Find<TextBox>(page, "textNewExtension").Text = "2099";
+                    WizardDriver.Click(page, "buttonSave");
+
+                    // The new alias sorts the row first; what was saved is its own.
+                    rosa = row("user-5-0000-0000-0000-000000000000");
+                    Assert.Equal(new[] { "adiaz", "2099", "CreateNew" }, new[] { "Alias", "DtmfAccessId", "UserState" }.Select(c => rosa.Cells[c].Value.ToString()));
+                    Assert.Equal("OverwriteExisting", row("user-3-0000-0000-0000-000000000000").Cells["UserState"].Value.ToString());
+                });
+            }
+            Assert.Equal("2099", Backup("SELECT DTMFAccessID FROM Subscribers WHERE ObjectID='user-5-0000-0000-0000-000000000000'"));
             FormImportObjects.Default.Hide();
         }
     }

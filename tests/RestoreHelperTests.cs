@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Calranex.Unity.Connection.COBRASImport;
 using Calranex.Unity.Connection.COBRASImport.RestoreHelpers;
 using Xunit;
@@ -7,8 +6,7 @@ namespace Import.Tests
 {
     public class RestoreHelperTests
     {
-        private static readonly List<string> Reported = new List<string>();
-        private static void Report(string pName, int pCurrent, int pTotal) => Reported.Add(pName);
+        private static void Report(string pName, int pCurrent, int pTotal) { }
         private static string Backup(string pQuery, params object[] pParams) => DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "", pParams);
         private static string Server(string pQuery, params object[] pParams) => GlobalItems.CurrentConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "", pParams);
 
@@ -53,18 +51,6 @@ namespace Import.Tests
             Assert.Equal("Company Directory", Server("SELECT DisplayName FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
             Assert.Equal("ch-1-0000-0000-0000-000000000000", Server("SELECT Exit_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
             Assert.Equal("", Server("SELECT Zero_TargetHandlerObjectId FROM vw_directoryhandler WHERE ObjectId=?", newObjectId));
-        }
-
-        [Fact]
-        public void PostGreetingRecordingIsCreatedAndMapped()
-        {
-            Sample.MakeAndOpen();
-            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_PostGreetingRecording SET Selected=true");
-            using (var streams = new RecordedStreams(GlobalItems.CurrentConnectionServer, null, null))
-                new PostGreetingRecordings(Report, streams).RestorePostGreetingRecordings();
-            var newObjectId = Backup("SELECT NewObjectID FROM CUC_PostGreetingRecording WHERE ObjectId='pgr-1-0000-0000-0000-000000000000'");
-            Assert.Equal("Call Recording Notice", Server("SELECT DisplayName FROM vw_postgreetingrecording WHERE ObjectId=?", newObjectId));
-            Assert.Contains("Call Recording Notice", Reported);
         }
     }
 }

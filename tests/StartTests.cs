@@ -43,8 +43,8 @@ namespace Import.Tests
             Assert.StartsWith("Not a valid directory backup", main.labelBackupDetails.Text);
             main.textBackupFile.Text = Path.Combine(folder, "backup.mdb");
             main.OpenBackup();
-            Assert.Equal("3", main.labelBackupUserCount.Text);
-            Assert.Equal("7", main.labelBackupCallHandlerCount.Text);
+            Assert.Equal("4", main.labelBackupUserCount.Text);
+            Assert.Equal("9", main.labelBackupCallHandlerCount.Text);
             Assert.Contains("cuctarget", main.labelBackupDetails.Text);
 
             main.buttonNext.PerformClick();

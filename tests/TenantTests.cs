@@ -59,5 +59,45 @@ namespace Import.Tests
                                         "(SELECT attributeObjectId FROM vw_tenantattributemapping WHERE tenantObjectId='" + tenant + "' AND attributeType=0)"));
             }
         }
+
+        [Fact]
+        public void ABackupRestoredIntoTheTenantItNamesGoesToThatTenantsPartitionAndPhoneSystem()
+        {
+            var folder = Sample.Make();
+            string error;
+            Assert.True(GlobalItems.CurrentConnectionServer.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
+            Sample.PrepareWizard();
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18084");
+            using (new StandInServer(Path.Combine(folder, "server"), 18084, 12028, 17996))
+            using (var driver = new WizardDriver { PickSearch = "acme" })
+            {
+                var main = FormMain.Default;
+                main.Show();
+                main.textBackupFile.Text = Path.Combine(folder, "acme.mdb");
+                main.OpenBackup();
+                main.radioTenant.Checked = true;
+                main.comboTenantMode.SelectedIndex = 2;
+                main.buttonNext.PerformClick();
+                Assert.Equal("tn-acme-0000-0000-0000-000000000000", GlobalItems.CurrentTenantObjectId);
+
+                // The phone system and class of service are mapped by hand, among the tenant's own.
+                ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.StandalonetoTenantBackup, page =>
+                {
+                    WizardDriver.ChooseAll(page);
+                    if (!(page is FormLinkResolutionSwitches) && page.Name != "FormLinkResolutionCOS") return;
+                    var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                    typeof(FrmWizardPageBase).Assembly.GetType(typeof(FrmWizardPageBase).Namespace + "." + page.Name)
+                        .GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, 0) });
+                });
+                var import = FormImportObjects.Default;
+                import.Show();
+                WizardDriver.Click(import, "buttonStartImport");
+                import.Hide();
+                Assert.Equal(0, Logger.ErrorCount);
+                Assert.Equal("ms-acme-0000-0000-0000-000000000000", Sample.Query(Path.Combine(folder, "localhost.sqlite"),
+                    "SELECT DISTINCT MediaSwitchObjectId FROM vw_subscriber WHERE PartitionObjectId='part-acme-0000-0000-0000-000000000000' AND Alias IN ('gmorgan', 'hlee')"));
+            }
+        }
     }
 }

@@ -770,6 +770,9 @@ namespace Calranex.Unity.Connection.COBRASImport
     /// </summary>
     private void ButtonSave_Click(object sender, EventArgs e)
     {
+      // The data row is taken once and written in one edit: a changed name re-sorts the
+      // grid, and CurrentRow then names another row.
+      var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
 
       textNewDisplayName.Text = textNewDisplayName.Text.Trim();
       if (string.IsNullOrEmpty(textNewDisplayName.Text))
@@ -818,19 +821,21 @@ namespace Calranex.Unity.Connection.COBRASImport
       }
 
 
-      dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-      dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value =
+      row.BeginEdit();
+      row[TableColumnNames.RemoteObjectId.ToString()] = "";
+      row[TableColumnNames.RemoteDisplayName.ToString()] =
         "";
-      dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value =
+      row[TableColumnNames.RemoteDtmfAccessId.ToString()] =
         "";
 
-      dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-      dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-      dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value =
+      row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+      row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+      row[TableColumnNames.RemotePartitionObjectId.ToString()] =
         strNewPartitionObjectId;
 
-      dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-      dataGridView.CurrentRow.Cells[TableColumnNames.HandlerState.ToString()].Value = RowState.CreateNew;
+      row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+      row[TableColumnNames.HandlerState.ToString()] = RowState.CreateNew;
+      row.EndEdit();
 
       buttonSave.Enabled = false;
 
@@ -838,10 +843,10 @@ namespace Calranex.Unity.Connection.COBRASImport
       // disables Save again at its end.
       DataGridView_SelectionChanged(this, new EventArgs());
 
-      UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), "",
-        dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-        dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-        dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), true);
+      UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), "",
+        row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+        row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+        row[TableColumnNames.DisplayName.ToString()].ToString(), true);
     }
 
     /// <summary>

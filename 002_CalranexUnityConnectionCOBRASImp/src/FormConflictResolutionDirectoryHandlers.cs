@@ -457,6 +457,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         private void ButtonSave_Click(object sender, EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             // The trimmed text is written back so the saved name carries no surrounding spaces.
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
@@ -485,24 +488,26 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (ConflictsInConnectionDatabase(textNewDisplayName.Text, textNewExtension.Text, pPartitionObjectId, out resultdescription, out resultobjectid, out resultdisplayname, out resultextension, out resultpartition) == MatchType.NoMatch)
             {
                 // Creating new clears any overwrite target chosen earlier.
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value = pPartitionObjectId;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.HandlerState.ToString()].Value = RowState.CreateNew;
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteDtmfAccessId.ToString()] = "";
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+                row[TableColumnNames.RemotePartitionObjectId.ToString()] = pPartitionObjectId;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.HandlerState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 buttonSave.Enabled = false;
                 DataGridView_SelectionChanged(this, new EventArgs());
 
                 // A create-new choice is written to the backup database at once with an empty
                 // NewObjectId. Overwrite choices are written only when the page is left.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
                     "",
-                    dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                    row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                    row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                    row[TableColumnNames.DisplayName.ToString()].ToString());
             }
             else
             {

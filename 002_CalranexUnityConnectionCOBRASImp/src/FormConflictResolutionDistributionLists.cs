@@ -688,6 +688,9 @@ namespace Calranex.Unity.Connection.COBRASImport
         /// </summary>
         private void ButtonSave_Click(object sender, EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             // Trim the name and make sure it is not empty
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
@@ -740,23 +743,25 @@ namespace Calranex.Unity.Connection.COBRASImport
             {
                 // Clearing the remote fields detaches the row from any existing target list it was
                 // set to overwrite.
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteAlias.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value = textNewAlias.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value = pPartitionObjectId;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.ListState.ToString()].Value = RowState.CreateNew;
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteAlias.ToString()] = "";
+                row[TableColumnNames.RemoteDtmfAccessId.ToString()] = "";
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.Alias.ToString()] = textNewAlias.Text;
+                row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+                row[TableColumnNames.RemotePartitionObjectId.ToString()] = pPartitionObjectId;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.ListState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 // Reloading the controls below fires TextChanged again. The selection handler
                 // disables Save again at its end.
                 buttonSave.Enabled = false;
                 DataGridView_SelectionChanged(this, new EventArgs());
                 // Unlike an overwrite pick, a save is written to the backup database at once, with
                 // new=true and an empty NewObjectId.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), "", dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value.ToString(), true);
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), "", row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(), row[TableColumnNames.DtmfAccessId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString(), row[TableColumnNames.Alias.ToString()].ToString(), true);
             }
             else
             {

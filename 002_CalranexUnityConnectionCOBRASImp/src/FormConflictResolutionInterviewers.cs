@@ -591,6 +591,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         private void ButtonSave_Click(object sender, EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
             {
@@ -634,16 +637,18 @@ namespace Calranex.Unity.Connection.COBRASImport
             {
                 // Clearing the remote fields turns the row into a create-new row even if it was an
                 // overwrite before.
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value = "";
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteDtmfAccessId.ToString()] = "";
 
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value = selectedPartition;
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+                row[TableColumnNames.RemotePartitionObjectId.ToString()] = selectedPartition;
 
-                this.dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.HandlerState.ToString()].Value = RowState.CreateNew;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.HandlerState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
 
                 // This goes off before SelectionChanged reloads the panel, and that reload clears
                 // it again at its end.
@@ -653,11 +658,11 @@ namespace Calranex.Unity.Connection.COBRASImport
 
                 // The row is written to the backup database right away. OKToProceed writes every
                 // row once more.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                    dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
+                    row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                    row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                    row[TableColumnNames.DisplayName.ToString()].ToString());
             }
             else
             {

@@ -326,6 +326,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         private void ButtonSave_Click(object sender, EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             // Trim first so a whitespace-only name is treated as blank and the stored name carries
             // no padding.
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
@@ -350,12 +353,14 @@ namespace Calranex.Unity.Connection.COBRASImport
             // lookup rejects the rename.
             if (ConflictsInConnectionDatabase(textNewDisplayName.Text, out descriptionMatch, out objectId, out displayName) == MatchType.NoMatch)
             {
-                    dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                    dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                    dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
+                    row.BeginEdit();
+                    row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                    row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                    row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
 
-                    dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                    dataGridView.CurrentRow.Cells[TableColumnNames.GreetingState.ToString()].Value = RowState.CreateNew;
+                    row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                    row[TableColumnNames.GreetingState.ToString()] = RowState.CreateNew;
+                    row.EndEdit();
 
                     buttonSave.Enabled = false;
 
@@ -363,7 +368,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     DataGridView_SelectionChanged(this, new EventArgs());
                     // The row and the input boxes are updated before the backup record. A failed
                     // backup update is only logged, and the grid keeps the new name.
-                    UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                    UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString());
                 
             }
             else

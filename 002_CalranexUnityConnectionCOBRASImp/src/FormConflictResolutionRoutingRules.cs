@@ -637,6 +637,9 @@ namespace Calranex.Unity.Connection.COBRASImport
         /// </summary>
         private void ButtonSave_Click(object sender, System.EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
 
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
@@ -669,20 +672,22 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // end instead. After this, DisplayName holds the new name, which GetMappings and
                 // the backup write use in place of the backup name. The row is written to the
                 // backup database at once.
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteSearchSpaceObjectId.ToString()].Value = strSearchSpaceObjectId;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.HandlerState.ToString()].Value = RowState.CreateNew;
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.RemoteSearchSpaceObjectId.ToString()] = strSearchSpaceObjectId;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.HandlerState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 buttonSave.Enabled = false;
                 DataGridView_SelectionChanged(this, new System.EventArgs());
 
                 //update the HDD backup table
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-                                       dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                                       dataGridView.CurrentRow.Cells[TableColumnNames.RemoteSearchSpaceObjectId.ToString()].Value.ToString(),
-                                       dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
+                                       row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                                       row[TableColumnNames.RemoteSearchSpaceObjectId.ToString()].ToString(),
+                                       row[TableColumnNames.DisplayName.ToString()].ToString());
 
                 return;
             }

@@ -439,6 +439,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 		private void ButtonSave_Click(object sender, EventArgs e)
 		{
+			// The data row is taken once and written in one edit: a changed name re-sorts the
+			// grid, and CurrentRow then names another row.
+			var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
 			string errorMessageDetailed;
 			string errorMessageShort;
 			string matchDescription;
@@ -465,18 +468,20 @@ namespace Calranex.Unity.Connection.COBRASImport
 			{
 				case MatchType.NoMatch:
 					{
-						dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-						dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-						dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-						dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-						dataGridView.CurrentRow.Cells[TableColumnNames.ScheduleState.ToString()].Value = RowState.CreateNew;
+						row.BeginEdit();
+						row[TableColumnNames.RemoteObjectId.ToString()] = "";
+						row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+						row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+						row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+						row[TableColumnNames.ScheduleState.ToString()] = RowState.CreateNew;
+						row.EndEdit();
 						buttonSave.Enabled = false;
 						DataGridView_SelectionChanged(this, new EventArgs());
 
 						// An empty display name makes the update key on ObjectId. RemoteObjectId
 						// was just cleared, so NewObjectId is written as an empty string.
-						UpdateScheduleSelectedStatus("", dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-							dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), true, true,
+						UpdateScheduleSelectedStatus("", row[TableColumnNames.ObjectId.ToString()].ToString(),
+							row[TableColumnNames.RemoteObjectId.ToString()].ToString(), true, true,
 							textNewDisplayName.Text, true);
 						break;
 					}

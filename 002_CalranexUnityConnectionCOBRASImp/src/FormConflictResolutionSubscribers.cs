@@ -742,6 +742,9 @@ namespace Calranex.Unity.Connection.COBRASImport
         /// </summary>
         private void ButtonSave_Click(object pSender, EventArgs pEventArgs)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
             {
@@ -802,7 +805,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // The hidden template flag is reset from the row before the target check, so that
             // check always uses the row's real type.
             checkIsTemplate.Checked =
-                dataGridView.CurrentRow.Cells[TableColumnNames.IsTemplate.ToString()].Value.ToString()
+                row[TableColumnNames.IsTemplate.ToString()].ToString()
                     .ToBool();
             // Only NoMatch is accepted here. Values that exactly match an existing user are
             // refused and must go through the overwrite path instead.
@@ -811,23 +814,25 @@ namespace Calranex.Unity.Connection.COBRASImport
                 out lOverwriteExtension, out lOverwriteAlias, out lOverwritePartition) == MatchType.NoMatch)
             {
                 // Clearing the target fields drops any earlier overwrite choice for this row.
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteAlias.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value = textNewAlias.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value = lPartitionObjectId;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.UserState.ToString()].Value = RowState.CreateNew;
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteDtmfAccessId.ToString()] = "";
+                row[TableColumnNames.RemoteAlias.ToString()] = "";
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+                row[TableColumnNames.Alias.ToString()] = textNewAlias.Text;
+                row[TableColumnNames.RemotePartitionObjectId.ToString()] = lPartitionObjectId;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.UserState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 buttonSave.Enabled = false;
 
                 DataGridView_SelectionChanged(this, new EventArgs());
 
                 // The values passed in are read back from the row cells set just above, with no
                 // target object id, and the row is marked as new.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), "", dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value.ToString(), true, dataGridView.CurrentRow.Cells[TableColumnNames.IsTemplate.ToString()].Value.ToString().ToBool());
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), "", row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(), row[TableColumnNames.DtmfAccessId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString(), row[TableColumnNames.Alias.ToString()].ToString(), true, row[TableColumnNames.IsTemplate.ToString()].ToString().ToBool());
             }
             else
             {

@@ -521,6 +521,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         private void ButtonSave_Click(object sender, EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             // we have to revalidate again when the extension changes
             // this also removes anomalies where someone does not commit name/extension change with save button
 
@@ -540,30 +543,32 @@ namespace Calranex.Unity.Connection.COBRASImport
                 newPartitionObjectId, out deffectDescription, out overwriteObjectId, out overwriteDisplayName, out overwriteExtension, out overwriteAlias, out overwritePartition) == MatchType.NoMatch)
             {
                 // CAPTURE NEW DISPLAY NAME, EXTENSION, AND ALIAS FOR CXN OBJECT
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDtmfAccessId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteAlias.ToString()].Value = "";
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteDtmfAccessId.ToString()] = "";
+                row[TableColumnNames.RemoteAlias.ToString()] = "";
 
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value = textNewExtension.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value = textNewAlias.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value = newPartitionObjectId;
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.DtmfAccessId.ToString()] = textNewExtension.Text;
+                row[TableColumnNames.Alias.ToString()] = textNewAlias.Text;
+                row[TableColumnNames.RemotePartitionObjectId.ToString()] = newPartitionObjectId;
 
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[MIGRATE TO TARGET SERVER]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.UserState.ToString()].Value = RowState.CreateNew;
+                row[TableColumnNames.Status.ToString()] = "[MIGRATE TO TARGET SERVER]";
+                row[TableColumnNames.UserState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 buttonSave.Enabled = false;
 
                 // This refreshes the edit boxes from the updated row and leaves Save disabled.
                 DataGridView_SelectionChanged(this, new EventArgs());
                 // The row is written to the backup database immediately, with an empty target id
                 // and the new flag set.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
                 "", // no cxn object id!
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                dataGridView.CurrentRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(),
-                dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value.ToString(),
+                row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                row[TableColumnNames.DisplayName.ToString()].ToString(),
+                row[TableColumnNames.Alias.ToString()].ToString(),
                 true);
             }
             else

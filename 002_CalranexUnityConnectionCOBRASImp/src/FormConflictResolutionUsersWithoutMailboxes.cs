@@ -78,6 +78,9 @@ namespace Calranex.Unity.Connection.COBRASImport
         #region save, refresh
         void ButtonSave_Click(System.Object sender, System.EventArgs e)
         {
+            // The data row is taken once and written in one edit: a changed name re-sorts the
+            // grid, and CurrentRow then names another row.
+            var row = ((DataRowView)dataGridView.CurrentRow.DataBoundItem).Row;
             textNewDisplayName.Text = textNewDisplayName.Text.Trim();
 
             if (string.IsNullOrEmpty(textNewDisplayName.Text))
@@ -110,20 +113,22 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (ConflictsInConnectionDatabase(textNewDisplayName.Text, textNewAlias.Text,  out matchdesc, out  objectId, out dName, out alias) ==MatchType.NoMatch)
             {
                 //no conflict
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.RemoteAlias.ToString()].Value = "";
-                dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value = textNewDisplayName.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value = textNewAlias.Text;
-                dataGridView.CurrentRow.Cells[TableColumnNames.Status.ToString()].Value = "[CREATE NEW]";
-                dataGridView.CurrentRow.Cells[TableColumnNames.UserState.ToString()].Value = RowState.CreateNew;
+                row.BeginEdit();
+                row[TableColumnNames.RemoteObjectId.ToString()] = "";
+                row[TableColumnNames.RemoteDisplayName.ToString()] = "";
+                row[TableColumnNames.RemoteAlias.ToString()] = "";
+                row[TableColumnNames.DisplayName.ToString()] = textNewDisplayName.Text;
+                row[TableColumnNames.Alias.ToString()] = textNewAlias.Text;
+                row[TableColumnNames.Status.ToString()] = "[CREATE NEW]";
+                row[TableColumnNames.UserState.ToString()] = RowState.CreateNew;
+                row.EndEdit();
                 buttonSave.Enabled = false;
                 // Refilling the text boxes raises TextChanged. SelectionChanged turns Save off
                 // again afterwards.
                 DataGridView_SelectionChanged(this, new EventArgs());
                 // Save writes to the backup database straight away. An overwrite choice is only
                 // written when the page is left.
-                UpdateBackupDataRecord(dataGridView.CurrentRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), "", dataGridView.CurrentRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), dataGridView.CurrentRow.Cells[TableColumnNames.Alias.ToString()].Value.ToString(),  true);
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), "", row[TableColumnNames.DisplayName.ToString()].ToString(), row[TableColumnNames.Alias.ToString()].ToString(),  true);
                 return;
             }
 

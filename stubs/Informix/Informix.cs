@@ -330,15 +330,27 @@ namespace IBM.Data.Informix
                 : KeyColumns(pDb, table).Where(values.ContainsKey).ToDictionary(k => k, k => values[k], StringComparer.OrdinalIgnoreCase);
             if (key.Count == 0) throw new IfxException(pProcedure + ": pObjectId is required");
             var where = " WHERE " + string.Join(" AND ", key.Keys.Select(k => k + "=?"));
+            var owner = ExtensionOwner(table);
             if (verb == "delete")
             {
                 if (table == "vw_subscriber" && objectId != null)
                     DeleteOwnedObjects(pDb, objectId.ToString());
+                if (owner != null && objectId != null)
+                {
+                    Execute(pDb, "DELETE FROM vw_dtmfaccessid WHERE " + owner + "=?", objectId);
+                    Execute(pDb, "DELETE FROM vw_handler WHERE ObjectId=?", objectId);
+                }
                 if (Execute(pDb, "DELETE FROM " + table + where, key.Values.ToArray()) == 0)
                     throw new IfxException(pProcedure + ": no " + table + " row with " + string.Join(", ", key.Values));
                 return Result(objectId ?? "");
             }
 
+            // A changed extension changes the object's extension entry too.
+            if (owner != null && objectId != null && values.ContainsKey("DTMFAccessId"))
+            {
+                Execute(pDb, "DELETE FROM vw_dtmfaccessid WHERE COALESCE(IDIndex,0)=0 AND " + owner + "=?", objectId);
+                AddExtension(pDb, table, objectId.ToString(), values);
+            }
             var changes = values.Keys.Where(k => !key.ContainsKey(k)).ToList();
             if (changes.Count > 0 && Execute(pDb, "UPDATE " + table + " SET " + string.Join(",", changes.Select(k => k + "=?")) + where,
                                               changes.Select(k => values[k]).Concat(key.Values).ToArray()) > 0)
@@ -380,27 +392,29 @@ namespace IBM.Data.Informix
         private static void CreateOwnedObjects(SqliteConnection pDb, string pTable, string pObjectId, Dictionary<string, object> pValues)
         {
             string Value(string pName) => pValues.TryGetValue(pName, out var v) && v != DBNull.Value ? v.ToString() : null;
-            var owner = pTable == "vw_distributionlist" ? "Parent_DistributionListObjectId"
-                      : pTable == "vw_subscriber" || pTable == "vw_user" ? "Parent_GlobalUserObjectId"
-                      : new[] { "vw_callhandler", "vw_interviewhandler", "vw_directoryhandler" }.Contains(pTable) ? "Parent_HandlerObjectId" : null;
-            if (owner != null && !string.IsNullOrEmpty(Value("DTMFAccessId")))
-                Execute(pDb, "INSERT INTO vw_dtmfaccessid (ObjectId, DTMFAccessId, PartitionObjectId, " + owner + ") VALUES (?,?,?,?)",
-                        Guid.NewGuid().ToString(), Value("DTMFAccessId"), Value("PartitionObjectId"), pObjectId);
+            var owner = ExtensionOwner(pTable);
+            if (owner != null) AddExtension(pDb, pTable, pObjectId, pValues);
+            if (HandlerTypes.ContainsKey(pTable))
+                Execute(pDb, "INSERT INTO vw_handler (ObjectId, ObjectType) VALUES (?,?)", pObjectId, HandlerTypes[pTable]);
             if (pTable == "vw_tenant")
             {
-                // a new tenant's partition and search space, and its templates made from the server's own
+                // a new tenant's partition, search space, phone system and class of service, mapped to it, and its
+                // templates made from the server's own with these
                 var tenant = Value("Alias");
                 var location = "(SELECT ObjectId FROM vw_locationvms LIMIT 1)";
                 Execute(pDb, "INSERT INTO vw_partition (ObjectId, Name, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-partition", tenant + " Partition");
                 Execute(pDb, "INSERT INTO vw_searchspace (ObjectId, Name, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-searchspace", tenant + " Search Space");
-                Execute(pDb, "INSERT INTO vw_tenantattributemapping (ObjectId, attributeObjectId, attributeType, tenantObjectId) VALUES (?,?,0,?), (?,?,5,?)",
-                        pObjectId + "-0", pObjectId + "-partition", pObjectId, pObjectId + "-5", pObjectId + "-searchspace", pObjectId);
+                Execute(pDb, "INSERT INTO vw_mediaswitch (ObjectId, DisplayName, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-mediaswitch", tenant + " Phone System");
+                Execute(pDb, "INSERT INTO vw_cos (ObjectId, DisplayName, LocationObjectId) VALUES (?, ?, " + location + ")", pObjectId + "-cos", tenant + " COS");
+                Execute(pDb, "INSERT INTO vw_tenantattributemapping (ObjectId, attributeObjectId, attributeType, tenantObjectId) VALUES (?,?,0,?), (?,?,5,?), (?,?,1,?), (?,?,2,?)",
+                        pObjectId + "-0", pObjectId + "-partition", pObjectId, pObjectId + "-5", pObjectId + "-searchspace", pObjectId,
+                        pObjectId + "-1", pObjectId + "-mediaswitch", pObjectId, pObjectId + "-2", pObjectId + "-cos", pObjectId);
                 Execute(pDb, "INSERT INTO vw_subscribertemplate (ObjectId, Alias, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, TenantObjectId) " +
-                             "SELECT ?, ?, ?, ?, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, ? FROM vw_subscribertemplate WHERE TenantObjectId IS NULL LIMIT 1",
-                        pObjectId + "-usertemplate", tenant + "usertemplate", tenant + " User Template", pObjectId + "-partition", pObjectId);
+                             "SELECT ?, ?, ?, ?, LocationObjectId, ?, ?, CallHandlerObjectId, ? FROM vw_subscribertemplate WHERE TenantObjectId IS NULL LIMIT 1",
+                        pObjectId + "-usertemplate", tenant + "usertemplate", tenant + " User Template", pObjectId + "-partition", pObjectId + "-mediaswitch", pObjectId + "-cos", pObjectId);
                 Execute(pDb, "INSERT INTO vw_callhandlertemplate (ObjectId, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, RecipientSubscriberObjectId, TenantObjectId) " +
-                             "SELECT ?, ?, ?, LocationObjectId, MediaSwitchObjectId, RecipientSubscriberObjectId, ? FROM vw_callhandlertemplate WHERE TenantObjectId IS NULL LIMIT 1",
-                        pObjectId + "-handlertemplate", tenant + " Call Handler Template", pObjectId + "-partition", pObjectId);
+                             "SELECT ?, ?, ?, LocationObjectId, ?, RecipientSubscriberObjectId, ? FROM vw_callhandlertemplate WHERE TenantObjectId IS NULL LIMIT 1",
+                        pObjectId + "-handlertemplate", tenant + " Call Handler Template", pObjectId + "-partition", pObjectId + "-mediaswitch", pObjectId);
                 return;
             }
             if (pTable != "vw_subscriber" && pTable != "vw_user") return;
@@ -418,6 +432,29 @@ namespace IBM.Data.Informix
             Execute(pDb, "UPDATE vw_subscriber SET CallHandlerObjectId=? WHERE ObjectId=?", handler, pObjectId);
             Execute(pDb, "INSERT INTO vw_mailbox (MailboxObjectId, MailboxID, UserObjectID, MailboxStoreObjectId) VALUES (?,?,?,?)",
                     "mbox-" + pObjectId, "mbox-" + pObjectId, pObjectId, Value("MailboxStoreObjectId"));
+        }
+
+        /// <summary>The server's handler types of the handler tables (vw_handler.ObjectType).</summary>
+        private static readonly Dictionary<string, int> HandlerTypes = new Dictionary<string, int> { { "vw_callhandler", 3 }, { "vw_interviewhandler", 5 }, { "vw_directoryhandler", 6 } };
+
+        /// <summary>The column of vw_dtmfaccessid that names an object of this table as the extension's owner; null for objects without one.</summary>
+        private static string ExtensionOwner(string pTable) =>
+            pTable == "vw_distributionlist" ? "Parent_DistributionListObjectId"
+            : pTable == "vw_subscriber" || pTable == "vw_user" ? "Parent_GlobalUserObjectId"
+            : HandlerTypes.ContainsKey(pTable) ? "Parent_HandlerObjectId" : null;
+
+        /// <summary>The extension entry of an object with an extension, in the object's partition (the one it has, if not given).</summary>
+        private static void AddExtension(SqliteConnection pDb, string pTable, string pObjectId, Dictionary<string, object> pValues)
+        {
+            if (!pValues.TryGetValue("DTMFAccessId", out var extension) || extension == DBNull.Value || extension.ToString() == "") return;
+            if (!pValues.TryGetValue("PartitionObjectId", out var partition) && Columns(pDb, pTable).Contains("PartitionObjectId"))
+                using (var cmd = new SqliteCommand("SELECT PartitionObjectId FROM " + pTable + " WHERE ObjectId=?", pDb))
+                {
+                    cmd.Parameters.Add(new SqliteParameter { Value = pObjectId });
+                    partition = cmd.ExecuteScalar();
+                }
+            Execute(pDb, "INSERT INTO vw_dtmfaccessid (ObjectId, DTMFAccessId, IDIndex, PartitionObjectId, " + ExtensionOwner(pTable) + ") VALUES (?,?,0,?,?)",
+                    Guid.NewGuid().ToString(), extension, partition, pObjectId);
         }
 
         /// <summary>What goes with a deleted user: its user entries, primary call handler, extension, alias and mailbox.</summary>

@@ -79,6 +79,8 @@ VALUES ('ih-1-0000-0000-0000-000000000000', 'Customer Survey', '6001', 'part-1-0
 CREATE TABLE vw_postgreetingrecording (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, TenantObjectId TEXT);
 CREATE TABLE vw_postgreetingrecordingstreamfile (ObjectId TEXT COLLATE NOCASE, PostGreetingRecordingObjectId TEXT COLLATE NOCASE,
   LanguageCode INTEGER, StreamFile TEXT, PRIMARY KEY (PostGreetingRecordingObjectId, LanguageCode));
+INSERT INTO vw_postgreetingrecording (ObjectId, DisplayName) VALUES ('spgr-1-0000-0000-0000-000000000000', 'Call Recording Notice');
+INSERT INTO vw_postgreetingrecordingstreamfile (ObjectId, PostGreetingRecordingObjectId, LanguageCode, StreamFile) VALUES ('spgrs-1-0000-0000-0000-00000000000', 'spgr-1-0000-0000-0000-000000000000', 1033, 'callrecordingnotice.wav');
 CREATE TABLE vw_mailboxstoremap (MailDatabase TEXT,
   DisplayName TEXT COLLATE NOCASE, ObjectId TEXT COLLATE NOCASE);
 INSERT INTO vw_mailboxstoremap (MailDatabase, ObjectID, DisplayName) VALUES ('UnityMbxDb1', 'mbx-1-0000-0000-0000-000000000000', 'Unity Messaging Database');
@@ -94,7 +96,7 @@ INSERT INTO vw_callhandlertemplate (ObjectId, DisplayName, PartitionObjectId, Lo
 CREATE TABLE vw_keymapaction (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, ConversationName TEXT COLLATE NOCASE, KeySequence TEXT, Action INTEGER,
   ActionTag TEXT COLLATE NOCASE, LanguageCode INTEGER,
   IsVoiced TEXT COLLATE NOCASE, KeyAssignment TEXT COLLATE NOCASE, OrderInMenu TEXT COLLATE NOCASE);
-INSERT INTO vw_keymapaction (ObjectId, ConversationName, KeySequence, Action, ActionTag, LanguageCode) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2, 'PlayNewMessages', 1033);
+INSERT INTO vw_keymapaction (ObjectId, ConversationName, KeySequence, Action, ActionTag, LanguageCode, KeyAssignment) VALUES ('km-1-0000-0000-0000-000000000000', 'SubMenu_Alternate_Custom1', '1', 2, 'PlayNewMessages', 1033, '1');
 CREATE TABLE vw_usernonsubscriber (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, FirstName TEXT, LastName TEXT,
   DisplayName TEXT COLLATE NOCASE, DTMFAccessId TEXT, LocationObjectId TEXT, Undeletable INTEGER DEFAULT 0,
   readonly INTEGER DEFAULT 0);
@@ -106,7 +108,7 @@ INSERT INTO vw_schedule (ObjectId, DisplayName, IsHoliday, LocationObjectId) VAL
 CREATE TABLE vw_scheduleset (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE, LocationObjectId TEXT,
   Owner_SubscriberObjectID TEXT COLLATE NOCASE, TenantObjectId TEXT COLLATE NOCASE, Undeletable INTEGER DEFAULT 0,
   Owner_LocationObjectID TEXT COLLATE NOCASE);
-INSERT INTO vw_scheduleset (ObjectId, DisplayName, LocationObjectId) VALUES ('ss-sched-1-0000-0000-0000-0000000000', 'Weekdays', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_scheduleset (ObjectId, DisplayName, LocationObjectId, Owner_LocationObjectID) VALUES ('ss-sched-1-0000-0000-0000-0000000000', 'Weekdays', 'loc-1-0000-0000-0000-000000000000', 'loc-1-0000-0000-0000-000000000000');
 
 -- Further tables the pages and the import read
 CREATE TABLE vw_alias (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, alias TEXT COLLATE NOCASE, isaddressable INTEGER DEFAULT 0, isprimary INTEGER DEFAULT 0, Object_ContactObjectId TEXT COLLATE NOCASE, Object_GlobalUserObjectID TEXT COLLATE NOCASE,
@@ -117,7 +119,7 @@ CREATE TABLE vw_alternatecontactnumber (ObjectID TEXT COLLATE NOCASE PRIMARY KEY
   DisplayName TEXT COLLATE NOCASE, TransferRings TEXT COLLATE NOCASE, TransferType TEXT COLLATE NOCASE);
 CREATE TABLE vw_alternatename (ObjectId TEXT COLLATE NOCASE, FirstName TEXT COLLATE NOCASE, LastName TEXT COLLATE NOCASE, UserObjectId TEXT COLLATE NOCASE,
   GlobalUserObjectId TEXT COLLATE NOCASE);
-CREATE TABLE vw_callhandlernonprimary (ObjectID TEXT COLLATE NOCASE PRIMARY KEY);
+CREATE VIEW vw_callhandlernonprimary AS SELECT * FROM vw_callhandler WHERE IsPrimary=0;
 CREATE TABLE vw_configuration (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, FullName TEXT COLLATE NOCASE, setting TEXT COLLATE NOCASE, Value TEXT COLLATE NOCASE);
 INSERT INTO vw_configuration (ObjectID, FullName, Value) VALUES ('cfg-1-0000-0000-0000-000000000000', 'System.Conversations.MaxGreetingLengthSeconds', '90'),
   ('cfg-2-0000-0000-0000-000000000000', 'System.Messaging.MaxMessageLengthSeconds', '600');
@@ -126,7 +128,7 @@ CREATE TABLE vw_credentialpolicy (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Disp
 CREATE TABLE vw_devicecustomconvsetting_base (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, device_DTMFAccessIDObjectID TEXT COLLATE NOCASE);
 CREATE TABLE vw_directoryhandlerpromptstreamfile (ObjectId TEXT COLLATE NOCASE, directoryhandlerobjectid TEXT COLLATE NOCASE, LanguageCode INTEGER,
   StreamFile TEXT COLLATE NOCASE, PRIMARY KEY (DirectoryHandlerObjectId, LanguageCode));
-CREATE TABLE vw_dtmfaccessid (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DTMFAccessID TEXT COLLATE NOCASE, IDIndex INTEGER, Parent_ContactObjectID TEXT COLLATE NOCASE, Parent_DistributionListObjectID TEXT COLLATE NOCASE, Parent_GlobalUserObjectID TEXT COLLATE NOCASE, Parent_HandlerObjectID TEXT COLLATE NOCASE, parent_subscriberobjectid TEXT COLLATE NOCASE, PartitionObjectId TEXT COLLATE NOCASE);
+CREATE TABLE vw_dtmfaccessid (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DTMFAccessID TEXT COLLATE NOCASE, IDIndex INTEGER, Parent_ContactObjectID TEXT COLLATE NOCASE, Parent_DistributionListObjectID TEXT COLLATE NOCASE, Parent_GlobalUserObjectID TEXT COLLATE NOCASE, Parent_HandlerObjectID TEXT COLLATE NOCASE, Parent_LocationObjectID TEXT COLLATE NOCASE, parent_subscriberobjectid TEXT COLLATE NOCASE, PartitionObjectId TEXT COLLATE NOCASE);
 CREATE TABLE vw_externalservice (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, DisplayName TEXT COLLATE NOCASE);
 CREATE TABLE vw_externalserviceserver (Exch2003Server TEXT COLLATE NOCASE, ExternalServiceObjectId TEXT COLLATE NOCASE);
 CREATE TABLE vw_faxserver (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, FaxServerName TEXT COLLATE NOCASE);
@@ -182,12 +184,18 @@ CREATE TABLE vw_streamfile (filename TEXT COLLATE NOCASE, TimeDeleted TEXT COLLA
 CREATE TABLE vw_subscriber_list (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE);
 CREATE TABLE vw_tenant (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, alias TEXT COLLATE NOCASE, attributeObjectId TEXT COLLATE NOCASE, attributetype INTEGER, mediaswitchobjectid TEXT COLLATE NOCASE, smtpdomain TEXT COLLATE NOCASE);
 CREATE TABLE vw_tenantattributemapping (ObjectID TEXT COLLATE NOCASE PRIMARY KEY, attributeObjectId TEXT COLLATE NOCASE, attributeType INTEGER, tenantObjectId TEXT COLLATE NOCASE);
--- This server is a tenant system: one tenant, with its partition and user template.
+-- This server is a tenant system: one tenant, with its partition, search space, phone system and
+-- class of service mapped to it, and its user template.
 INSERT INTO vw_tenant (ObjectID, alias, smtpdomain) VALUES ('tn-acme-0000-0000-0000-000000000000', 'acme', 'acme.example.local');
 INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-acme-0000-0000-0000-000000000000', 'acme Partition', '', 'loc-1-0000-0000-0000-000000000000');
-INSERT INTO vw_tenantattributemapping (ObjectID, attributeObjectId, attributeType, tenantObjectId) VALUES ('tam-acme-0000-0000-0000-000000000000', 'part-acme-0000-0000-0000-000000000000', 0, 'tn-acme-0000-0000-0000-000000000000');
+INSERT INTO vw_searchspace (ObjectId, Name, Description, LocationObjectId) VALUES ('ss-acme-0000-0000-0000-000000000000', 'acme Search Space', '', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_mediaswitch (ObjectId, DisplayName, LocationObjectId) VALUES ('ms-acme-0000-0000-0000-000000000000', 'acme Phone System', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_cos (ObjectId, DisplayName, LocationObjectId) VALUES ('cos-acme-0000-0000-0000-000000000000', 'acme COS', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_tenantattributemapping (ObjectID, attributeObjectId, attributeType, tenantObjectId) VALUES ('tam-acme-0000-0000-0000-000000000000', 'part-acme-0000-0000-0000-000000000000', 0, 'tn-acme-0000-0000-0000-000000000000'),
+  ('tam-acme-1-0000-0000-0000-00000000000', 'ms-acme-0000-0000-0000-000000000000', 1, 'tn-acme-0000-0000-0000-000000000000'), ('tam-acme-2-0000-0000-0000-00000000000', 'cos-acme-0000-0000-0000-000000000000', 2, 'tn-acme-0000-0000-0000-000000000000'),
+  ('tam-acme-5-0000-0000-0000-00000000000', 'ss-acme-0000-0000-0000-000000000000', 5, 'tn-acme-0000-0000-0000-000000000000');
 INSERT INTO vw_subscribertemplate (ObjectId, Alias, DisplayName, PartitionObjectId, LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, TenantObjectId)
-SELECT 'ut-acme-0000-0000-0000-000000000000', 'acmeusertemplate', 'acme User Template', 'part-acme-0000-0000-0000-000000000000', LocationObjectId, MediaSwitchObjectId, CosObjectId, CallHandlerObjectId, 'tn-acme-0000-0000-0000-000000000000' FROM vw_subscribertemplate;
+SELECT 'ut-acme-0000-0000-0000-000000000000', 'acmeusertemplate', 'acme User Template', 'part-acme-0000-0000-0000-000000000000', LocationObjectId, 'ms-acme-0000-0000-0000-000000000000', 'cos-acme-0000-0000-0000-000000000000', CallHandlerObjectId, 'tn-acme-0000-0000-0000-000000000000' FROM vw_subscribertemplate;
 CREATE TABLE vw_timezone (Bias INTEGER, DisplayName TEXT COLLATE NOCASE, LocalizationKey TEXT COLLATE NOCASE, TimezoneId INTEGER);
 CREATE TABLE vw_usertemplate (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Alias TEXT COLLATE NOCASE, DisplayName TEXT COLLATE NOCASE, COSObjectId TEXT);
 INSERT INTO vw_usertemplate (ObjectId, Alias, DisplayName, COSObjectId) VALUES ('ut-0-0000-0000-0000-000000000000', 'administratortemplate', 'Administrator Template', NULL), ('ut-1-0000-0000-0000-000000000000', 'voicemailusertemplate', 'Voice Mail User Template', 'cos-1-0000-0000-0000-000000000000');
@@ -222,3 +230,11 @@ SELECT 'mbox-' || ObjectId, 'mbox-' || ObjectId, ObjectId, 'mbx-1-0000-0000-0000
 CREATE TABLE vw_message (MessageObjectId TEXT COLLATE NOCASE PRIMARY KEY, MailboxObjectId TEXT COLLATE NOCASE);
 UPDATE vw_subscriber SET SMTPAddress = Alias || '@cuctarget.example.local', MailboxStoreObjectId = 'mbx-1-0000-0000-0000-000000000000';
 INSERT INTO vw_smtpaddress (isprimary, object_globaluserobjectid, smtpaddress) SELECT 1, ObjectId, SMTPAddress FROM vw_subscriber;
+
+-- Every extension has its entry, naming its owner, and every handler its type (3 call, 5 interview, 6 directory handler).
+INSERT INTO vw_dtmfaccessid (ObjectID, DTMFAccessID, IDIndex, PartitionObjectId, Parent_GlobalUserObjectID) SELECT 'dtmf-' || ObjectId, DTMFAccessId, 0, PartitionObjectId, ObjectId FROM vw_subscriber WHERE DTMFAccessId <> '';
+INSERT INTO vw_dtmfaccessid (ObjectID, DTMFAccessID, IDIndex, PartitionObjectId, Parent_DistributionListObjectID) SELECT 'dtmf-' || ObjectId, DTMFAccessId, 0, PartitionObjectId, ObjectId FROM vw_distributionlist WHERE DTMFAccessId <> '';
+INSERT INTO vw_dtmfaccessid (ObjectID, DTMFAccessID, IDIndex, PartitionObjectId, Parent_HandlerObjectID)
+SELECT 'dtmf-' || ObjectId, DTMFAccessId, 0, PartitionObjectId, ObjectId FROM (SELECT ObjectId, DTMFAccessId, PartitionObjectId FROM vw_callhandler UNION ALL
+  SELECT ObjectId, DTMFAccessId, PartitionObjectId FROM vw_interviewhandler UNION ALL SELECT ObjectId, DTMFAccessId, PartitionObjectId FROM vw_directoryhandler) WHERE DTMFAccessId <> '';
+INSERT INTO vw_handler (ObjectID, ObjectType) SELECT ObjectId, 3 FROM vw_callhandler UNION ALL SELECT ObjectId, 5 FROM vw_interviewhandler UNION ALL SELECT ObjectId, 6 FROM vw_directoryhandler;

@@ -10,3 +10,5 @@ DELETE FROM vw_user WHERE ObjectId IN (SELECT ObjectId FROM vw_subscriber);
 DELETE FROM vw_subscriber;
 DELETE FROM vw_callhandler WHERE ObjectId <> 'ch-1-0000-0000-0000-000000000000';
 DELETE FROM vw_callhandlerowner;
+DELETE FROM vw_dtmfaccessid WHERE Parent_GlobalUserObjectID IS NOT NULL OR Parent_HandlerObjectID NOT IN (SELECT ObjectId FROM vw_callhandler UNION SELECT ObjectId FROM vw_interviewhandler UNION SELECT ObjectId FROM vw_directoryhandler);
+DELETE FROM vw_handler WHERE ObjectID NOT IN (SELECT ObjectId FROM vw_callhandler UNION SELECT ObjectId FROM vw_interviewhandler UNION SELECT ObjectId FROM vw_directoryhandler);

@@ -12,10 +12,18 @@ namespace Calranex.Utility
             InitializeComponent();
         }
 
+        /// <summary>
+        /// The text shown. Loaders set it from a worker thread while the window's own thread waits
+        /// for them and pumps its messages; such a change is handed to the window's thread.
+        /// </summary>
         public string SplashLabelText
         {
             get { return labelSplash.Text; }
-            set { labelSplash.Text = value; }
+            set
+            {
+                if (InvokeRequired) Invoke(new MethodInvoker(() => labelSplash.Text = value));
+                else labelSplash.Text = value;
+            }
         }
     }
 }

@@ -56,6 +56,9 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 return;
             }
 
+            // The server recordings chosen on the conflict page to be overwritten, by backup id.
+            var overwrites = FormConflictResolutionPostGreetingRecordings.Default.GetMappings().Where(m => m.NewObjectId.Length > 0)
+                .ToDictionary(m => m.OldObjectId, m => m.NewObjectId, StringComparer.OrdinalIgnoreCase);
             var db = GlobalItems.DestinationConnectionServer.DatabaseFunctions;
             var processed = 0;
             foreach (var row in recordings.Rows.Cast<DataRow>())
@@ -67,8 +70,9 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 DirectoryBackupDatabaseFunctions.CurrentSubObjectName = "Top Level";
                 ObjectStatusUpdate(displayName, processed, recordings.Rows.Count);
 
-                // A recording mapped to an existing one on a conflict page is updated in place.
-                var newObjectId = row["NewObjectId"].ToString();
+                // A recording mapped to an existing one on the conflict page is updated in place.
+                string newObjectId;
+                if (!overwrites.TryGetValue(mdbObjectId, out newObjectId)) newObjectId = row["NewObjectId"].ToString();
                 if (newObjectId.Length < 10)
                 {
                     Logger.Log("    Creating post greeting recording=" + displayName, true, true);
