@@ -79,6 +79,10 @@ namespace Import.Tests
             Assert.Equal("spgr-1-0000-0000-0000-000000000000", _run.Server("SELECT group_concat(ObjectId) FROM vw_postgreetingrecording WHERE DisplayName='Call Recording Notice'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_postgreetingrecording WHERE DisplayName='Holiday Notice'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
+            // The chosen schedules reach the server with their hours: Weekdays is updated, Weekends made.
+            Assert.Equal("Office hours", _run.Server("SELECT Subject FROM vw_scheduledetail WHERE ScheduleObjectId='sched-1-0000-0000-0000-000000000000'"));
+            Assert.Equal("Weekend desk", _run.Server("SELECT d.Subject FROM vw_scheduleset s, vw_schedulesetmembermap m, vw_scheduledetail d " +
+                                                     "WHERE s.DisplayName='Weekends' AND m.ScheduleSetObjectId=s.ObjectId AND d.ScheduleObjectId=m.ScheduleObjectId"));
             // The chosen configuration setting and custom key map reach the server.
             Assert.Equal("300", _run.Server("SELECT Value FROM vw_configuration WHERE FullName='System.Conversations.MaxGreetingLengthSeconds'"));
             Assert.Equal("3", _run.Server("SELECT KeyAssignment FROM vw_keymapaction WHERE ConversationName='SubMenu_Alternate_Custom1'"));
@@ -107,6 +111,44 @@ namespace Import.Tests
 
             var question = (string)_run.Server("SELECT VoiceFile FROM vw_interviewhandlerquestion WHERE InterviewHandlerObjectId='ih-1-0000-0000-0000-000000000000' AND QuestionNumber=1");
             Assert.Equal(_run.Backup("SELECT Stream FROM InterviewQuestions WHERE Alias='1'"), _run.Uploaded(question));
+        }
+    }
+
+    [Collection("Import")]
+    public class CancelImportTests
+    {
+        [Fact]
+        public void CancelStopsTheImportAndTheProgramGoesOnWithItsLogAndCanStartAgain()
+        {
+            var folder = Sample.MakeAndOpen();
+            Sample.PrepareWizard();
+            Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18086");
+            using (new StandInServer(Path.Combine(folder, "server"), 18086, 12029, 17998))
+            using (var driver = new WizardDriver())
+            using (var cancel = new System.Windows.Forms.Timer { Interval = 20 })
+            {
+                ResolvePagesTests.WalkToTheImportPage(driver);
+                var page = FormImportObjects.Default;
+                page.Show();
+                // Cancel, answered OK, as soon as the running import offers it
+                cancel.Tick += (s, e) =>
+                {
+                    if (!WizardDriver.Find<System.Windows.Forms.Button>(page, "buttonCancelImport").Enabled) return;
+                    cancel.Stop();
+                    WizardDriver.Click(page, "buttonCancelImport");
+                };
+                cancel.Start();
+                WizardDriver.Click(page, "buttonStartImport");
+                page.Hide();
+                Assert.Contains("User Canceled Import Process", File.ReadAllText(Logger.CurrentLogFileName));
+                Assert.Contains(driver.Messages, m => m.StartsWith("Import Canceled"));
+
+                // Started again, the import runs to its end.
+                page.Show();
+                WizardDriver.Click(page, "buttonStartImport");
+                page.Hide();
+                Assert.Contains(driver.Messages, m => m.StartsWith("Import Complete"));
+            }
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Import.Tests
             Chilkat.ComponentLicence.UnlockedByTest = true;
             try
             {
-                using (var server = new StandInServer(Path.Combine(folder, "server"), 18085, 25, 17997))
+                using (var server = new StandInServer(Path.Combine(folder, "server"), 18085, 25, 7993))
                 using (var driver = new WizardDriver())
                 {
                     GlobalItems.CliArguments = new System.Collections.Generic.List<string>();

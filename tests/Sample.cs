@@ -59,6 +59,7 @@ namespace Import.Tests
         public static string Make()
         {
             Calranex.Unity.Connection.COBRASImport.GlobalItems.RestoreMode = Calranex.Unity.Connection.COBRASImport.COBRASRestoreType.Briefcase;
+            Calranex.Unity.Connection.COBRASImport.GlobalItems.UserCancelationRequested = false;
             WizardDriver.ResetPages();
             var folder = Path.Combine(Path.GetTempPath(), "import-sample-" + Guid.NewGuid().ToString("N"));
             var run = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(RepoRoot, "stubs", "sample") + "\" \"" + folder + "\"")

@@ -67,7 +67,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         #region PROPERTIES
 
-        public bool RestoreCanceled { get; set; }
+        public bool RestoreCanceled { get { return GlobalItems.UserCancelationRequested; } set { GlobalItems.UserCancelationRequested = value; } }
 
         #endregion
 
@@ -184,6 +184,12 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (chkIncludeVoiceMessages.Checked)
             {
                 Logger.Log("    Checking for voice message connectivity for mail restore.", true, true);
+                // IMAP access to the server's mail store is checked first; the check logs its own error.
+                if (!ImapCheck.CanConnectViaImap(chkIncludeSecureMessages.Checked, GlobalItems.DestinationConnectionServer))
+                {
+                    AdjustUserInputControls(true);
+                    return;
+                }
                 try
                 {
                     // Building this object can throw when the message backup sources cannot be
@@ -829,7 +835,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                                   Logger.ErrorCount, Logger.WarningCount), strExitMessage, MessageBoxButtons.YesNo) ==
                 DialogResult.Yes)
             {
-                Process.Start(pLogFile);
+                GlobalItems.OpenDocument(pLogFile);
             }
 
             // Offered only when a report path came back and the file exists.
@@ -843,7 +849,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                                       Logger.ErrorCount, Logger.WarningCount), strExitMessage, MessageBoxButtons.YesNo) ==
                     DialogResult.Yes)
                     {
-                        Process.Start(pPostImportReport);
+                        GlobalItems.OpenDocument(pPostImportReport);
                     }
                 }
             }

@@ -505,11 +505,22 @@ namespace Calranex.Unity.Connection.COBRASImport
         }
 
         /// <summary>
+        /// Opens a document (the log, the report, the help page) with the program registered for
+        /// its type. Mono cannot hand a document to that program itself, so there xdg-open does.
+        /// </summary>
+        internal static System.Diagnostics.Process OpenDocument(string pPath)
+        {
+            return Type.GetType("Mono.Runtime") == null
+                ? System.Diagnostics.Process.Start(pPath)
+                : System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + pPath + "\"") { UseShellExecute = false });
+        }
+
+        /// <summary>
         /// Launch the help file.
         /// </summary>
         internal static void OpenHelpFile()
         {
-            // The path is the executable's folder plus Help\COBRAS.htm. Process.Start opens it
+            // The path is the executable's folder plus Help\COBRAS.htm. OpenDocument opens it
             // with whatever program is registered for .htm files.
             string myHelpPath = System.IO.Directory.GetParent(System.Windows.Forms.Application.ExecutablePath) + @"\Help\COBRAS.htm";
 
@@ -519,7 +530,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             {
                 try
                 {
-                    System.Diagnostics.Process myProcess = System.Diagnostics.Process.Start(myHelpPath);
+                    System.Diagnostics.Process myProcess = OpenDocument(myHelpPath);
                 }
                 catch (FileNotFoundException)
                 {

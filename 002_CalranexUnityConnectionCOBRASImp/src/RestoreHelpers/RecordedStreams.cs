@@ -236,7 +236,6 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         public void TerminateProcessingStreamsQueue()
         {
             Logger.Log("Terminating stream processing thread...", true, true);
-            Logger.Log("Streams left to be processed at termination time=" + _streamProcessingQueue.Count, true, true);
 
             // Set before cancelling so that AddStreamToProcessingQueue,
             // FinishedAddingNewStreamsToProcessingQueue and StreamsInProcessorQueue turn into
@@ -267,6 +266,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                         true);
                     return;
                 }
+                Logger.Log("Streams left to be processed at termination time=" + _streamProcessingQueue.Count, true, true);
 
                 // Drains what is left so that the background task finds the queue empty once
                 // adding is complete, and stops instead of restoring the remaining streams.
