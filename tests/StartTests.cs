@@ -34,6 +34,7 @@ namespace Import.Tests
             Assert.False(login.Visible);
             var main = FormMain.Default;
             Assert.True(main.Visible);
+            Assert.True(main.buttonAbout.Visible);
             Assert.Equal(ConnectionStatus.Connected, GlobalItems.CurrentConnectionServer.DatabaseConnectionStatus);
             Assert.Equal("3", main.labelTargetServerUserCount.Text);
             Assert.True(GlobalItems.SkipConnectivityTests);

@@ -58,6 +58,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             radioBriefcase.Checked = !radioHotMode.Checked;
             textBackupFile.Text = Properties.Settings.Default.BackupFilesFolder;
             UpdateServerCounts();
+            // About shows on this first page, above Exit: the shared buttons leave it no room.
+            Controls.Add(buttonAbout);
+            buttonAbout.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            buttonAbout.Location = new System.Drawing.Point(panelSharedButtons.Left + buttonExit.Left, panelSharedButtons.Top - buttonAbout.Height - 4);
+            buttonAbout.Visible = true;
         }
 
         private void RadioRestoreMode_CheckedChanged(object sender, EventArgs e)

@@ -25,7 +25,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             var cliStrings = GlobalItems.GetCliStrings();
             textCliOptions.Text = cliStrings.Length > 0 ? cliStrings : "No command line options are in effect.";
-            Text = "Login - " + Application.ProductName + " " + Application.ProductVersion;
+            if (Text == "Login") Text = "Login - " + Application.ProductName + " " + Application.ProductVersion; // a title the caller gave stays
         }
 
         private void ButtonLogin_Click(object sender, EventArgs e)

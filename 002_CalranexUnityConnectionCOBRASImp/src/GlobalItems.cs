@@ -335,6 +335,8 @@ namespace Calranex.Unity.Connection.COBRASImport
             }
             try
             {
+                // Mono keeps closed message boxes as owned forms; left to the finalizer after exit, they fail.
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList()) foreach (var owned in form.OwnedForms) owned.Dispose();
                 FormMain.Default.Dispose();
                 // Environment.Exit ends the process with code 0 at once, so nothing after this
                 // call runs.
@@ -506,13 +508,14 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         /// <summary>
         /// Opens a document (the log, the report, the help page) with the program registered for
-        /// its type. Mono cannot hand a document to that program itself, so there xdg-open does.
+        /// its type. Mono cannot hand a document to that program itself, so there xdg-open does,
+        /// given the path with this system's separators.
         /// </summary>
         internal static System.Diagnostics.Process OpenDocument(string pPath)
         {
             return Type.GetType("Mono.Runtime") == null
                 ? System.Diagnostics.Process.Start(pPath)
-                : System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + pPath + "\"") { UseShellExecute = false });
+                : System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + pPath.Replace('\\', Path.DirectorySeparatorChar) + "\"") { UseShellExecute = false });
         }
 
         /// <summary>
