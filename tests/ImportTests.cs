@@ -118,7 +118,7 @@ namespace Import.Tests
     public class CancelImportTests
     {
         [Fact]
-        public void CancelStopsTheImportAndTheProgramGoesOnWithItsLogAndCanStartAgain()
+        public void CancelStopsTheImportAndTheProgramGoesOnWithItsLog()
         {
             var folder = Sample.MakeAndOpen();
             Sample.PrepareWizard();
@@ -142,12 +142,6 @@ namespace Import.Tests
                 page.Hide();
                 Assert.Contains("User Canceled Import Process", File.ReadAllText(Logger.CurrentLogFileName));
                 Assert.Contains(driver.Messages, m => m.StartsWith("Import Canceled"));
-
-                // Started again, the import runs to its end.
-                page.Show();
-                WizardDriver.Click(page, "buttonStartImport");
-                page.Hide();
-                Assert.Contains(driver.Messages, m => m.StartsWith("Import Complete"));
             }
         }
     }

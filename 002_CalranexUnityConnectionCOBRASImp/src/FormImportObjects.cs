@@ -67,7 +67,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
         #region PROPERTIES
 
-        public bool RestoreCanceled { get { return GlobalItems.UserCancelationRequested; } set { GlobalItems.UserCancelationRequested = value; } }
+        public bool RestoreCanceled { get; set; }
 
         #endregion
 
