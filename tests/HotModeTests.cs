@@ -59,8 +59,7 @@ namespace Import.Tests
                         driver.PickSearch = "Operator";
                         var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
                         grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-                        typeof(FormUserMoveReplacementMap).GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                            .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, 0) });
+                        WizardDriver.DoubleClickRow(page, 0);
                         WizardDriver.Click(page, "buttonCopyToAllUnmappedRows");
                     }
                 });

@@ -31,8 +31,7 @@ namespace Import.Tests
                     pDriver.PickSearch = "restored";
                     var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
                     foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["ExistingPartitionObjectId"].Value.ToString() == ""))
-                        typeof(FormLinkResolutionPartitions).GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                            .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, row.Index) });
+                        WizardDriver.DoubleClickRow(page, row.Index);
                 }
                 if (WizardDriver.CountConflicts(page) > 0)
                 {

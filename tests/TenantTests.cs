@@ -85,10 +85,7 @@ namespace Import.Tests
                 {
                     WizardDriver.ChooseAll(page);
                     if (!(page is FormLinkResolutionSwitches) && page.Name != "FormLinkResolutionCOS") return;
-                    var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
-                    typeof(FrmWizardPageBase).Assembly.GetType(typeof(FrmWizardPageBase).Namespace + "." + page.Name)
-                        .GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(page, new object[] { grid, new DataGridViewCellEventArgs(0, 0) });
+                    WizardDriver.DoubleClickRow(page, 0);
                 });
                 var import = FormImportObjects.Default;
                 import.Show();

@@ -71,6 +71,11 @@ namespace Import.Tests
             if (pPage is Calranex.Unity.Connection.COBRASImport.FormChooseConfigurationSettings) Find<CheckBox>(pPage, "checkSelectAll").Checked = true;
         }
 
+        /// <summary>Double-clicks a row of a page's grid, as a user does to map it by hand.</summary>
+        public static void DoubleClickRow(Form pPage, int pRow) =>
+            pPage.GetType().GetMethod("DataGridView_CellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(pPage, new object[] { Find<DataGridView>(pPage, "dataGridView"), new DataGridViewCellEventArgs(0, pRow) });
+
         /// <summary>How many rows of a conflict page are still in conflict.</summary>
         public static int CountConflicts(Form pPage) =>
             pPage.Controls.Find("dataGridView", true).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>())
