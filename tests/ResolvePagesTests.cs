@@ -10,14 +10,16 @@ namespace Import.Tests
         private static string Backup(string pQuery) => DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery(pQuery, true, "");
 
         /// <summary>
-        /// Walks the wizard on the sample from the first choose page: every page adds all it offers
-        /// (or pChoose makes the choices), in Briefcase mode the unmapped backup partition is mapped
-        /// from the server's partitions, and the clashes are resolved by creating the objects anew.
+        /// Walks the wizard on the sample from the first choose page, at the size the wizard opens
+        /// its pages: every page adds all it offers (or pChoose makes the choices), in Briefcase mode
+        /// the unmapped backup partition is mapped from the server's partitions, every row of a
+        /// conflict page shows, and the clashes are resolved by creating the objects anew.
         /// </summary>
         internal static void WalkToTheImportPage(WizardDriver pDriver, COBRASRestoreType pMode = COBRASRestoreType.Briefcase, System.Action<FrmWizardPageBase> pChoose = null)
         {
             GlobalItems.RestoreMode = pMode;
             FrmWizardPageBase page = FormChooseSubscribers.Default;
+            page.Size = FormMain.Default.Size;
             for (var i = 0; i < 60 && !(page is FormImportObjects); i++)
             {
                 page.Show();
@@ -35,6 +37,11 @@ namespace Import.Tests
                 }
                 if (WizardDriver.CountConflicts(page) > 0)
                 {
+                    // The page scrolls: its grid shows every row above the Update box, and the shared buttons lie below both.
+                    var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                    var update = WizardDriver.Find<GroupBox>(page, "grpUpdateBox");
+                    Assert.Equal(grid.Rows.Count, grid.DisplayedRowCount(false));
+                    Assert.True(grid.Bottom <= update.Top && update.Bottom <= page.panelSharedButtons.Top, page.Name + " hides rows or buttons");
                     page.buttonNext.PerformClick();
                     Assert.True(page.Visible, page.Name + ": " + string.Join(" | ", pDriver.Messages));
                     Assert.Contains("You must resolve all conflicts before proceeding", pDriver.Messages.Last());

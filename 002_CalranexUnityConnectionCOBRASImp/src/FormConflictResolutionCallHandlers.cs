@@ -129,6 +129,7 @@ namespace Calranex.Unity.Connection.COBRASImport
     public FormConflictResolutionCallHandlers()
     {
       InitializeComponent();
+      AutoScrollMinSize = new Size(0, ClientSize.Height);
     }
 
     /// <summary>
@@ -208,7 +209,6 @@ namespace Calranex.Unity.Connection.COBRASImport
 
       dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
       dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-      dataGridView.AutoSize = true;
       dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
 
       // After sorting, grid row order no longer matches _dataTable row order, so code reading rows

@@ -48,6 +48,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // This call is required by the designer.
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
         /// <summary>
@@ -135,7 +136,6 @@ namespace Calranex.Unity.Connection.COBRASImport
             dataGridView.Columns[TableColumnNames.HandlerState.ToString()].Visible = false;
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
             dataGridView.Sort(dataGridView.Columns[TableColumnNames.DisplayName.ToString()], System.ComponentModel.ListSortDirection.Ascending);
             dataGridView.ForceResize();

@@ -106,6 +106,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // This call is required by the designer.
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
         /// <summary>
@@ -184,7 +185,6 @@ namespace Calranex.Unity.Connection.COBRASImport
             dataGridView.Columns[TableColumnNames.ListState.ToString()].Visible = false;
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
 
             // Rows are sorted by display name after binding, so grid row order does not follow

@@ -83,6 +83,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         public FormConflictResolutionInterviewers()
         {
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
 
@@ -153,7 +154,6 @@ namespace Calranex.Unity.Connection.COBRASImport
             //Opitmize the DataGridView
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
             //Force the sorting in the display name column
             dataGridView.Sort(dataGridView.Columns[TableColumnNames.DisplayName.ToString()], ListSortDirection.Ascending);

@@ -40,6 +40,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         public FormConflictResolutionPostGreetingRecordings()
         {
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
         #endregion
 
@@ -124,7 +125,6 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
 
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
             // sort after select on order in display name

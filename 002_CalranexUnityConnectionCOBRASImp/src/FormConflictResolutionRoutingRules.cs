@@ -75,6 +75,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             //This call is required by the Windows Form Designer.
             InitializeComponent();
+            AutoScrollMinSize = new System.Drawing.Size(0, ClientSize.Height);
         }
 
         /// <summary>
@@ -148,7 +149,6 @@ namespace Calranex.Unity.Connection.COBRASImport
             //consistent column size (don't change during sorting)
             dataGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
 
             //format the header font
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new System.Drawing.Font(dataGridView.Font, System.Drawing.FontStyle.Bold);

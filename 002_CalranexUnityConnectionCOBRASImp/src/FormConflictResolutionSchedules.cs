@@ -88,6 +88,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 		public FormConflictResolutionSchedules()
 		{
 			InitializeComponent();
+			AutoScrollMinSize = new Size(0, ClientSize.Height);
 		}
 
 		/// <summary>
@@ -143,7 +144,6 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 			dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
 			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-			dataGridView.AutoSize = true;
 
 
 			dataGridView.ColumnHeadersDefaultCellStyle.Font = new System.Drawing.Font(dataGridView.Font, FontStyle.Bold);

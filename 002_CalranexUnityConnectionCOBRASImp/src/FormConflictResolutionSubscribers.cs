@@ -48,6 +48,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         public FormConflictResolutionSubscribers()
         {
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
         /// <summary>
@@ -177,7 +178,6 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
 
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
 

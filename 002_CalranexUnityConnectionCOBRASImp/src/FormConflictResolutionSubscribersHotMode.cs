@@ -79,6 +79,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         public FormConflictResolutionSubscribersHotMode()
         {
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
         /// <summary>
@@ -154,7 +155,6 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // formatting options
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
 
             // With CaseSensitive off, aliases that differ only in case sort next to each other.

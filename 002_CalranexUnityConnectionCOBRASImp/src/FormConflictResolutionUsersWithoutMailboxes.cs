@@ -56,6 +56,7 @@ namespace Calranex.Unity.Connection.COBRASImport
         public FormConflictResolutionUsersWithoutMailboxes()
         {
             InitializeComponent();
+            AutoScrollMinSize = new Size(0, ClientSize.Height);
         }
 
         private void FormConflictResolutionUsersWithoutMailboxes_Load(object sender, EventArgs e)
@@ -377,7 +378,6 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            dataGridView.AutoSize = true;
             dataGridView.ColumnHeadersDefaultCellStyle.Font = new Font(dataGridView.Font, FontStyle.Bold);
 
             // Sorting by alias also fixes the row order later walked by OKToProceed and the backup

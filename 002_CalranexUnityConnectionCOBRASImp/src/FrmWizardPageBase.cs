@@ -109,11 +109,12 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // Left -2, width +5 and top +4 push the panel's 3D border just past the client edges.
             // With the designer's 693 by 402 client area, the panel is 698 wide and its top is 402
-            // - 56 + 4 = 350.
+            // - 56 + 4 = 350. A page that scrolls (the conflict pages) has it at the bottom of its
+            // scrolled area.
             this.panelSharedButtons.Left = -2;
             this.panelSharedButtons.Width = this.ClientSize.Width + 5;
             this.panelSharedButtons.Height = 56;
-            this.panelSharedButtons.Top = this.ClientSize.Height - this.panelSharedButtons.Height + 4;
+            this.panelSharedButtons.Top = this.DisplayRectangle.Bottom - this.panelSharedButtons.Height + 4;
             
             this.pictureCalranexLogo.Top = 0;
             this.pictureCalranexLogo.Left = this.Size.Width - this.pictureCalranexLogo.Size.Width - 9;
