@@ -16,7 +16,7 @@ CREATE TABLE vw_locationvms (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, SmtpDomai
 INSERT INTO vw_locationvms (ObjectId, SmtpDomain, DefaultSearchSpaceObjectId) VALUES ('loc-1-0000-0000-0000-000000000000', 'cuctarget.example.local', 'ss-1-0000-0000-0000-000000000000');
 
 CREATE TABLE vw_partition (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Name TEXT COLLATE NOCASE, Description TEXT, LocationObjectId TEXT);
-INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-1-0000-0000-0000-000000000000', 'cuctarget Partition', '', 'loc-1-0000-0000-0000-000000000000'),
+INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-1-0000-0000-0000-000000000000', 'cuctarget Partition', 'Partition of cuctarget', 'loc-1-0000-0000-0000-000000000000'),
   ('part-2-0000-0000-0000-000000000000', 'Restored Partition', 'objects restored from older backups', 'loc-1-0000-0000-0000-000000000000');
 CREATE TABLE vw_searchspace (ObjectId TEXT COLLATE NOCASE PRIMARY KEY, Name TEXT COLLATE NOCASE, Description TEXT, LocationObjectId TEXT);
 INSERT INTO vw_searchspace (ObjectId, Name, Description, LocationObjectId) VALUES ('ss-1-0000-0000-0000-000000000000', 'cuctarget Search Space', '', 'loc-1-0000-0000-0000-000000000000');
@@ -188,7 +188,7 @@ CREATE TABLE vw_tenantattributemapping (ObjectID TEXT COLLATE NOCASE PRIMARY KEY
 -- This server is a tenant system: one tenant, with its partition, search space, phone system and
 -- class of service mapped to it, and its user template.
 INSERT INTO vw_tenant (ObjectID, alias, smtpdomain) VALUES ('tn-acme-0000-0000-0000-000000000000', 'acme', 'acme.example.local');
-INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-acme-0000-0000-0000-000000000000', 'acme Partition', '', 'loc-1-0000-0000-0000-000000000000');
+INSERT INTO vw_partition (ObjectId, Name, Description, LocationObjectId) VALUES ('part-acme-0000-0000-0000-000000000000', 'acme Partition', 'Partition of tenant acme', 'loc-1-0000-0000-0000-000000000000');
 INSERT INTO vw_searchspace (ObjectId, Name, Description, LocationObjectId) VALUES ('ss-acme-0000-0000-0000-000000000000', 'acme Search Space', '', 'loc-1-0000-0000-0000-000000000000');
 INSERT INTO vw_mediaswitch (ObjectId, DisplayName, LocationObjectId) VALUES ('ms-acme-0000-0000-0000-000000000000', 'acme Phone System', 'loc-1-0000-0000-0000-000000000000');
 INSERT INTO vw_cos (ObjectId, DisplayName, LocationObjectId) VALUES ('cos-acme-0000-0000-0000-000000000000', 'acme COS', 'loc-1-0000-0000-0000-000000000000');
