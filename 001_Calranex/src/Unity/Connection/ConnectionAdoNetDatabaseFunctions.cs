@@ -1015,7 +1015,7 @@ namespace Calranex.Unity.Connection
                     DateTime tempDate;
                     if (DateTime.TryParse(pValue, out tempDate))
                     {
-                        safeValue = string.Format("{0:yyyy-MM-dd hh:mm:ss}", tempDate);
+                        safeValue = string.Format("{0:yyyy-MM-dd HH:mm:ss}", tempDate);
                         _commandString += pParamName + @"='" + safeValue + @"'::datetime year to fraction,";
                         break;
                     }
@@ -1172,7 +1172,7 @@ namespace Calranex.Unity.Connection
                 return;
             }
 
-            var safeValue = string.Format("{0:yyyy-MM-dd hh:mm:ss}", pValue);
+            var safeValue = string.Format("{0:yyyy-MM-dd HH:mm:ss}", pValue);
             _commandString += pParamName + @"='" + safeValue + @"'::datetime year to fraction,";
         }
 
@@ -1230,6 +1230,7 @@ namespace Calranex.Unity.Connection
                 if (!_procCommandPool.Wait(LockWaitTimeMs))
                 {
                     Logger.Log("(error) Could not get lock to db access in CallStoredProc");
+                    scratch.Successful = false;
 
                     scratch.ErrorDetails = "Could not get lock for db access";
                     Logger.Log("** Proc Monitor lock=" + _procCommandPool.CurrentCount + " **");
@@ -1829,7 +1830,7 @@ namespace Calranex.Unity.Connection
 
             try
             {
-                _command.ExecuteReader();
+                _command.ExecuteReader()?.Close();
             }
             catch (Exception e)
             {
@@ -2357,6 +2358,7 @@ namespace Calranex.Unity.Connection
             if (!_procCommandPool.Wait(LockWaitTimeMs))
             {
                 Logger.Log("(error) Could not get lock for DB access in FillDataReader");
+                scratch.Successful = false;
                 scratch.ErrorDetails = "Timed out waiting for DB lock to free";
                 return scratch;
             }
@@ -2541,6 +2543,7 @@ namespace Calranex.Unity.Connection
             if (!_procCommandPool.Wait(LockWaitTimeMs))
             {
                 Logger.Log("(error) Could not get lock for database access in FillDataTableBlocking");
+                scratch.Successful = false;
                 scratch.ErrorDetails = "Timed out waiting for DB lock to free";
                 return scratch;
             }
@@ -2645,7 +2648,7 @@ namespace Calranex.Unity.Connection
         public bool FillDataSetSortedColumnNamesBackground(string pTableName, string pTableId, out System.Data.DataSet pDataSet)
         {
             pDataSet = new System.Data.DataSet();
-            _backgroundDataSet.Clear();
+            _backgroundDataSet?.Clear();
             using (var cancelToken = new CancellationTokenSource())
             {
 
