@@ -211,11 +211,13 @@ namespace Calranex.Unity.Connection.COBRASImport
           tCommand.CommandText = "SELECT @@IDENTITY";
           tCommand.Connection = _oConnection;
           tCommand.CommandType = System.Data.CommandType.Text;
-          OleDbDataReader tDataReader = tCommand.ExecuteReader();
-          if (tDataReader != null && tDataReader.HasRows)
+          using (OleDbDataReader tDataReader = tCommand.ExecuteReader())
           {
-            tDataReader.Read();
-            pIndex = tDataReader.GetInt32(0);
+            if (tDataReader != null && tDataReader.HasRows)
+            {
+              tDataReader.Read();
+              pIndex = tDataReader.GetInt32(0);
+            }
           }
         }
       }
@@ -260,23 +262,26 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
           tDataReader = tCommand.ExecuteReader();
         }
-        catch (InvalidOperationException e)
+        catch (Exception e)
         {
           Logger.Log(string.Format("(error) reading record in RecordExists on AccessDatabaseHelper using query[{0}], error={1}", tQuery, e.Message));
           return -1;
         }
-        if (tDataReader == null || !tDataReader.HasRows)
+        using (tDataReader)
         {
-          return 0;
+          if (tDataReader == null || !tDataReader.HasRows)
+          {
+            return 0;
+          }
+          tDataReader.Read();
+          int tCount = tDataReader.GetInt32(0);
+          if (tCount > 1)
+          {
+            Logger.Log(string.Format("(warning) more than one row returned in RecordExists on AccessDatabaseHelper. Query={0}, rows returned={1}", tQuery, tCount));
+            DumpParamsToLog();
+          }
+          return tCount;
         }
-        tDataReader.Read();
-        int tCount = tDataReader.GetInt32(0);
-        if (tCount > 1)
-        {
-          Logger.Log(string.Format("(warning) more than one row returned in RecordExists on AccessDatabaseHelper. Query={0}, rows returned={1}", tQuery, tCount));
-          DumpParamsToLog();
-        }
-        return tCount;
       }
       finally
       {
@@ -300,7 +305,7 @@ namespace Calranex.Unity.Connection.COBRASImport
       }
       //In theory this method exits in one of 3 ways, so iterators are not incremented:
       //A) You're done iterating and out of domain here.
-      //B) You hit a null value and break out manually
+      //B) You hit a null value and skip it
       //C) You hit a value that fails the Add() call, and this method returns FALSE.
 
       foreach (KeyValuePair<string, Object> tNameValuePair in _values)
@@ -311,7 +316,7 @@ namespace Calranex.Unity.Connection.COBRASImport
           {
             Debugger.Break();//security check while developing the software!
           }
-          break;
+          continue;
         }
         else if (tNameValuePair.Value.GetType().Name.Equals("DateTime", StringComparison.CurrentCultureIgnoreCase))
         {//the MDB OleDB connection files does not like Access dates being passed in and requires them to be "formed" correctly with # surrounding them:
@@ -354,16 +359,16 @@ namespace Calranex.Unity.Connection.COBRASImport
       }
       //In theory this method exits in one of 3 ways, so iterators are not incremented:
       //A) You're done iterating and out of domain here.
-      //B) You hit a null value and break out manually
+      //B) You hit a null value and skip it
       foreach (KeyValuePair<string,Object> tNameValuePair in _values)
       {
-        if (tNameValuePair.Value == null)//should never happen because there are checks to prevent it, but as a failsafe if it dees, break
+        if (tNameValuePair.Value == null)//should never happen because there are checks to prevent it, but as a failsafe if it dees, skip it
         {
           if (Debugger.IsAttached)
           {
             Debugger.Break();
           }
-          break;
+          continue;
         }
         if (string.IsNullOrEmpty(pWhereClause))
         {//Do this if it's a new row and we want an INSERT statement.
@@ -497,14 +502,17 @@ namespace Calranex.Unity.Connection.COBRASImport
           Logger.Log(string.Format("(error) reading record in RecordExists on AccessDatabaseHelper using query[{0}], error={1}", strQuery, e.Message));
           return false;
         }
-        if (tDataReader == null || !tDataReader.HasRows)
+        using (tDataReader)
         {
-          return false;
-        }
-        tDataReader.Read();
-        if (tDataReader.GetInt32(0) != 1)
-        {//not a one to one map
-          return false;
+          if (tDataReader == null || !tDataReader.HasRows)
+          {
+            return false;
+          }
+          tDataReader.Read();
+          if (tDataReader.GetInt32(0) != 1)
+          {//not a one to one map
+            return false;
+          }
         }
       }
       if (string.IsNullOrEmpty(pWhere))
@@ -527,21 +535,24 @@ namespace Calranex.Unity.Connection.COBRASImport
           Logger.Log(string.Format("(error) reading record in GetNameValuePairsFromTable on AccessDatabaseHelper using query[{0}], error={1}", strQuery, e.Message));
           return false;
         }
-        if (tDataReader == null || !tDataReader.HasRows)
+        using (tDataReader)
         {
-          return false;
-        }
-        tDataReader.Read();
-        for (int tColIndex = 0; tColIndex < tDataReader.FieldCount; tColIndex++)
-        {
-          try
+          if (tDataReader == null || !tDataReader.HasRows)
           {
-            pValues.Add(tDataReader.GetName(tColIndex), tDataReader[tColIndex]);
-          }
-          catch (Exception e)
-          {
-            Logger.Log("(error) adding name value pair in GetNameValuePairsFromTable on AccessDatabaseHelper:" + e.Message);
             return false;
+          }
+          tDataReader.Read();
+          for (int tColIndex = 0; tColIndex < tDataReader.FieldCount; tColIndex++)
+          {
+            try
+            {
+              pValues.Add(tDataReader.GetName(tColIndex), tDataReader[tColIndex]);
+            }
+            catch (Exception e)
+            {
+              Logger.Log("(error) adding name value pair in GetNameValuePairsFromTable on AccessDatabaseHelper:" + e.Message);
+              return false;
+            }
           }
         }
       }
