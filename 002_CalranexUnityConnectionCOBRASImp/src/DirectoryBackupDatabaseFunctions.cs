@@ -2143,25 +2143,37 @@ namespace Calranex.Unity.Connection.COBRASImport
             using (var cancelTokenSource = new CancellationTokenSource())
             {
                 _backgroundDataTable = null;
+                DataTable fillTable = null;
+                DbFetchResult fillResult = new DbFetchResult();
                 _backgroundTask = Task.Factory.StartNew(() =>
                 {
-                    _backgroundReturnValue = FillDataTableBlocking(pQueryString, out _backgroundDataTable);
-                    CloseSplash();
-                }, cancelTokenSource.Token);
+                    fillResult = FillDataTableBlocking(pQueryString, out fillTable);
+                });
+                // the close is queued on the UI thread so it is handled by the dialog's message loop once it is showing
+                _backgroundTask.ContinueWith(t => CloseSplash(), cancelTokenSource.Token,
+                                             TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 
-                if (SplashScreen.ShowDialog(pInvokingForm) == DialogResult.Cancel)
+                SplashScreen.ShowDialog(pInvokingForm);
+                // keep a pending close from reaching a later showing of the dialog
+                try
                 {
-                    if (_backgroundTask.Status == TaskStatus.Running)
-                    {
-                        try
-                        {
-                            cancelTokenSource.Cancel();
-                        }
-                        catch
-                        {
-                        }
-                    }
+                    cancelTokenSource.Cancel();
                 }
+                catch
+                {
+                }
+                if (!_backgroundTask.IsCompleted)
+                {
+                    pDataTable = new DataTable();
+                    return new DbFetchResult
+                    {
+                        Successful = false,
+                        ErrorDetails = "Background fill cancelled by user",
+                        SqlQuery = pQueryString,
+                    };
+                }
+                _backgroundDataTable = fillTable;
+                _backgroundReturnValue = fillResult;
             }
             pDataTable = _backgroundDataTable;
             return _backgroundReturnValue;
