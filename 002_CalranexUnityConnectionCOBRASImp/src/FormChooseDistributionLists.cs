@@ -235,9 +235,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (dataGridView.Rows.Count > 0)
             {
                 lblRowsInGrid.Text = "Lists in grid: " + dataGridView.Rows.Count.ToString().Trim();
-                // This raises CheckedChanged only when the box was unchecked. The handler then
-                // sets "selected" to true on every row in the table.
-                checkSelectAll.Checked = true;
+                // Checking the box raises CheckedChanged only when it was unchecked, and the handler
+                // then sets "selected" to true on every row. A box already checked sets them directly.
+                if (checkSelectAll.Checked) SetCheckBoxForAllRows(true);
+                else checkSelectAll.Checked = true;
             }
             else
             {
@@ -316,6 +317,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (!ret.Successful)
             {
                 Logger.Log("(error) fetching handlers for extension check in AddListsByExtensionRange in FormChooseDistributionLists:" + ret, true);
+                Cursor.Current = Cursors.Default;
+                buttonAddRowsToGrid.Enabled = true;
+                dataGridView.DataSource = _dataTableCsv;
+                UpdateGridDisplay();
                 return;
             }
 
@@ -585,7 +590,8 @@ namespace Calranex.Unity.Connection.COBRASImport
                         }
                         catch (MalformedLineException)
                         {
-                            errorLog.LogAsCsv(curCsvLine, "Invalid line format");
+                            errorCount++;
+                            errorLog.LogAsCsv(new[] { fileReader.ErrorLine }, "Invalid line format");
                         }
                     }
 
@@ -911,9 +917,11 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             if (_splashScreen == null) return;
 
-            if (_splashScreen.InvokeRequired)
+            // The call from the worker is marshalled through this page, so it runs once the modal
+            // loop of ShowDialog is up, even before the splash has a handle.
+            if (InvokeRequired)
             {
-                _splashScreen.Invoke(new CloseSplashDelegate(CloseSplash));
+                Invoke(new CloseSplashDelegate(CloseSplash));
                 return;
             }
             _splashScreen.Close();
