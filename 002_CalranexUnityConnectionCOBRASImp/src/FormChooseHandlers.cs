@@ -728,6 +728,8 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (!ret.Successful)
             {
                 Logger.Log("(error) fetching handlers for extension check in AddHandlersByExtensionRange in FormChooseHandlers:" + ret.ToString(), true, true, false, false, false, false);
+                Cursor.Current = Cursors.Default;
+                buttonAddRowsToGrid.Enabled = true;
                 return;
             }
             foreach (DataRow r in dt.Rows)
@@ -988,7 +990,8 @@ namespace Calranex.Unity.Connection.COBRASImport
                         }
                         catch (Microsoft.VisualBasic.FileIO.MalformedLineException)
                         {
-                            logParseFailures.LogAsCsv(csvRows, "Invalid line format");
+                            failedImports++;
+                            logParseFailures.LogAsCsv(new[] { csv.ErrorLine }, "Invalid line format");
                         }
                     }
                     logParseFailures.StopLogging();
@@ -1035,8 +1038,8 @@ namespace Calranex.Unity.Connection.COBRASImport
         }
 
         /// <summary>
-        /// Called from the worker task, so it marshals itself onto the splash form's thread. The
-        /// re-entered call then finds InvokeRequired false.
+        /// Called from the worker task, so it marshals itself through this page onto the UI thread,
+        /// where it runs in the modal loop of ShowDialog even before the splash has a handle.
         /// </summary>
         private void CloseSplash()
         {
@@ -1044,9 +1047,9 @@ namespace Calranex.Unity.Connection.COBRASImport
             {
                 return;
             }
-            if (_splashScreen.InvokeRequired)
+            if (InvokeRequired)
             {
-                _splashScreen.Invoke(new CloseSplashDelegate(CloseSplash));
+                Invoke(new CloseSplashDelegate(CloseSplash));
                 return;
             }
             _splashScreen.Close();
