@@ -445,6 +445,11 @@ namespace Calranex.Unity.Connection.COBRASImport
 					return false;
 				}
 			}
+			else if (!GlobalItems.CurrentConnectionServer.DatabaseFunctions.FindInterviewHandlerByNameOrExtension(pDisplayName, pExtension, out pMatchCount, out objectId, out string errorText))
+			{
+				Logger.Log("    " + errorText, true, true, false, false, false, false, false);
+				return false;
+			}
 
 			// Only a unique match is added to the grid.
 			if (pMatchCount == 1)
@@ -603,7 +608,8 @@ namespace Calranex.Unity.Connection.COBRASImport
 						}
 						catch (MalformedLineException)
 						{
-							failureLog.LogAsCsv(fields, "Invalid line format");
+							failedRows++;
+							failureLog.LogAsCsv(new[] { parser.ErrorLine }, "Invalid line format");
 						}
 					}
 
