@@ -146,7 +146,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     }
                     else
                     {
-                        strSql = strSql + " WHERE fn_tolower(DisplayName)::varchar(64) LIKE '%" + strDisplayName + "%'";
+                        strSql = strSql.Replace(" ORDER BY DisplayName ASC", " WHERE fn_tolower(DisplayName)::varchar(64) LIKE '%" + strDisplayName + "%' ORDER BY DisplayName ASC");
                     }
                     break;
                 default:
