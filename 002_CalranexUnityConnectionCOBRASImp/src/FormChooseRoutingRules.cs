@@ -372,8 +372,8 @@ namespace Calranex.Unity.Connection.COBRASImport {
             if (_splashScreen == null) {
                 return;
             }
-            if (_splashScreen.InvokeRequired) {
-                _splashScreen.Invoke(new CloseSplashDelegate(CloseSplash));
+            if (InvokeRequired) {
+                Invoke(new CloseSplashDelegate(CloseSplash));
                 return;
             }
             _splashScreen.Close();
