@@ -865,6 +865,8 @@ namespace Calranex.Unity.Connection.COBRASImport
 			}
 			if (!result.Successful) {
 				Logger.Log("(error) fetching users for extension check in AddUsersByExtensionRange in FrmChooseSubscribers:" + result.ToString(), true);
+				Cursor.Current = Cursors.Default;
+				buttonAddRowsToGrid.Enabled = true;
 				return;
 			}
 
@@ -1127,7 +1129,8 @@ namespace Calranex.Unity.Connection.COBRASImport
 							}
 						} catch (MalformedLineException) {
 							//ignore errors that occur from malformed quotes on a single row
-							badRowLogger.LogAsCsv(currentRow, "Invalid line format");
+							failures = failures + 1;
+							badRowLogger.LogAsCsv(new[] { tpParser.ErrorLine }, "Invalid line format");
 						}
 					}
 					badRowLogger.StopLogging();
@@ -1173,11 +1176,11 @@ namespace Calranex.Unity.Connection.COBRASImport
 				return;
 			}
 
-			// The splash lives on the UI thread, so a call from the worker is marshalled there and
-			// re-enters this method.
-			if (_splashScreen.InvokeRequired) {
+			// The splash lives on the UI thread, so a call from the worker is marshalled there
+			// through this page and re-enters this method once the message loop runs.
+			if (InvokeRequired) {
 				//Delegate for invoking close on the splash form from a background thread
-				_splashScreen.Invoke(new CloseSplashDelegate(CloseSplash));
+				Invoke(new CloseSplashDelegate(CloseSplash));
 				return;
 			}
 
