@@ -218,6 +218,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 if ((GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) | (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
                 {
                     GlobalItems.DestinationConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboTemplateNewSubscriber, "vw_subscribertemplate", "displayname", "objectid", false, "PartitionObjectId IN " + oDBPartition, "", true);
+                    comboTemplateNewSubscriber.Enabled = true;
                 }
                 else
                 {
@@ -240,6 +241,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // dropdown list contents based depend upon call handler selection
                 if ((GlobalItems.RestoreMode == COBRASRestoreType.TenantModeBackupToTenantSystem) | (GlobalItems.RestoreMode == COBRASRestoreType.StandalonetoTenantBackup))
                 {
+                    comboTemplateNewHandlers.Enabled = true;
                     GlobalItems.DestinationConnectionServer.DatabaseFunctions.FillComboBoxWithObjects(comboTemplateNewHandlers, "vw_callhandlertemplate", "displayname", "objectid", false, "PartitionObjectId IN " + oDBPartition, "", true);
                 }
                 else
