@@ -833,7 +833,8 @@ namespace Calranex.Unity.Connection.COBRASImport
                         }
                         catch (MalformedLineException)
                         {
-                            oCsvParseFailureLog.LogAsCsv(fields, "Invalid line format");
+                            failedRowCount++;
+                            oCsvParseFailureLog.LogAsCsv(new[] { thisCsvParser.ErrorLine }, "Invalid line format");
                         }
                     }
 
@@ -887,11 +888,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             // InvokeRequired required compares the thread ID of the
             // calling thread to the thread ID of the creating thread.
             // If these threads are different, it returns true.
-            if (_splashScreen.InvokeRequired)
+            if (InvokeRequired)
             {
-                // Re-enters this method on the splash screen's own thread, which then takes the
-                // Close branch.
-                _splashScreen.Invoke(new CloseSplashDelegate(CloseSplash));
+                // Re-enters this method on this page's thread, inside the modal loop of ShowDialog
+                // even before the splash has a handle, which then takes the Close branch.
+                Invoke(new CloseSplashDelegate(CloseSplash));
             }
             else
             {
