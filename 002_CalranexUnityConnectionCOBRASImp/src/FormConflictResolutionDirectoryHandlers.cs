@@ -421,10 +421,10 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void BackgroundUpdateOfBackupDb()
         {
             //migrate the selected items
-            foreach (DataGridViewRow pRow in dataGridView.Rows)
+            foreach (DataRow pRow in _dataTable.Rows)
             {
                 //here we set the mdb NLH values for ObjectId, NewObjectID, NewPartitionID, ObjectDescription and OverwriteDescription to to case that we want
-                UpdateBackupDataRecord(pRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), pRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), pRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(), pRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(), pRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                UpdateBackupDataRecord(pRow[TableColumnNames.ObjectId.ToString()].ToString(), pRow[TableColumnNames.RemoteObjectId.ToString()].ToString(), pRow[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(), pRow[TableColumnNames.DtmfAccessId.ToString()].ToString(), pRow[TableColumnNames.DisplayName.ToString()].ToString());
             }
         }
 
