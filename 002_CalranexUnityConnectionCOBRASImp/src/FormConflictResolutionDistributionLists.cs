@@ -482,7 +482,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 }
 
                 // Check for Distribution List extension conflicts
-                conflictingObjectDisplayName = DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery("SELECT DisplayName FROM PublicDistributionLists WHERE Selected=true AND DTMFAccessID=? AND NewPartitionObjectID=?", true, "", pExtension, pPartitionObjectId);
+                conflictingObjectDisplayName = DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery("SELECT DisplayName FROM PublicDistributionLists WHERE Selected=true AND ObjectId <> ? AND DTMFAccessID=? AND NewPartitionObjectID=?", true, "", pExcludeObjectId, pExtension, pPartitionObjectId);
                 if (conflictingObjectDisplayName.Length > 0)
                 {
                     strError = "The extension number conflicts with a distribution list set to be restored from backup into the selected partition - display name =" + conflictingObjectDisplayName;
