@@ -391,7 +391,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     return true;
                 }
 
-                sResult = DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery("SELECT DisplayName FROM Interviewers WHERE Selected=true AND DTMFAccessID=? AND NewPartitionObjectID=?", true, "", pExtension, pPartitionObjectId);
+                sResult = DirectoryBackupDatabaseFunctions.GetSingleValueFromQuery("SELECT DisplayName FROM Interviewers WHERE Selected=true AND ObjectId <> ? AND DTMFAccessID=? AND NewPartitionObjectID=?", true, "", pExcludeObjectId, pExtension, pPartitionObjectId);
                 if (sResult.Length > 0)
                 {
                     strError = "The extension number conflicts with an interview handler set to be restored from backup into the selected partition - display name =" + sResult;
@@ -544,13 +544,13 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void BackgroundUpdateOfBackupDb()
         {
             //Update database and move next
-            foreach (DataGridViewRow r in dataGridView.Rows)
+            foreach (DataRow r in _dataTable.Rows)
             {
-                UpdateBackupDataRecord(r.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-                    r.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    r.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                    r.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                    r.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                UpdateBackupDataRecord(r[TableColumnNames.ObjectId.ToString()].ToString(),
+                    r[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    r[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                    r[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                    r[TableColumnNames.DisplayName.ToString()].ToString());
             }
         }
 
