@@ -296,10 +296,9 @@ namespace Calranex.Unity.Connection.COBRASImport
                     }
                 }
 
-                // The target check uses the default partition passed in, not the per-user
-                // partition resolved just above.
+                // The target check uses the per-user partition resolved just above.
                 MatchType lMatchType = ConflictsInConnectionDatabase(lDetails.DisplayName, lDetails.Extension, lDetails.Alias,
-                    pPartitionObjectId, lDetails.IsTemplate, out lStrError, out lConnectionObjectId, out lConnectionDisplayName,
+                    lObjectPartitionObjectId, lDetails.IsTemplate, out lStrError, out lConnectionObjectId, out lConnectionDisplayName,
                     out lConnectionExtension, out lConnectionAlias, out lConnectionPartitionObjectId);
 
                 // On a conflict or a full match, the row takes the target object's partition. When
@@ -413,9 +412,13 @@ namespace Calranex.Unity.Connection.COBRASImport
             }
             catch (Exception lException)
             {
-                // An exception is written to the console, and control then falls through to
-                // NoMatch.
+                // An exception is written to the console and logged, and is reported as a
+                // conflict so the row has to be resolved by hand.
                 Console.WriteLine(lException);
+                pMatchDescription =
+                    $"(error) checking for name conflict in ConflictsInConnectionDatabase on FormConflcitResoltionSubscribers.cs.User name={pName}, error={lException.Message}";
+                Logger.Log(pMatchDescription, true, true);
+                return MatchType.Conflict;
             }
             
                 
