@@ -267,7 +267,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 string overwritePartition;
 
                 MatchType matchedFields = ConflictsInTargetConnectionDatabase(user.DisplayName, user.Extension, user.Alias,
-                    pPartitionObjectId, out statusMessage, out overwriteObjectId, out overwriteDisplayName, out overwriteExtension, out overwriteAlias, out overwritePartition);
+                    partitionObjectId, out statusMessage, out overwriteObjectId, out overwriteDisplayName, out overwriteExtension, out overwriteAlias, out overwritePartition);
 
                 // Any match takes the matched object's partition. Only a FullMatch fills
                 // overwritePartition, so an alias-only or extension-only conflict passes "" here,
@@ -311,7 +311,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             DataTable dataTable;
             // Both alias and extension must match. Exactly one row counts as a FullMatch; zero or
             // several rows fall through to the separate alias and extension checks.
-            string selectCommand = "Select ObjectId, DisplayName, fn_tolower(Alias), DTMFAccessId, PartitionObjectID from vw_Subscriber WHERE alias=? and DTMFAccessID=?";
+            string selectCommand = "Select ObjectId, DisplayName, fn_tolower(Alias) AS Alias, DTMFAccessId, PartitionObjectID from vw_Subscriber WHERE alias=? and DTMFAccessID=?";
             DbFetchResult fetchResult = GlobalItems.DestinationConnectionServer.DatabaseFunctions.FillDataTableBlocking(selectCommand, out dataTable, false, new object[] { pAlias.ToLower(), pDtmfAccessId });
 
             if (!fetchResult.Successful)
@@ -387,12 +387,17 @@ namespace Calranex.Unity.Connection.COBRASImport
                 row[TableColumnNames.RemoteAlias.ToString()] = pConnectionAlias;
                 row[TableColumnNames.RemotePartitionObjectId.ToString()] = pConnectionPartitionObjectId;
 
-                // Only NoMatch becomes CreateNew. A FullMatch is stored as a Conflict like any
-                // other clash, so it must also be saved before the operator can proceed.
+                // Only NoMatch becomes CreateNew. A FullMatch is stored as OverwriteExisting; any
+                // other clash is stored as a Conflict, so it must be saved before the operator can proceed.
                 if(pMatchType == MatchType.NoMatch)
                 {
                     row[TableColumnNames.UserState.ToString()] = RowState.CreateNew;
                     row[TableColumnNames.Status.ToString()] = "[MIGRATE TO TARGET SERVER]";
+                }
+                else if (pMatchType == MatchType.FullMatch)
+                {
+                    row[TableColumnNames.UserState.ToString()] = RowState.OverwriteExisting;
+                    row[TableColumnNames.Status.ToString()] = "[OVERWRITE EXISTING] " + pOverwriteDescription;
                 }
                 else
                 {
