@@ -796,7 +796,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             timerLargeDbOperations.Enabled = false;
 
             //check to see if any special closing functions need to be called to create fully populated log files
-            if (_voiceMessages != null) _voiceMessages.Dispose();
+            if (_voiceMessages != null)
+            {
+                _voiceMessages.Dispose();
+                _voiceMessages = null;
+            }
 
             //let the second queue finish
             if (_recordedStreams != null) _recordedStreams.Dispose();
