@@ -166,9 +166,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 
             OleDbDataReader oDataReader;
 
-            // The inner join gives one row per selected subscriber, so a fax server shared by
-            // several selected users is listed once for each of them.
-            DbFetchResult oResult = DirectoryBackupDatabaseFunctions.FillDataReader(@"SELECT CUC_FaxServer.FaxServerName as DisplayName, CUC_FaxServer.ObjectID FROM CUC_FaxServer INNER JOIN Subscribers ON CUC_FaxServer.ObjectID=Subscribers.FaxServerObjectId WHERE Subscribers.Selected = TRUE", out oDataReader);
+            // The inner join gives one row per selected subscriber, and DISTINCT lists a fax server
+            // shared by several selected users only once.
+            DbFetchResult oResult = DirectoryBackupDatabaseFunctions.FillDataReader(@"SELECT DISTINCT CUC_FaxServer.FaxServerName as DisplayName, CUC_FaxServer.ObjectID FROM CUC_FaxServer INNER JOIN Subscribers ON CUC_FaxServer.ObjectID=Subscribers.FaxServerObjectId WHERE Subscribers.Selected = TRUE", out oDataReader);
 
             if (oResult.Successful)
             {
