@@ -280,7 +280,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             string aRemoteObjectId, remoteDisplayName;
             string remoteDialPlanName;
             // A mapping stored by an earlier run takes precedence over a name match.
-            if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, Calranex.Utility.UnityObjectType.DistributionList,
+            if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, Calranex.Utility.UnityObjectType.InterviewHandler,
                 out aRemoteObjectId, out remoteDisplayName, out remoteDialPlanName))
             {
                 newRow[TableColumnNames.RemoteObjectId.ToString()] = aRemoteObjectId;
