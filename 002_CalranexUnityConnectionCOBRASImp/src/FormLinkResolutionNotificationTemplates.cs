@@ -225,7 +225,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 string remoteObjectId, remoteDisplayName, remoteDtmf;
                 // A mapping stored from an earlier restore wins over a name match. Name lookup
                 // runs only when none is found.
-                if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, UnityObjectType.PostGreetingRecording, out remoteObjectId, out remoteDisplayName, out remoteDtmf) == true)
+                if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, UnityObjectType.NotificationTemplate, out remoteObjectId, out remoteDisplayName, out remoteDtmf) == true)
                 {
                     row[TableColumnNames.RemoteObjectId.ToString()] = remoteObjectId;
                     row[TableColumnNames.RemoteDisplayName.ToString()] = remoteDisplayName;
