@@ -197,7 +197,8 @@ namespace Calranex.Unity.Connection.COBRASImport
             if (reader != null)
                 reader.Dispose();
 
-            UpdateGridDisplay();
+            if (dataGridView.DataSource != null)
+                UpdateGridDisplay();
         }
 
         /// <summary>
@@ -271,6 +272,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             // create the splash dialog box
             FrmSplashScreen oSplashScreen = new FrmSplashScreen();
             oSplashScreen.SplashLabelText = "Updating Data";
+            bool updateFailed = false;
             this.UseWaitCursor = true;
             // The update starts only once the splash is on screen. It runs inside this handler, so
             // ShowDialog returns only after the splash closes.
@@ -278,18 +280,29 @@ namespace Calranex.Unity.Connection.COBRASImport
                 {
                     var updateTask = Task.Factory.StartNew(BackgroundUpdateOfBackupDb);
 
-                    // spin while waiting for our Task to complete, this keeps the UI alive and not-frozen
-                    while (!updateTask.Wait(50))
+                    try
                     {
-                        Application.DoEvents();
+                        // spin while waiting for our Task to complete, this keeps the UI alive and not-frozen
+                        while (!updateTask.Wait(50))
+                        {
+                            Application.DoEvents();
+                        }
                     }
-
-                    oSplashScreen.Close();
-                    this.UseWaitCursor = false;
+                    catch (AggregateException ex)
+                    {
+                        updateFailed = true;
+                        Logger.Log("(error) updating partition mappings on FormLinkResolutionPartitions.cs:" + ex.InnerException, true, true, false,
+                            false, true, false, false);
+                    }
+                    finally
+                    {
+                        oSplashScreen.Close();
+                        this.UseWaitCursor = false;
+                    }
                 };
             oSplashScreen.ShowDialog(this);
 
-            return true;
+            return !updateFailed;
         }
 
         private void BackgroundUpdateOfBackupDb()
