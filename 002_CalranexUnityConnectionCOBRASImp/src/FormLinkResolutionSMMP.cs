@@ -283,7 +283,7 @@ namespace Calranex.Unity.Connection.COBRASImport
 
 
             //if one found on connection with same display name, auto match to it
-            var query = string.Format(@"SELECT ObjectId from vw_MailboxStoreMap WHERE fn_tolower(DisplayName)::varchar(64)='{0}'", pDisplayName.QuerySafe().ToLower());
+            var query = string.Format(@"SELECT ObjectId from vw_SMPPProvider WHERE fn_tolower(TextName)::varchar(64)='{0}'", pDisplayName.QuerySafe().ToLower());
 
             previousObjectId = GlobalItems.DestinationConnectionServer.DatabaseFunctions.GetSingleValueFromQuery(query);
             if (!String.IsNullOrEmpty(previousObjectId))
