@@ -260,7 +260,7 @@ namespace Calranex.Unity.Connection.COBRASImport
              _query +=
               "UNION SELECT subscribers.Alias, subscribers.objectID, subscribers.displayname, subscribers.DTMFAccessID FROM Subscribers INNER JOIN ( CallHandlers as CH1 INNER JOIN NameLookupHandlers on (NameLookupHandlers.ExitOBjectID=CH1.objectid or NameLookupHandlers.NoInputObjectID=CH1.ObjectID or NameLookupHandlers.NoSelectionObjectID=CH1.ObjectID or NameLookupHandlers.ZeroObjectID=CH1.ObjectID) ) on subscribers.callhandlerobjectid = CH1.ObjectID Where CH1.Selected = False And NameLookupHandlers.Selected = True ";
 
-             if (DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection)
+             if (DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection && (DirectoryBackupDatabaseFunctions.BackedupDatabaseRev > 10))
              {
                  _query +=
                      "UNION SELECT subscribers.Alias, subscribers.objectID, subscribers.displayname, subscribers.DTMFAccessID FROM Subscribers INNER JOIN ( CUC_CallHandlerOwners as CHO INNER JOIN callhandlers on CallHandlers.ObjectId=CHO.CallHandlerObjectID) on CHO.UserObjectID=subscribers.objectid Where CallHandlers.Selected = true And subscribers.Selected = false AND CallHandlers.IsPrimary=false ";
