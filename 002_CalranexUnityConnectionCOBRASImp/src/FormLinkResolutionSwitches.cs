@@ -385,10 +385,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             string sql = DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection
                              ? "UPDATE Switches SET NewObjectId=? WHERE ObjectId=?"
                              : "UPDATE Switches SET NewObjectId=? WHERE SwitchId=?";
-            foreach (DataGridViewRow jrow in dataGridView.Rows)
+            foreach (DataRow jrow in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sql, jrow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                                                                 jrow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sql, jrow[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                                                                 jrow[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 
