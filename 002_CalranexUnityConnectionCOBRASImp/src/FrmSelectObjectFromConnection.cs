@@ -67,8 +67,8 @@ namespace Calranex.Unity.Connection.COBRASImport
 						query += " fn_tolower(Alias)::varchar(64) LIKE ";
 						break;
 					case "DISPLAY NAME":
-						// Partition and SearchSpace have no DisplayName column in their views,
-						// since their queries only alias Name to DisplayName in the SELECT list.
+						// Partition, SearchSpace and the other types listed below have no DisplayName
+						// column in their views, since their queries only alias it in the SELECT list.
 						// The filter has to name the real column, and for Partition it is
 						// qualified with vw_partition because the query joins vw_localvms.
 						switch (_searchObjectType)
@@ -78,6 +78,18 @@ namespace Calranex.Unity.Connection.COBRASImport
 								break;
 							case SearchObjectType.SearchSpace:
 								query += " fn_tolower(Name)::varchar(64) LIKE ";
+								break;
+							case SearchObjectType.FaxServer:
+								query += " fn_tolower(FaxServerName)::varchar(64) LIKE ";
+								break;
+							case SearchObjectType.SmppProvider:
+								query += " fn_tolower(TextName)::varchar(64) LIKE ";
+								break;
+							case SearchObjectType.NotificationTemplate:
+								query += " fn_tolower(notificationtemplatename)::varchar(64) LIKE ";
+								break;
+							case SearchObjectType.CustomKeyMap:
+								query += " fn_tolower(ConversationName)::varchar(64) LIKE ";
 								break;
 							default:
 								query += " fn_tolower(DisplayName)::varchar(64) LIKE ";
