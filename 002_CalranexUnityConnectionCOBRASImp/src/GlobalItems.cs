@@ -421,7 +421,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                     myUrl += "callhandler.do?op=read&objectId=";
                     break;
                 case UnityObjectType.DistributionList:
-                    myUrl += "callhandler.do?op=read&objectId=";
+                    myUrl += "distributionlist.do?op=read&objectId=";
                     break;
                 case UnityObjectType.RoutingRule:
                     myUrl += "routing-rule.do?op=read&objectId=";
