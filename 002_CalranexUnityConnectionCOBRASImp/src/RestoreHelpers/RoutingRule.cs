@@ -411,8 +411,8 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             else
             {
                 // This branch runs only when NewSearchSpaceObjectId is empty, so the lookup is
-                // made with that empty value.
-                if (DirectoryBackupDatabaseFunctions.GetNewObjectId(dr["NewSearchSpaceObjectId"].ToString(), UnityObjectType.Searchspace, out string strNewSearchSpaceObjectId, true))
+                // made with the backed-up search space id.
+                if (DirectoryBackupDatabaseFunctions.GetNewObjectId(dr["SearchSpaceObjectId"].ToString(), UnityObjectType.Searchspace, out string strNewSearchSpaceObjectId, true))
                 {
                     db.AddCommandParam("pSearchSpaceObjectId", IfxType.Char, strNewSearchSpaceObjectId, false, true);
                 }
