@@ -496,7 +496,7 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             }
 
             //copy the schedule details from cuc backup to Connection
-            AddScheduleDetailItems_Cuc(targetScheduleobjectid , mdbScheduleObjectid , true);
+            AddScheduleDetailItems_Cuc(targetScheduleobjectid , mdbScheduleObjectid , false);
 
             Logger.Log("    Schedule updated." , displayToUser : true , writeToFile : true , testMsg : false , blankLineBefore : false , blankLineAfter : false , useConsoleColor : false);
         }
