@@ -175,7 +175,6 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             db.AddCommandParam("pskipreversetime", IfxType.Integer, int.Parse(row["skipreversetime"].ToString()));
             db.AddCommandParam("pspeechincompletetimeout", IfxType.Integer, int.Parse(row["speechincompletetimeout"].ToString()));
             db.AddCommandParam("pspeechsensitivity", IfxType.Integer, int.Parse(row["speechsensitivity"].ToString()));
-            db.AddCommandParam("pAddressMode", IfxType.Integer, int.Parse(row["AddressMode"].ToString()));
             db.AddCommandParam("pUseVUI", IfxType.Integer, int.Parse(row["UseVUI"].ToString()));
 
             r = db.ExecuteProc();
