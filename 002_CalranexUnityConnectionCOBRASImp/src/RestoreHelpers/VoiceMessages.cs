@@ -685,9 +685,9 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
         /// <returns></returns>
         private string GetAliasFromAddress_Unity(string pFromAddress)
         {
-            // A value starting "CN=" is taken as the alias itself after the prefix; "/O=" inside
-            // it becomes "/".
-            if (pFromAddress.StartsWith("CN=", StringComparison.InvariantCultureIgnoreCase))
+            // A value starting "CN=" with no later "/CN=" is taken as the alias itself after the
+            // prefix; "/O=" inside it becomes "/".
+            if (pFromAddress.StartsWith("CN=", StringComparison.InvariantCultureIgnoreCase) && !pFromAddress.Contains("/CN="))
             {
                 //Fromaddress is the Alias
                 return pFromAddress.Substring(3).Replace("/O=", "/");
@@ -1665,14 +1665,15 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             try
             {
                 BuildWav.Start();
+                BuildWav.WaitForExit(60000);
             }
             catch (Exception ex)
             {
                 Logger.Log("(error) executing wav cat command in ConcatenateWavFilesWithBeeps on VoiceMessages.cs:" + ex, true, true);
                 return false;
             }
-            //we don't wait because the process is hidden and if we wait for it to end we'll lock up because we never
-            //see it to be able to close the wavcat banner that appears during the process.
+            //we wait for the process to end so the output file is complete before it is used, but no longer than a
+            //minute: a hidden wavcat that keeps its banner open never ends, and an unbounded wait would lock up.
             return true;
         }
         /// <summary>
