@@ -355,7 +355,7 @@ namespace Calranex.Unity.Connection.COBRASImport
                 case "formroutingruleplacement":
                     return FormChooseTemplates.Default;
                 // Hot mode skips the corporate email page. The partitions case in
-                // GetPreviousPageInWizard always returns corporate email, whatever the mode.
+                // GetPreviousPageInWizard returns templates in hot mode to match.
                 case "formchoosetemplates":
                     if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection)
                         // Don't restore user templates on move
@@ -545,7 +545,9 @@ namespace Calranex.Unity.Connection.COBRASImport
                     // The revision threshold must match the one in the configuration settings case
                     // of GetNextPageInWizard. A revision below 47 means users without mailboxes
                     // was never shown.
-                    if (DirectoryBackupDatabaseFunctions.BackedupDatabaseRev >= 47)
+                    if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection)
+                        return FormChooseCustomKeyMaps.Default;
+                    else if (DirectoryBackupDatabaseFunctions.BackedupDatabaseRev >= 47)
                         return FormChooseUsersWithoutMailboxes.Default;
                     else
                         return FormChooseConfigurationSettings.Default;
@@ -580,9 +582,11 @@ namespace Calranex.Unity.Connection.COBRASImport
                 // Corporate email is reached only from templates.
                 case "formcorporateemailchoice":
                     return FormChooseTemplates.Default;
-                // Back always goes to corporate email, including in hot mode, where the forward
-                // route went from templates straight to partitions.
+                // Back goes to corporate email, except in hot mode, where the forward route went
+                // from templates straight to partitions.
                 case "formlinkresolutionpartitions":
+                    if (GlobalItems.RestoreMode == COBRASRestoreType.HotModeConnectionToConnection)
+                        return FormChooseTemplates.Default;
                     return FormCorporateEmailChoice.Default;
                 // Call handler conflicts are reached only from partitions.
                 case "formconflictresolutioncallhandlers":
