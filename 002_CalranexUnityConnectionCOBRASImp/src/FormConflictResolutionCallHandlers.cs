@@ -705,16 +705,16 @@ namespace Calranex.Unity.Connection.COBRASImport
       DirectoryBackupDatabaseFunctions.ExecuteNonQuery(
        "UPDATE CallHandlers SET new=false");
 
-      foreach (DataGridViewRow row in dataGridView.Rows)
+      foreach (DataRow row in _dataTable.Rows)
       {
-        bool blnCreateAsNew = row.Cells[TableColumnNames.HandlerState.ToString()].Value.ToString().Equals(
+        bool blnCreateAsNew = row[TableColumnNames.HandlerState.ToString()].ToString().Equals(
           RowState.CreateNew.ToString());
 
-        UpdateBackupDataRecord(row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-          row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-          row.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-          row.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-          row.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), blnCreateAsNew);
+        UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
+          row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+          row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+          row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+          row[TableColumnNames.DisplayName.ToString()].ToString(), blnCreateAsNew);
       }
     }
 

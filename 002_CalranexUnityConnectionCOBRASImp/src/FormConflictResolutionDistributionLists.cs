@@ -636,15 +636,15 @@ namespace Calranex.Unity.Connection.COBRASImport
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE PublicDistributionLists SET new=false", new object[] { });
 
             // Now go to each row in the grid and update the backup record
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 // Every list's new flag was cleared just before this loop, so only rows in the
                 // CreateNew state end up true. Conflict rows cannot reach here because OKToProceed
                 // stops on them.
-                bool createAsNew = row.Cells[TableColumnNames.ListState.ToString()].Value.ToString().Equals(RowState.CreateNew.ToString());
+                bool createAsNew = row[TableColumnNames.ListState.ToString()].ToString().Equals(RowState.CreateNew.ToString());
                 // For overwrite rows the chosen target's ObjectId is written as NewObjectId. For
                 // new rows it is the empty string.
-                UpdateBackupDataRecord(row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(), row.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), row.Cells[TableColumnNames.Alias.ToString()].Value.ToString(), createAsNew);
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), row[TableColumnNames.RemoteObjectId.ToString()].ToString(), row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(), row[TableColumnNames.DtmfAccessId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString(), row[TableColumnNames.Alias.ToString()].ToString(), createAsNew);
             }
         }
 

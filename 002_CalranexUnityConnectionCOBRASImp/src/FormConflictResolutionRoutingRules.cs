@@ -555,10 +555,10 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // Every row is written again, including rows already saved by ButtonSave_Click and
             // rows left as found at load.
-            foreach (System.Windows.Forms.DataGridViewRow dgRow in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                UpdateBackupDataRecord(dgRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), dgRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                                            dgRow.Cells[TableColumnNames.RemoteSearchSpaceObjectId.ToString()].Value.ToString(), dgRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                                            row[TableColumnNames.RemoteSearchSpaceObjectId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString());
             }
         }
 

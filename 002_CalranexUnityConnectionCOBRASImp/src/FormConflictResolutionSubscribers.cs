@@ -660,20 +660,20 @@ namespace Calranex.Unity.Connection.COBRASImport
             // Every subscriber is cleared first, so only rows still in the grid with state
             // CreateNew end up marked new.
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET new=false");
-            foreach (DataGridViewRow lRow in dataGridView.Rows)
+            foreach (DataRow lRow in _dataTable.Rows)
             {
                 // Only CreateNew rows are written as new. Overwrite rows keep the target object id
                 // from the grid as NewObjectId.
-                bool lCreateAsNew = lRow.Cells[TableColumnNames.UserState.ToString()].Value.ToString()
+                bool lCreateAsNew = lRow[TableColumnNames.UserState.ToString()].ToString()
                     .Equals(RowState.CreateNew.ToString());
 
-                UpdateBackupDataRecord(lRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-                    lRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    lRow.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                    lRow.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                    lRow.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(),
-                    lRow.Cells[TableColumnNames.Alias.ToString()].Value.ToString(), lCreateAsNew,
-                    lRow.Cells[TableColumnNames.IsTemplate.ToString()].Value.ToString().ToBool());
+                UpdateBackupDataRecord(lRow[TableColumnNames.ObjectId.ToString()].ToString(),
+                    lRow[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    lRow[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                    lRow[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                    lRow[TableColumnNames.DisplayName.ToString()].ToString(),
+                    lRow[TableColumnNames.Alias.ToString()].ToString(), lCreateAsNew,
+                    lRow[TableColumnNames.IsTemplate.ToString()].ToString().ToBool());
             }
 
             return;

@@ -480,16 +480,16 @@ namespace Calranex.Unity.Connection.COBRASImport
             // CreateNew end up flagged for creation.
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE Subscribers SET new=false");
                 
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                bool createAsNew = row.Cells[TableColumnNames.UserState.ToString()].Value.ToString().Equals(RowState.CreateNew.ToString());
+                bool createAsNew = row[TableColumnNames.UserState.ToString()].ToString().Equals(RowState.CreateNew.ToString());
 
-                UpdateBackupDataRecord(row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.RemotePartitionObjectId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.DtmfAccessId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.Alias.ToString()].Value.ToString(),
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(),
+                    row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    row[TableColumnNames.RemotePartitionObjectId.ToString()].ToString(),
+                    row[TableColumnNames.DtmfAccessId.ToString()].ToString(),
+                    row[TableColumnNames.DisplayName.ToString()].ToString(),
+                    row[TableColumnNames.Alias.ToString()].ToString(),
                     createAsNew);
             }
         }

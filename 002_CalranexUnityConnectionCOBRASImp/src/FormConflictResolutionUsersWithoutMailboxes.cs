@@ -600,12 +600,12 @@ namespace Calranex.Unity.Connection.COBRASImport
             // in the grid keep new=false.
             DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_AdminUsers SET new=false");
 
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 // Overwrite rows pass false together with the chosen server ObjectId. Create-new
                 // rows pass true with an empty id.
-                bool new_user_transfer = row.Cells[TableColumnNames.UserState.ToString()].Value.ToString().Equals(RowState.CreateNew.ToString());
-                UpdateBackupDataRecord(row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString(), row.Cells[TableColumnNames.Alias.ToString()].Value.ToString(), new_user_transfer);
+                bool new_user_transfer = row[TableColumnNames.UserState.ToString()].ToString().Equals(RowState.CreateNew.ToString());
+                UpdateBackupDataRecord(row[TableColumnNames.ObjectId.ToString()].ToString(), row[TableColumnNames.RemoteObjectId.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString(), row[TableColumnNames.Alias.ToString()].ToString(), new_user_transfer);
             }
         }
 

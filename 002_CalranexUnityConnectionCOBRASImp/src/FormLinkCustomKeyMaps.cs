@@ -207,11 +207,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             // OleDb binds "?" parameters by position, so the new name must be passed before the
             // old one.
             const string query = "UPDATE CUC_KeyMapAction SET NewConversationName=? WHERE ConversationName=?";
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 // One UPDATE per grid row, keyed on the backed-up name. Duplicate names get the
                 // same statement, and the last row in grid order wins.
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value.ToString(), row.Cells[TableColumnNames.DisplayName.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row[TableColumnNames.RemoteDisplayName.ToString()].ToString(), row[TableColumnNames.DisplayName.ToString()].ToString());
             }
         }
 

@@ -220,13 +220,13 @@ namespace Calranex.Unity.Connection.COBRASImport
         private void BackgroundUpdateOfBackupDb()
         {
             // update database
-            foreach (DataGridViewRow r in dataGridView.Rows)
+            foreach (DataRow r in _dataTable.Rows)
             {
                 // OleDb binds "?" parameters by position, so the value order must match the
                 // placeholders. Rows are keyed by the backed-up ObjectId, which is why that column
                 // stays in the grid though hidden.
                 DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CredentialPolicy SET NewObjectId=?, NewDisplayName=? WHERE ObjectId=?", new object[]{
-                r.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), r.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value.ToString(),r.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString()});
+                r[TableColumnNames.RemoteObjectId.ToString()].ToString(), r[TableColumnNames.RemoteDisplayName.ToString()].ToString(),r[TableColumnNames.ObjectId.ToString()].ToString()});
             }
         }
 

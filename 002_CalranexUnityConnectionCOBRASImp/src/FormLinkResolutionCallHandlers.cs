@@ -415,9 +415,9 @@ namespace Calranex.Unity.Connection.COBRASImport
             // OleDb binds ? parameters by position. The new ID must come first and the backed-up
             // ObjectId second, matching the argument order below.
             var query = "UPDATE CallHandlers SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row[TableColumnNames.RemoteObjectId.ToString()].ToString(), row[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

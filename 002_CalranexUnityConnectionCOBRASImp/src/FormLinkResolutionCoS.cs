@@ -337,11 +337,11 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // OLE DB binds '?' by position, so the new id must come before the old id.
             string sSql = "UPDATE COS SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sSql,
-                    row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                    row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    row[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

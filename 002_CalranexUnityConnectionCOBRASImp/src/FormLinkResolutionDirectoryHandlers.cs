@@ -413,10 +413,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             // first, then ObjectId.
             var queryText = "UPDATE NameLookupHandlers SET NewObjectId=? WHERE ObjectId=?";
             //update the mappings
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 //run an update query for each item
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(queryText, row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(queryText, row[TableColumnNames.RemoteObjectId.ToString()].ToString(), row[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

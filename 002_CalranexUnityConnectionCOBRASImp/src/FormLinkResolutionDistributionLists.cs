@@ -276,9 +276,9 @@ namespace Calranex.Unity.Connection.COBRASImport
 	    {
             // OleDb parameters are positional: the new id first, then the old id.
             string sSqlStatement = "UPDATE PublicDistributionLists SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow oGridviewRow in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sSqlStatement, oGridviewRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), oGridviewRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sSqlStatement, row[TableColumnNames.RemoteObjectId.ToString()].ToString(), row[TableColumnNames.ObjectId.ToString()].ToString());
             }
 	    }
 

@@ -319,13 +319,13 @@ namespace Calranex.Unity.Connection.COBRASImport
         {
             // Update the new ObjectId of every row
             var query = "UPDATE CUC_ExternalService SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow dataGridViewRow in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                 // OleDb binds "?" placeholders by position, so the new id must come first and the
                 // old id second. Return values are not checked.
                 DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query,
-                    dataGridViewRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    dataGridViewRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                    row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    row[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

@@ -295,11 +295,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             
             // Every row is written, including ones matched automatically. Each update is keyed by
             // the backed-up ObjectId, so the grid sort order does not matter.
-            foreach (DataGridViewRow oDataRow in this.dataGridView.Rows)
+            foreach (DataRow oDataRow in _dataTable.Rows)
             {
                 // OleDb parameters are positional, so the new id must come before the backed-up
                 // ObjectId to match the placeholders.
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(oQuery, oDataRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), oDataRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(oQuery, oDataRow[TableColumnNames.RemoteObjectId.ToString()].ToString(), oDataRow[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

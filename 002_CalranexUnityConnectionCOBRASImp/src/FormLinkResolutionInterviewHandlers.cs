@@ -346,11 +346,11 @@ namespace Calranex.Unity.Connection.COBRASImport
             // OleDb "?" parameters bind by position, so the arguments below must stay in this
             // order: new id first, then the backed-up ObjectId.
             const string updateSql = "UPDATE Interviewers SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow aRow in dataGridView.Rows)
+            foreach (DataRow aRow in _dataTable.Rows)
             {
                 DirectoryBackupDatabaseFunctions.ExecuteNonQuery(updateSql,
-                    aRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    aRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                    aRow[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    aRow[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

@@ -273,10 +273,10 @@ namespace Calranex.Unity.Connection.COBRASImport {
 			var oSqlQuery = "UPDATE CUC_Mailstores SET NewObjectId=? WHERE ObjectId=?";
 
 			// One update per grid row, keyed by the backed-up store's ObjectId.
-			foreach (DataGridViewRow oRow in dataGridView.Rows) {
+			foreach (DataRow oRow in _dataTable.Rows) {
 				DirectoryBackupDatabaseFunctions.ExecuteNonQuery(oSqlQuery,
-				                                                  oRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-				                                                  oRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+				                                                  oRow[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+				                                                  oRow[TableColumnNames.ObjectId.ToString()].ToString());
 			}
 		}
 

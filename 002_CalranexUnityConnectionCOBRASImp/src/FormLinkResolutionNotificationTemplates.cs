@@ -293,9 +293,9 @@ namespace Calranex.Unity.Connection.COBRASImport
             // The OleDb parameters are positional: the new id comes first, then the backed-up
             // template id.
             string updateCmd = "UPDATE CUC_NotificationTemplate SET NewObjectId=? WHERE NotificationTemplateId=?"; 
-            foreach (DataGridViewRow r in dataGridView.Rows)
+            foreach (DataRow r in _dataTable.Rows)
             {                
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(updateCmd,r.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), r.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString() ); 
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(updateCmd,r[TableColumnNames.RemoteObjectId.ToString()].ToString(), r[TableColumnNames.ObjectId.ToString()].ToString() ); 
             }          
         }
 

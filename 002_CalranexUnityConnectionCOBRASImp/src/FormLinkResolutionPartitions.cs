@@ -312,10 +312,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             string sqlStatement = "UPDATE CUC_Partition SET NewObjectId=? WHERE ObjectId=?";
 
             // do the actual updating to the database
-            foreach (DataGridViewRow r in dataGridView.Rows)
+            foreach (DataRow r in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sqlStatement, r.Cells[TableColumnNames.ExistingPartitionObjectId.ToString()].Value.ToString(),
-                r.Cells[TableColumnNames.BackedUpPartitionObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sqlStatement, r[TableColumnNames.ExistingPartitionObjectId.ToString()].ToString(),
+                r[TableColumnNames.BackedUpPartitionObjectId.ToString()].ToString());
             }
         }
 

@@ -262,13 +262,13 @@ namespace Calranex.Unity.Connection.COBRASImport
             var sQuery = "UPDATE CUC_PostGreetingRecording SET NewObjectId=? WHERE ObjectId=?";
 
             // go through the grid and store the mapping of each row
-            foreach (DataGridViewRow oRow in dataGridView.Rows)
+            foreach (DataRow oRow in _dataTable.Rows)
             {
                 // OleDb parameters are positional, so the values must follow the order of the '?'
                 // markers: the new id first, then the backed-up ObjectId.
                 DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sQuery,
-                    oRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    oRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                    oRow[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    oRow[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

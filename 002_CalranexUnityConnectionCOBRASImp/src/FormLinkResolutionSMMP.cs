@@ -348,10 +348,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             // the chosen target id first, then the backed-up provider id.
             const string query = "UPDATE CUC_SMPPProvider SET NewObjectId=? WHERE ObjectId=?";
 
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                                                                 row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(query, row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                                                                 row[TableColumnNames.ObjectId.ToString()].ToString());
             }
         }
 

@@ -302,9 +302,9 @@ namespace Calranex.Unity.Connection.COBRASImport
             // OleDb parameters bind by position, so the values must follow the ? order: new id,
             // new name, then old id.
             var sql = "UPDATE Schedules SET NewObjectId=?, NewDisplayName=? WHERE ObjectId=?";
-            foreach (DataGridViewRow oRow in dataGridView.Rows)
+            foreach (System.Data.DataRow oRow in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sql, oRow.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(), oRow.Cells[TableColumnNames.RemoteDisplayName.ToString()].Value.ToString(), oRow.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString());
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(sql, oRow[TableColumnNames.RemoteObjectId.ToString()].ToString(), oRow[TableColumnNames.RemoteDisplayName.ToString()].ToString(), oRow[TableColumnNames.ObjectId.ToString()].ToString());
             }
 
         }

@@ -384,10 +384,10 @@ namespace Calranex.Unity.Connection.COBRASImport
             // The OleDb parameters are positional. The values must stay in this order: new id
             // first, then the backed-up id.
             var strSql = "UPDATE CUC_SearchSpace SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow row in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
-                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(strSql,new object[]{ row.Cells[TableColumnNames.RemoteObjectId.ToString()].Value.ToString(),
-                    row.Cells[TableColumnNames.ObjectId.ToString()].Value.ToString() });
+                DirectoryBackupDatabaseFunctions.ExecuteNonQuery(strSql,new object[]{ row[TableColumnNames.RemoteObjectId.ToString()].ToString(),
+                    row[TableColumnNames.ObjectId.ToString()].ToString() });
             }
 
         }

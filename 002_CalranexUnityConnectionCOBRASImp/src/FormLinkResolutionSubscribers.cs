@@ -521,14 +521,14 @@ namespace Calranex.Unity.Connection.COBRASImport
             // OleDb binds "?" parameters by position, not by name. The first argument must be the
             // new id and the second the backed-up ObjectId.
             var _query = "UPDATE Subscribers SET NewObjectId=? WHERE ObjectId=?";
-            foreach (DataGridViewRow _datagridViewRow in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                     DirectoryBackupDatabaseFunctions.ExecuteNonQuery(_query,
-                                                                     _datagridViewRow.Cells[
+                                                                     row[
                                                                          TableColumnNames.RemoteObjectId.ToString()]
-                                                                                     .Value.ToString(),
-                                                                     _datagridViewRow.Cells[
-                                                                         TableColumnNames.ObjectId.ToString()].Value.
+                                                                                     .ToString(),
+                                                                     row[
+                                                                         TableColumnNames.ObjectId.ToString()].
                                                                          ToString());
             }
 
@@ -536,14 +536,14 @@ namespace Calranex.Unity.Connection.COBRASImport
             // RemotePrimaryCallHandlerObjectId, which is filled only by the alias,
             // previous-mapping, pick or copy paths.
             _query = "UPDATE CallHandlers SET NewObjectId=? WHERE IsPrimary = true AND RecipientObjectID=?";
-            foreach (DataGridViewRow _datagridViewRow in dataGridView.Rows)
+            foreach (DataRow row in _dataTable.Rows)
             {
                     DirectoryBackupDatabaseFunctions.ExecuteNonQuery(_query,
-                                                                     _datagridViewRow.Cells[
+                                                                     row[
                                                                          TableColumnNames.RemotePrimaryCallHandlerObjectId
-                                                                                         .ToString()].Value.ToString(),
-                                                                     _datagridViewRow.Cells[
-                                                                         TableColumnNames.ObjectId.ToString()].Value.
+                                                                                         .ToString()].ToString(),
+                                                                     row[
+                                                                         TableColumnNames.ObjectId.ToString()].
                                                                          ToString());
             }
 
