@@ -82,5 +82,52 @@ namespace Import.Tests
             Assert.Equal("user-1-0000-0000-0000-000000000000", Sample.Query(source, "SELECT Recipient_SubscriberObjectID FROM vw_callhandler WHERE DisplayName='Sales'"));
             Assert.Equal("user-2-0000-0000-0000-000000000000", Sample.Query(source, "SELECT UserObjectID FROM vw_callhandlerowner WHERE TargetHandlerObjectID='ch-2-0000-0000-0000-000000000000'"));
         }
+
+        [Fact]
+        public void AUserTheTargetHoldsWithTheSameAliasAndExtensionIsOverwrittenThereAndPreviousRetracesTheMove()
+        {
+            var folder = Sample.Make();
+            var target = Path.Combine(folder, Dns.GetHostName() + ".sqlite");
+            string error;
+            Assert.True(GlobalItems.CurrentConnectionServer.LoginDatabase("localhost", "administrator", "ecsbulab", null, out error), error);
+            Sample.PrepareWizard();
+            Sample.Query(target, "INSERT INTO vw_subscriber (ObjectId, Alias, DisplayName, DTMFAccessId, PartitionObjectId) VALUES ('user-9-0000-0000-0000-000000000000', 'jsmith', 'John Smith', '2001', 'part-1-0000-0000-0000-000000000000')");
+            GlobalItems.TargetConnectionServer = null; // the target login opens this sample's target
+            using (var driver = new WizardDriver { TargetServer = Dns.GetHostName() })
+            {
+                var main = FormMain.Default;
+                main.Show();
+                WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
+                main.buttonNext.PerformClick();
+                main.Hide();
+
+                ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.HotModeConnectionToConnection, page =>
+                {
+                    if (page is FormChooseSubscribers) Choose(page, "Alias", "jsmith");
+                    if (page is FormUserMoveReplacementMap)
+                    {
+                        driver.PickSearch = "Operator";
+                        var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
+                        grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                        WizardDriver.DoubleClickRow(page, 0);
+                    }
+                    // Previous goes back to the page that came before in hot mode, and Next returns.
+                    if (page is FormChooseSchedules || page is FormLinkResolutionPartitions)
+                    {
+                        var before = page is FormChooseSchedules ? (FrmWizardPageBase)FormChooseCustomKeyMaps.Default : FormChooseTemplates.Default;
+                        page.buttonPrevious.PerformClick();
+                        Assert.True(before.Visible, page.Name + " went back elsewhere");
+                        before.buttonNext.PerformClick();
+                    }
+                    if (page is FormConflictResolutionSubscribersHotMode)
+                    {
+                        var row = WizardDriver.Find<DataGridView>(page, "dataGridView").Rows[0];
+                        Assert.Equal("OverwriteExisting", row.Cells["UserState"].Value.ToString());
+                        Assert.Equal("user-9-0000-0000-0000-000000000000", row.Cells["RemoteObjectId"].Value.ToString());
+                    }
+                });
+            }
+            FormImportObjects.Default.Hide();
+        }
     }
 }
