@@ -38,7 +38,7 @@ INSERT INTO Schedules (ObjectID, DisplayName) VALUES ('sched-1-0000-0000-0000-00
 INSERT INTO CUC_Schedules (ObjectID, DisplayName) VALUES ('b-sd-1-0000-0000-0000-000000000000', 'Weekdays'), ('b-sd-2-0000-0000-0000-000000000000', 'Weekends');
 INSERT INTO CUC_ScheduleSetMemberMap (Exclude, ScheduleObjectId, ScheduleSetObjectId) VALUES (0, 'b-sd-1-0000-0000-0000-000000000000', 'sched-1-0000-0000-0000-000000000000'), (0, 'b-sd-2-0000-0000-0000-000000000000', 'b-sched-2-0000-0000-0000-00000000000');
 INSERT INTO CUC_ScheduleDetail (ScheduleObjectID, Subject, StartTime, EndTime, IsActiveMonday, IsActiveTuesday, IsActiveWednesday, IsActiveThursday, IsActiveFriday, IsActiveSaturday, IsActiveSunday)
-VALUES ('b-sd-1-0000-0000-0000-000000000000', 'Office hours', 480, 1020, 1, 1, 1, 1, 1, 0, 0), ('b-sd-2-0000-0000-0000-000000000000', 'Weekend desk', 600, 840, 0, 0, 0, 0, 0, 1, 1);
+VALUES ('b-sd-1-0000-0000-0000-000000000000', 'Office hours', 480, 1020, 1, 1, 1, 1, 1, 0, 0), ('b-sd-1-0000-0000-0000-000000000000', 'Office hours', 540, 720, 0, 0, 0, 0, 0, 1, 0), ('b-sd-2-0000-0000-0000-000000000000', 'Weekend desk', 600, 840, 0, 0, 0, 0, 0, 1, 1);
 INSERT INTO CUC_RoutingRules (ObjectID, DisplayName, Undeletable, RuleIndex, State, Type)
 VALUES ('rr-0-0000-0000-0000-000000000000', 'Attempt Sign-In', 1, 0, 0, 2), ('rr-1-0000-0000-0000-000000000000', 'After Hours', 0, 1, 0, 1), ('rr-2-0000-0000-0000-000000000000', 'Sales Line', 0, 2, 0, 1);
 INSERT INTO CUC_AdminUsers (ObjectID, Alias, FirstName, LastName, DisplayName, LocationObjectID)

@@ -79,8 +79,9 @@ namespace Import.Tests
             Assert.Equal("spgr-1-0000-0000-0000-000000000000", _run.Server("SELECT group_concat(ObjectId) FROM vw_postgreetingrecording WHERE DisplayName='Call Recording Notice'"));
             Assert.Equal(1L, _run.Server("SELECT COUNT(*) FROM vw_postgreetingrecording WHERE DisplayName='Holiday Notice'"));
             Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_routingrule"));
-            // The chosen schedules reach the server with their hours: Weekdays is updated, Weekends made.
-            Assert.Equal("Office hours", _run.Server("SELECT Subject FROM vw_scheduledetail WHERE ScheduleObjectId='sched-1-0000-0000-0000-000000000000'"));
+            // The chosen schedules reach the server with their hours: Weekdays is updated with both
+            // its office hours, Weekends made.
+            Assert.Equal(2L, _run.Server("SELECT COUNT(*) FROM vw_scheduledetail WHERE ScheduleObjectId='sched-1-0000-0000-0000-000000000000' AND Subject='Office hours'"));
             Assert.Equal("Weekend desk", _run.Server("SELECT d.Subject FROM vw_scheduleset s, vw_schedulesetmembermap m, vw_scheduledetail d " +
                                                      "WHERE s.DisplayName='Weekends' AND m.ScheduleSetObjectId=s.ObjectId AND d.ScheduleObjectId=m.ScheduleObjectId"));
             // The chosen configuration setting and custom key map reach the server.
