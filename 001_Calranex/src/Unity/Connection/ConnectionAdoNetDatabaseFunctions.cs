@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Datatable = System.Data.DataTable;
 using IBM.Data.Informix;
 using Calranex.Utility;
 
@@ -51,7 +50,7 @@ namespace Calranex.Unity.Connection
         private static readonly SemaphoreSlim _procCommandPool = new SemaphoreSlim(1, 1);
         private static readonly SemaphoreSlim _procBuildPool = new SemaphoreSlim(1, 1);
 
-        Datatable _backgroundDataTable = new Datatable();
+        DataTable _backgroundDataTable = new DataTable();
         System.Data.DataSet _backgroundDataSet = new DataSet();
         private Task _backgroundTask;
         private DbFetchResult _backgroundReturnValue;
@@ -1665,7 +1664,7 @@ namespace Calranex.Unity.Connection
                 }
             }
 
-            Datatable dt;
+            DataTable dt;
             string strQueryStr = @"SELECT DTMFAccessID FROM vw_DTMFAccessID WHERE (Parent_ContactObjectID=? OR Parent_DistributionListObjectID=? OR Parent_GlobalUserObjectID=? OR Parent_HandlerObjectID=?) AND IDIndex=0";
             var parentObjectId = pParentObjectId ?? "";
 
@@ -1700,7 +1699,7 @@ namespace Calranex.Unity.Connection
                 }
             }
 
-            Datatable dtblTemp;
+            DataTable dtblTemp;
 
             var result = FillDataTableBlocking("SELECT Alias from vw_Alias WHERE Object_GlobalUserObjectID=? or Object_ContactObjectId=?", out dtblTemp, false, pObjectId,pObjectId);
 
@@ -1956,7 +1955,7 @@ namespace Calranex.Unity.Connection
                 strQuery = strQuery + " AND LocationObjectID='" + PrimaryLocationObjectId + "'";
             }
 
-            Datatable dt;
+            DataTable dt;
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
             if (!result.Successful)
@@ -2013,7 +2012,7 @@ namespace Calranex.Unity.Connection
                 queryParams.Add(pExtension ?? "");
             }
 
-            Datatable dt;
+            DataTable dt;
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
             if (!result.Successful)
@@ -2071,7 +2070,7 @@ namespace Calranex.Unity.Connection
                 queryParams.Add(pExtension ?? "");
             }
 
-            Datatable dt;
+            DataTable dt;
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
             if (!result.Successful)
@@ -2129,7 +2128,7 @@ namespace Calranex.Unity.Connection
                 queryParams.Add(pExtension ?? "");
             }
 
-            Datatable dt;
+            DataTable dt;
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
             if (!result.Successful)
@@ -2215,7 +2214,7 @@ namespace Calranex.Unity.Connection
                 strQuery += string.Format(" AND LocationObjectId='{0}'", PrimaryLocationObjectId);
             }
 
-            Datatable dt;
+            DataTable dt;
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
             if (!result.Successful)
@@ -2293,7 +2292,7 @@ namespace Calranex.Unity.Connection
                 strQuery = strQuery + " AND LocationObjectID='" + PrimaryLocationObjectId + "'";
             }
 
-            Datatable dt;
+            DataTable dt;
 
             DbFetchResult result = FillDataTableBlocking(strQuery, out dt, false, queryParams.ToArray());
 
@@ -2521,7 +2520,7 @@ namespace Calranex.Unity.Connection
             DbFetchResult scratch = new DbFetchResult();
             scratch.Successful = true;
 
-            pDataTable = new Datatable();
+            pDataTable = new DataTable();
 
             Logger.Log(string.Format("[debug] FillDataTableBlocking server=[{0}] param pQueryString={1}", _serverName, pQueryString), true, false, true, true);
 
@@ -2788,7 +2787,7 @@ namespace Calranex.Unity.Connection
 
             if (string.IsNullOrEmpty(pDtmfAccessId)) return false;
 
-            Datatable scratch;
+            DataTable scratch;
 
             DbFetchResult result = FillDataTableBlocking(@"SELECT * from vw_DtmfaccessId WHERE DTMFAccessId=? AND PartitionObjectId=?", out scratch,false,pDtmfAccessId,pPartitionObjectId);
             if (!result.Successful)
@@ -2910,7 +2909,7 @@ namespace Calranex.Unity.Connection
 
 
 
-            Datatable scratch;
+            DataTable scratch;
             
             DbFetchResult result = FillDataTableBlocking(strQuery, out scratch,false,pObjectId);
             if (!result.Successful)
