@@ -156,7 +156,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             _dataTable.Clear();
 
             // continue? check to make sure this is a CONNECTION backup and not a unity 4.0 or 5.0 backup
-            if (((int)GlobalItems.RestoreMode) == 0 && DirectoryBackupDatabaseFunctions.BackedUpUnityVersion != null && !DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection)
+            if (GlobalItems.RestoreMode == COBRASRestoreType.Briefcase && DirectoryBackupDatabaseFunctions.BackedUpUnityVersion != null && !DirectoryBackupDatabaseFunctions.BackedUpUnityVersion.IsConnection)
                 return;
 
             //build a comprehensive list of objects that could use partitions
