@@ -29,7 +29,7 @@ namespace Import.Tests
         public static void PlaceProgramFilesBesideTheExecutable()
         {
             var folder = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
-            var source = Path.Combine(RepoRoot, "002_CalranexUnityConnectionCOBRASImp");
+            var source = Path.Combine(RepoRoot, "Calranex", "Unity", "Connection", "COBRASImport");
             Directory.CreateDirectory(Path.Combine(folder, "WavTools"));
             File.Copy(Path.Combine(source, "HTMLTemplate.txt"), Path.Combine(folder, "HTMLTemplate.txt"), true);
             File.Copy(Path.Combine(source, "WavTools", "beep.wav"), Path.Combine(folder, "WavTools", "beep.wav"), true);
