@@ -21,6 +21,26 @@ namespace Import.Tests
                 row.Cells["selected"].Value = pValues.Contains(row.Cells[pColumn].Value.ToString());
         }
 
+        /// <summary>Chooses hot mode on the first page, which logs in to the target, and goes on.</summary>
+        private static void StartHotMode()
+        {
+            var main = FormMain.Default;
+            main.Show();
+            WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
+            Assert.Equal(ConnectionStatus.Connected, GlobalItems.TargetConnectionServer.DatabaseConnectionStatus);
+            main.buttonNext.PerformClick();
+            main.Hide();
+        }
+
+        /// <summary>Picks the source's operator as the replacement of the first moving user.</summary>
+        private static void PickTheOperatorAsReplacement(WizardDriver pDriver, Form pPage)
+        {
+            pDriver.PickSearch = "Operator";
+            var grid = WizardDriver.Find<DataGridView>(pPage, "dataGridView");
+            grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            WizardDriver.DoubleClickRow(pPage, 0);
+        }
+
         [Fact]
         public void HotModeMovesTheChosenUsersToTheTargetAndCopiesTheHandler()
         {
@@ -34,12 +54,7 @@ namespace Import.Tests
             using (new StandInServer(Path.Combine(folder, "server"), 18083, 12027, 17995))
             using (var driver = new WizardDriver { TargetServer = Dns.GetHostName() })
             {
-                var main = FormMain.Default;
-                main.Show();
-                WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
-                Assert.Equal(ConnectionStatus.Connected, GlobalItems.TargetConnectionServer.DatabaseConnectionStatus);
-                main.buttonNext.PerformClick();
-                main.Hide();
+                StartHotMode();
 
                 ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.HotModeConnectionToConnection, page =>
                 {
@@ -56,10 +71,7 @@ namespace Import.Tests
                     if (page is FormChooseHandlers) Choose(page, "DisplayName", "Sales");
                     if (page is FormUserMoveReplacementMap)
                     {
-                        driver.PickSearch = "Operator";
-                        var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
-                        grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-                        WizardDriver.DoubleClickRow(page, 0);
+                        PickTheOperatorAsReplacement(driver, page);
                         WizardDriver.Click(page, "buttonCopyToAllUnmappedRows");
                     }
                 });
@@ -95,22 +107,12 @@ namespace Import.Tests
             GlobalItems.TargetConnectionServer = null; // the target login opens this sample's target
             using (var driver = new WizardDriver { TargetServer = Dns.GetHostName() })
             {
-                var main = FormMain.Default;
-                main.Show();
-                WizardDriver.Find<RadioButton>(main, "radioHotMode").Checked = true;
-                main.buttonNext.PerformClick();
-                main.Hide();
+                StartHotMode();
 
                 ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.HotModeConnectionToConnection, page =>
                 {
                     if (page is FormChooseSubscribers) Choose(page, "Alias", "jsmith");
-                    if (page is FormUserMoveReplacementMap)
-                    {
-                        driver.PickSearch = "Operator";
-                        var grid = WizardDriver.Find<DataGridView>(page, "dataGridView");
-                        grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
-                        WizardDriver.DoubleClickRow(page, 0);
-                    }
+                    if (page is FormUserMoveReplacementMap) PickTheOperatorAsReplacement(driver, page);
                     // Previous goes back to the page that came before in hot mode, and Next returns.
                     if (page is FormChooseSchedules || page is FormLinkResolutionPartitions)
                     {
