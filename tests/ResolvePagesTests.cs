@@ -57,7 +57,15 @@ namespace Import.Tests
         [Fact]
         public void EveryReferenceAndConflictOfTheSampleIsResolvedOnTheWayToTheImport()
         {
-            Sample.MakeAndOpen();
+            var folder = Sample.MakeAndOpen();
+            // The message store and an SMS provider of Maria Lopez's were mapped on an earlier run
+            // to server objects of other names; those saved mappings are taken up again.
+            Sample.Query(System.IO.Path.Combine(folder, "localhost.sqlite"), "INSERT INTO vw_smppprovider (ObjectID, TextName) VALUES ('smpp-1', 'SMS Gateway')");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("UPDATE CUC_Mailstores SET DisplayName='Old Messaging Database'");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("INSERT INTO CUC_SMPPProvider (ObjectID, TextName) VALUES ('b-smpp-1', 'Old SMS Gateway')");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("INSERT INTO cuc_notificationdevicesms (ObjectID, SubscriberObjectID, SMPPProviderObjectId) VALUES ('sms-1', 'user-4-0000-0000-0000-000000000000', 'b-smpp-1')");
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("INSERT INTO objectmappinghistory (MDBObjectID, MDBObjectType, VMObjectID, VMServerName) VALUES " +
+                "('b-ms-1-0000-0000-0000-000000000000', 112, 'mbx-1-0000-0000-0000-000000000000', 'localhost'), ('b-smpp-1', 114, 'smpp-1', 'localhost')");
             WizardDriver.ResetPages();
             using (var driver = new WizardDriver())
             {
@@ -74,6 +82,8 @@ namespace Import.Tests
             Assert.Equal("True", Backup("SELECT New FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
             Assert.StartsWith("Support restored", Backup("SELECT TextName FROM CallHandlers WHERE ObjectID='ch-3-0000-0000-0000-000000000000'"));
             Assert.StartsWith("Job Line restored", Backup("SELECT DisplayName FROM Interviewers WHERE ObjectID='ih-2-0000-0000-0000-000000000000'"));
+            Assert.Equal("mbx-1-0000-0000-0000-000000000000", Backup("SELECT NewObjectID FROM CUC_Mailstores"));
+            Assert.Equal("smpp-1", Backup("SELECT NewObjectID FROM CUC_SMPPProvider"));
             FormImportObjects.Default.Hide();
         }
 

@@ -220,7 +220,7 @@ namespace Calranex.Unity.Connection.COBRASImport {
 			String sRemoteDisplayName;
 
 			// A mapping saved on an earlier run takes precedence over the name match below.
-			var sSuccess = DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, UnityObjectType.DistributionList, out sRemoteObjectId, out sRemoteAlias, out sRemoteDisplayName);
+			var sSuccess = DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, UnityObjectType.Mailstore, out sRemoteObjectId, out sRemoteAlias, out sRemoteDisplayName);
 			if (sSuccess) {
 				oRow[TableColumnNames.RemoteObjectId.ToString()] = sRemoteObjectId;
 				oRow[TableColumnNames.RemoteDisplayName.ToString()] = sRemoteAlias;

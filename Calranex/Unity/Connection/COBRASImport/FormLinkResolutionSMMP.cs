@@ -273,7 +273,7 @@ namespace Calranex.Unity.Connection.COBRASImport
             string previousObjectId;
             string previousObjectName;
             string currentBackupId;
-            if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, Utility.UnityObjectType.DistributionList, out previousObjectId,
+            if (DirectoryBackupDatabaseFunctions.FetchPreviousObjectMapping(pObjectId, Utility.UnityObjectType.SmppProvider, out previousObjectId,
                                                 out previousObjectName, out currentBackupId))
             {
                 row[TableColumnNames.RemoteObjectId.ToString()] = previousObjectId;
