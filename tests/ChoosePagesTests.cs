@@ -25,6 +25,8 @@ namespace Import.Tests
         public void BriefcaseChoosePagesCarryTheSelectionsIntoTheBackup()
         {
             Sample.MakeAndOpen();
+            // A backup also holds the standard key maps; one listed before the custom map.
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("INSERT INTO CUC_KeyMapAction (rowid, ObjectID, ConversationName) VALUES (0, 'km-0-0000-0000-0000-000000000000', 'SubMenu')");
             WizardDriver.ResetPages();
             GlobalItems.RestoreMode = COBRASRestoreType.Briefcase;
             using (var driver = new WizardDriver())
@@ -52,7 +54,7 @@ namespace Import.Tests
             Assert.Equal(2, SelectedInBackup("CUC_PostGreetingRecording"));
             Assert.Equal(2, SelectedInBackup("CUC_RoutingRules"));
             Assert.Equal(2, SelectedInBackup("Schedules"));
-            // The backup holds only custom key map 2; ticking it chooses that map.
+            // Custom key map 2 is offered after the standard map; ticking it chooses that map.
             Assert.Equal(1, SelectedInBackup("CUC_KeyMapAction"));
             Assert.Equal(2, SelectedInBackup("CUC_AdminUsers"));
         }

@@ -157,9 +157,9 @@ namespace Calranex.Unity.Connection.COBRASImport
                         break;
                     default:
                         Calranex.Utility.Logger.Log("(error) invalid custom key map name encountered in FormChooseCustomKeyMaps:" + dRow["ConversationName"].ToString(), true, true, false, false, true);
-                        // This is return rather than break, so the first unrecognised name stops
-                        // the loop. Items already added stay in the list.
-                        return;
+                        // An unrecognised name is skipped, so custom maps listed after it are
+                        // still offered.
+                        break;
 
                 }
 
