@@ -20,12 +20,20 @@ namespace Import.Tests
         public ImportRun()
         {
             Folder = Sample.MakeAndOpen();
+            // Maria Lopez last addressed the list Support Team, which is created with her.
+            DirectoryBackupDatabaseFunctions.ExecuteNonQuery("INSERT INTO mru (ParentObjectID, TargetObjectId, TargetObjectType, Weight) VALUES ('user-4-0000-0000-0000-000000000000', 'dl-3-0000-0000-0000-000000000000', '2', '5')");
             Sample.PrepareWizard();
             Environment.SetEnvironmentVariable("CUC_FILE_SERVICE_PORT", "18082");
             using (new StandInServer(Path.Combine(Folder, "server"), 18082, 12026, 17994))
             using (var driver = new WizardDriver())
             {
-                ResolvePagesTests.WalkToTheImportPage(driver);
+                ResolvePagesTests.WalkToTheImportPage(driver, COBRASRestoreType.Briefcase, page =>
+                {
+                    WizardDriver.ChooseAll(page);
+                    if (!(page is FormUserOverrides)) return;
+                    WizardDriver.Find<System.Windows.Forms.CheckBox>(page, "chkOverrideMustChangePW").Checked = true;
+                    WizardDriver.Find<System.Windows.Forms.CheckBox>(page, "chkMustChangePW").Checked = true;
+                });
                 var reports = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
                 Func<int> reportCount = () => Directory.Exists(reports) ? Directory.GetFiles(reports, "Report_*.HTML").Length : 0;
                 var reportsBefore = reportCount();
@@ -87,6 +95,11 @@ namespace Import.Tests
             // The chosen configuration setting and custom key map reach the server.
             Assert.Equal("300", _run.Server("SELECT Value FROM vw_configuration WHERE FullName='System.Conversations.MaxGreetingLengthSeconds'"));
             Assert.Equal("3", _run.Server("SELECT KeyAssignment FROM vw_keymapaction WHERE ConversationName='SubMenu_Alternate_Custom1'"));
+            // Her address history names the list as created; the phone password override reaches
+            // the phone password (credential type 4) and leaves the web password (3) as backed up.
+            var newList = (string)_run.Server("SELECT ObjectId FROM vw_distributionlist WHERE Alias='supportteam'");
+            Assert.Equal(newList, _run.Server("SELECT target_DistributionListObjectid FROM vw_namesearchweight WHERE SubscriberObjectId='" + newUser + "'"));
+            Assert.Equal(new object[] { 0L, 1L }, new[] { "3", "4" }.Select(t => _run.Server("SELECT CredMustChange FROM vw_credential WHERE UserObjectId='" + newUser + "' AND CredentialType='" + t + "'")));
             // Before the import starts, the greeting archive stops at the zip component's licence
             // check, so the greetings come from the backup instead; the import itself has no error.
             Assert.Contains("The component is not licensed", _run.Log);

@@ -309,15 +309,13 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
             string mdbQuery;
             switch (pObjectType)
             {
-                // Users and distribution lists run the same queries against Subscribers and
-                // vw_subscriber_list.
                 case (int)UnityObjectType.User:
                     cxnQuery = "SELECT ObjectID from vw_subscriber_list WHERE Alias=?";
                     mdbQuery = "SELECT NewObjectID, Alias from Subscribers WHERE ObjectId=?";
                     break;
                 case (int)UnityObjectType.DistributionList:
-                    cxnQuery = "SELECT ObjectID from vw_subscriber_list WHERE Alias=?";
-                    mdbQuery = "SELECT NewObjectID, Alias from Subscribers WHERE ObjectId=?";
+                    cxnQuery = "SELECT ObjectID from vw_DistributionList WHERE Alias=?";
+                    mdbQuery = "SELECT NewObjectID, Alias from PublicDistributionLists WHERE ObjectId=?";
                     break;
                 default:
                     Logger.Log("(error) invalid object type passed to GetCxnObjectIdForMruTarget:" + pObjectType, true, true, false, false, false, false, false);

@@ -95,17 +95,20 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 return;
             }
 
-            // Overrides run as a second modify call after the restored values are written, so any
-            // option given on the command line takes precedence over what came from the backup.
+            // The overrides are the phone password's: ApplyUserPwOverrideSettings changes the TUI
+            // credential only, so the web credential keeps what came from the backup.
             ApplyUserPwOverrideSettings(pCxnUserObjectId, (int)CredentialType.Web);
         }
 
         /// <summary>
-        /// allow override of web password policy based on arguments applied on command line
+        /// allow override of the phone password policy based on the options chosen on the user overrides page
         /// </summary>
         private void ApplyUserPwOverrideSettings(string pCxnUserObjectId, int pCredentialType)
         {
             Logger.LogMethodEntry("ApplyUserPwOverrideSettings", this);
+
+            // The page's options name the phone password, so no other credential takes them.
+            if (pCredentialType != (int)CredentialType.TUI) return;
 
             // Each override is nullable; with none of the three set there is nothing to change, so
             // the extra database round trip is skipped.
