@@ -2613,6 +2613,9 @@ namespace Calranex.Unity.Connection
             using (var cancelToken = new CancellationTokenSource())
             {
                 _backgroundDataTable = null;
+                // The splash's window exists before the query starts, so a query that ends before
+                // ShowDialog still closes it through Invoke.
+                var splashWindow = _splashScreen.Handle;
                 _backgroundTask = Task.Factory.StartNew(() =>
                     {
                         _backgroundReturnValue = FillDataTableBlocking(pQueryString, out _backgroundDataTable);
@@ -2651,6 +2654,7 @@ namespace Calranex.Unity.Connection
             using (var cancelToken = new CancellationTokenSource())
             {
 
+                var splashWindow = _splashScreen.Handle; // as in FillTableBackground
                 _backgroundTask = Task.Factory.StartNew(() =>
                 {
                     _backgroundReturnValue = FillDataSetSortedColumnNamesBlocking(pTableName, pTableId, out _backgroundDataSet, false);
@@ -2755,6 +2759,7 @@ namespace Calranex.Unity.Connection
             using (var cancelToken = new CancellationTokenSource())
             {
                 _backgroundDataSet = null;
+                var splashWindow = _splashScreen.Handle; // as in FillTableBackground
                 _backgroundTask = Task.Factory.StartNew(() =>
                     {
                         _backgroundReturnValue = FillDataSetBlocking(pQueryString, out _backgroundDataSet);
