@@ -1,15 +1,18 @@
 // Stand-in for the voice-mail server's own services that the program talks to besides its
 // database: the HTTP file service (WAV files uploaded with PUT and served back with GET under
-// /wav/<name>), SMTP (restored messages, stored as .eml files) and IMAP (login only). It listens on
-// loopback (HTTP also under this machine's name, the sample's hot mode target) and keeps what it
-// receives in the folder it is given. Logins are checked against the dblogin table of the server
+// /wav/<name>), SMTP (restored messages, stored as .eml files) and IMAP over TLS with a self-signed
+// certificate (login only). It listens on loopback (HTTP also under this machine's name, the
+// sample's hot mode target) and keeps what it receives in the folder it is given. Logins are checked against the dblogin table of the server
 // database the Informix stand-in serves ($IFX_STANDIN_DIR/<host>.sqlite).
 //
 //     mono StandInServer.exe <folder>      (ports: CUC_FILE_SERVICE_PORT or 8081, SMTP 25, IMAP 7993)
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using Mono.Data.Sqlite;
@@ -42,7 +45,7 @@ namespace StandIn
             _imap.Start();
             new Thread(ServeHttp) { IsBackground = true }.Start();
             new Thread(() => Accept(_smtp, ServeSmtp)) { IsBackground = true }.Start();
-            new Thread(() => Accept(_imap, ServeImap)) { IsBackground = true }.Start();
+            new Thread(() => Accept(_imap, ServeImap, true)) { IsBackground = true }.Start();
         }
 
         /// <summary>True when the login and password match a row of the server's dblogin table.</summary>
@@ -104,7 +107,8 @@ namespace StandIn
             }
         }
 
-        private static void Accept(TcpListener pListener, Action<StreamReader, StreamWriter> pServe)
+        /// <summary>Serves each connection on its own thread; with pTls, over TLS with the server's certificate.</summary>
+        private static void Accept(TcpListener pListener, Action<StreamReader, StreamWriter> pServe, bool pTls = false)
         {
             while (true)
             {
@@ -114,16 +118,40 @@ namespace StandIn
                 new Thread(() =>
                 {
                     using (client)
-                    using (var stream = client.GetStream())
-                    using (var reader = new StreamReader(stream, Encoding.ASCII))
-                    using (var writer = new StreamWriter(stream, Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+                    using (var stream = pTls ? new SslStream(client.GetStream()) : (Stream)client.GetStream())
                     {
-                        try { pServe(reader, writer); }
+                        try
+                        {
+                            (stream as SslStream)?.AuthenticateAsServer(Certificate.Value);
+                            using (var reader = new StreamReader(stream, Encoding.ASCII))
+                            using (var writer = new StreamWriter(stream, Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+                                pServe(reader, writer);
+                        }
                         catch (IOException) { }
                     }
                 }) { IsBackground = true }.Start();
             }
         }
+
+        /// <summary>The server's own certificate: self-signed for this machine, made once.</summary>
+        private static readonly Lazy<X509Certificate2> Certificate = new Lazy<X509Certificate2>(() =>
+        {
+            var key = new RSACryptoServiceProvider(2048);
+            var builder = new Mono.Security.X509.X509CertificateBuilder(3)
+            {
+                SerialNumber = Guid.NewGuid().ToByteArray(),
+                IssuerName = "CN=localhost",
+                SubjectName = "CN=localhost",
+                NotBefore = DateTime.UtcNow.AddDays(-1),
+                NotAfter = DateTime.UtcNow.AddYears(1),
+                SubjectPublicKey = key,
+                Hash = "SHA256"
+            };
+            var archive = new Mono.Security.X509.PKCS12 { Password = "stand-in" };
+            archive.AddCertificate(new Mono.Security.X509.X509Certificate(builder.Sign(key)));
+            archive.AddPkcs8ShroudedKeyBag(key);
+            return new X509Certificate2(archive.GetBytes(), "stand-in");
+        });
 
         /// <summary>Receives messages and stores each one as mail/&lt;n&gt;.eml.</summary>
         private void ServeSmtp(StreamReader pReader, StreamWriter pWriter)

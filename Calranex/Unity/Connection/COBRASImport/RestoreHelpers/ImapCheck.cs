@@ -63,8 +63,8 @@ namespace Calranex.Unity.Connection.COBRASImport.RestoreHelpers
                 return false;
             }
 
-            //--Set up the connection parameters - always open unsecured
-            pImap.Ssl = false;
+            //--Set up the connection parameters - always open over SSL, as the login below carries the super user's password
+            pImap.Ssl = true;
             pImap.Port = 7993;
 
             //--Connect and login as the Unity super user - Please note to IMAP into Connection as super user you have to
