@@ -2,8 +2,9 @@
 // database: the HTTP file service (WAV files uploaded with PUT and served back with GET under
 // /wav/<name>), SMTP (restored messages, stored as .eml files) and IMAP over TLS with a self-signed
 // certificate (login only). It listens on loopback (HTTP also under this machine's name, the
-// sample's hot mode target) and keeps what it receives in the folder it is given. Logins are checked against the dblogin table of the server
-// database the Informix stand-in serves ($IFX_STANDIN_DIR/<host>.sqlite).
+// sample's hot mode target) and keeps what it receives in the folder it is given. Logins are
+// checked against the dblogin table of the server database the Informix stand-in serves
+// ($IFX_STANDIN_DIR/<host>.sqlite).
 //
 //     mono StandInServer.exe <folder>      (ports: CUC_FILE_SERVICE_PORT or 8081, SMTP 25, IMAP 7993)
 using System;
